@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CameraFrustumGizmo : MonoBehaviour {
+
+    public Camera cam;
+
+    public virtual void OnDrawGizmos() {
+        if(!cam) {
+            cam = GetComponent<Camera>();
+        }
+        Gizmos.matrix = transform.localToWorldMatrix;
+        Gizmos.DrawFrustum(transform.position, cam.fieldOfView, cam.nearClipPlane, cam.farClipPlane, cam.aspect);
+    }
+}

@@ -1,0 +1,112 @@
+using UnityEngine;
+using System.Collections;
+
+public class CanvasColorChanger : MonoBehaviour, INotify {
+   
+
+    public UITexture canvasImage;
+    public bool isNotify = false;
+    public float delay = 0;
+
+    public Color newColor = Color.white;
+    public float transitionDuration = 1;
+    public bool onlyOnce = true;
+    public bool onEnd = true;
+    private static bool blocked = false;
+    const float fps = 0;
+
+    void OnTriggerEnter(Collider c) {
+        if(!enabled || isNotify) {
+            return;
+        }
+
+        if(c.gameObject.layer == 9) {
+            StartChanger();
+        }
+    }
+
+    private void StartChanger() {
+        if(onlyOnce) {
+            enabled = false;
+        }
+
+        StartCoroutine(CrossFadeColor());
+    }
+
+    private IEnumerator CrossFadeColor() {
+
+        while(blocked) {
+            yield return new WaitForSeconds(fps);
+        }
+
+        blocked = true;
+
+        float total = 0;
+
+        float lastTime = Time.time;
+
+        while(total < transitionDuration) {
+            float currentTime = Time.time;
+
+            float delta = currentTime - lastTime;
+
+            total += delta;
+
+            canvasImage.color = Utiles.MoveColorTowards(canvasImage.color, newColor, transitionDuration, delta);
+
+            lastTime = currentTime;
+
+            yield return new WaitForSeconds(fps); 
+        }
+        canvasImage.color = newColor;
+
+        blocked = false;
+    }
+
+    #region INotify implementation
+
+    public void OnEnd() {
+        if(onEnd) {
+            if(delay >= 1 / 60f) {
+                Invoke("StartChanger", delay);
+            }
+            else {
+                StartChanger();
+            }
+        }
+    }
+
+    public void OnStart() {
+        if(!onEnd) {
+            if(delay >= 1 / 60f) {
+                Invoke("StartChanger", delay);
+            }
+            else {
+                StartChanger();
+            }
+        }
+    }
+
+    public void OnReturn() {
+    }
+
+    public void OnCancel() {
+    }
+
+    public void OnExit() {
+    }
+    #endregion
+
+    private void OnDrawGizmos() {
+        BoxCollider b= GetComponent<BoxCollider>();
+
+        if(!b) {
+            return;
+        }
+        Color tmp = newColor;
+        tmp.a = 0.8f;
+        Gizmos.color = tmp;
+        Gizmos.matrix = Matrix4x4.TRS(transform.position, transform.rotation, transform.lossyScale);
+        Gizmos.DrawCube(Vector3.zero + b.center, b.size);
+    }
+}
