@@ -33,7 +33,7 @@ public class LevelSelectorContinue: MonoBehaviour, ILoadingScreen {
         //si no mostrar información de compra
         else {
             currentLevel = -1;
-            UIBuyGame.instance.ShowBuyScreen(currentLevel, new EventDelegate(this, "OnRotateEndAction"));
+            UIBuyGame.instance.ShowBuyScreen(onAdfinishedLoadLevel, new EventDelegate(this, "OnRotateEndAction"));
         }
     }
 

@@ -34,7 +34,7 @@ public class PrismController : MonoBehaviour, IActivable, ILineIntersection {
 	void Awake () {
 		if(pool == null) {
 			pool = new PoolManager();
-			pool.Init("PrismLineRenderer");
+			pool.Init(new[]{"PrismLineRenderer"});
 		}
 
 		if(groups.Length > 1) {

@@ -1,0 +1,4 @@
+public interface IActivable {
+    void OnActivatorEnter();
+    void OnActivatorRestart();
+}

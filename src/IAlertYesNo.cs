@@ -1,0 +1,4 @@
+public interface IAlertYesNo {
+    void OnClickYes();
+    void OnClickNo();
+}

@@ -1,0 +1,3 @@
+public interface ILife {
+    void OnLifeChanged(int life);
+}

@@ -1,0 +1,4 @@
+public interface ILoadingScreen {
+    void OnLoadStart();
+    void OnLoadEnd();
+}

@@ -1,0 +1,7 @@
+public interface INotify {
+    void OnStart();
+    void OnEnd();
+    void OnReturn();
+    void OnCancel();
+    void OnExit();
+}

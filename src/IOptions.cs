@@ -1,0 +1,4 @@
+public interface IOptions {
+    void OnOptionsLoaded(OptionsGUI options);
+    void OnOptionsChanged(OptionsGUI options);
+}

@@ -1,0 +1,4 @@
+public interface IReady {
+    bool HasFinished();
+    void OnFinish();
+}

@@ -1,0 +1,3 @@
+public interface IRespawn {
+    void ReInit();
+}

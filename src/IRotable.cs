@@ -1,0 +1,4 @@
+public interface IRotable {
+    void RotateRight();
+    void RotateLeft();
+}

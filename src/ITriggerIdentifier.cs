@@ -1,0 +1,3 @@
+public interface ITriggerIdentifier {
+    void Identify(IdentifyTrigger c, bool enter);
+}

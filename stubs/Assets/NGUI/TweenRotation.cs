@@ -1,0 +1,11 @@
+// Stand-in of NGUI (add-on): TweenRotation, turning its object's local rotation between two Euler angles.
+using UnityEngine;
+
+public class TweenRotation : UITweener {
+    public Vector3 from;
+    public Vector3 to;
+
+    protected override void OnUpdate(float factor) {
+        transform.localRotation = Quaternion.Euler(Vector3.Lerp(from, to, factor));
+    }
+}

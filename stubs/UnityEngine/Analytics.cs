@@ -1,0 +1,14 @@
+// Stand-in of Unity Analytics (engine service): custom events are logged, not sent.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Analytics {
+    public enum AnalyticsResult { Ok }
+
+    public static class Analytics {
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) {
+            Debug.Log("Analytics: " + customEventName + " {" + string.Join(", ", eventData.Select(p => p.Key + ": " + p.Value)) + "}");
+            return AnalyticsResult.Ok;
+        }
+    }
+}
