@@ -55,6 +55,7 @@ namespace UnityEngine {
 
         public Component AddComponent(Type type) {
             var c = (Component)Activator.CreateInstance(type, true);
+            if (type.Assembly != typeof(Object).Assembly) InitSerialized(c, 0);
             c.gameObjectOf = this;
             components.Add(c);
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
@@ -170,6 +171,26 @@ namespace UnityEngine {
             }
             for (int i = 0; i < source.transform.children.Count; i++)
                 transform.children[i].gameObject.CopyFieldsFrom(source.transform.children[i].gameObject, map);
+        }
+
+        // As Unity's serializer does for a new component: serialized strings, arrays, lists and
+        // [Serializable] classes are never null.
+        static void InitSerialized(object o, int depth) {
+            for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+                    if (f.IsNotSerialized || f.IsInitOnly || f.GetValue(o) != null) continue;
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(o, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+                    else if (depth < 7 && ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                        && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null) {
+                        object v = Activator.CreateInstance(ft);
+                        InitSerialized(v, depth + 1);
+                        f.SetValue(o, v);
+                    }
+                }
         }
 
         internal static object CopyValue(object v, Dictionary<object, object> map) {

@@ -12,7 +12,7 @@ namespace Game.Tests {
             PlayerPrefs.Reload();
             PlayerLoop.Reset();
         }
-        public void Dispose() { PlayerLoop.Reset(); }
+        public virtual void Dispose() { PlayerLoop.Reset(); }
 
         protected static GameObject Box(string name, Vector3 position, Vector3 size, int layer = 0, bool trigger = false) {
             var go = new GameObject(name) { layer = layer };

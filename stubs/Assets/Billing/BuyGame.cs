@@ -4,7 +4,7 @@ using UnityEngine;
 public class BuyGame : MonoBehaviour {
     static BuyGame _instance;
     // Only CompletePurchaseForTest sets this: nothing kept on the machine can make the game paid.
-    static bool purchased;
+    bool purchased;
 
     public static BuyGame instance {
         get {
