@@ -277,17 +277,17 @@ public class ExtrasStats : MonoBehaviour
 			totalDeaths += deaths;
 			
 			int totalItems = LevelConfigs.instance.levelsItems [i - 1];
+			int pickedItems = 0;
 			for(int j = 0; j < totalItems; j++)
 			{
 				if(PlayerPrefs.HasKey(prefix + "I" + j))
-					totalPickedItems++;
+					pickedItems++;
 			}
+			totalPickedItems += pickedItems;
 			
 			scoreTime += ScoreCalculator.Time(parTime, bestTime);
 			scoreDeath += ScoreCalculator.Deaths(deaths);
-			// totalPickedItems is a running total across levels while totalItems is for this level
-			// only.
-			scorePrize += ScoreCalculator.Prizes(totalPickedItems, totalItems);
+			scorePrize += ScoreCalculator.Prizes(pickedItems, totalItems);
 			scoreBonus += ScoreCalculator.Bonus(PlayerPrefs.GetInt(prefix + "B", 0));
 		}
 		

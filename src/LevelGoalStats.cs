@@ -189,6 +189,7 @@ public class LevelGoalStats : MonoBehaviour
         labelScoreTime.text = string.Empty + scoreTime;
         labelScoreDeaths.text = string.Empty + scoreDeath;
         labelScorePrizes.text = string.Empty + scorePrize;
+        labelScoreBonus.text = string.Empty + scoreBonus;
         labelScoreTotal.text = "0";
         labelScoreRecord.text = string.Empty + record;
 

@@ -1,4 +1,4 @@
-// Stand-in of Unity Ads (engine service): an ad service with no network, never ready, whose every show ends in Failed.
+// Stand-in of Unity Ads (engine service): an ad service with no network, never ready, whose every show ends in Failed on a later frame.
 using System;
 
 namespace UnityEngine.Advertisements {
@@ -23,8 +23,21 @@ namespace UnityEngine.Advertisements {
 
         public static void Show(string placementId, ShowOptions options) {
             ShowResult result = IsReady(placementId) ? testResult.Value : ShowResult.Failed;
-            Debug.Log("Advertisement: " + placementId + " ended " + result);
-            if (options != null && options.resultCallback != null) options.resultCallback(result);
+            // The result comes when the ad closes, on a later frame, as from the service.
+            var show = new GameObject("Advertisement " + placementId).AddComponent<AdShow>();
+            show.result = result;
+            show.callback = options == null ? null : options.resultCallback;
+        }
+    }
+
+    class AdShow : MonoBehaviour {
+        public ShowResult result;
+        public Action<ShowResult> callback;
+
+        void Start() {
+            Debug.Log("Advertisement: " + name + " ended " + result);
+            if (callback != null) callback(result);
+            Destroy(gameObject);
         }
     }
 }

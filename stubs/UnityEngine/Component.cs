@@ -6,8 +6,12 @@ using System.Collections.Generic;
 namespace UnityEngine {
     public class Component : Object {
         internal GameObject gameObjectOf;
-        public GameObject gameObject { get { return gameObjectOf; } }
-        public Transform transform { get { return gameObjectOf.transform; } }
+        public GameObject gameObject { get { return Alive().gameObjectOf; } }
+        public Transform transform { get { return Alive().gameObjectOf.transform; } }
+        Component Alive() {
+            if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+            return this;
+        }
         public override string name { get { return gameObjectOf.name; } set { gameObjectOf.name = value; } }
         public string tag { get { return gameObjectOf.tag; } set { gameObjectOf.tag = value; } }
         public bool CompareTag(string t) { return gameObjectOf.CompareTag(t); }
@@ -43,6 +47,10 @@ namespace UnityEngine {
             gameObjectOf.components.Remove(this);
             destroyed = true;
         }
+    }
+
+    public class MissingReferenceException : Exception {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     public class Behaviour : Component {

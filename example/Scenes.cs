@@ -1,0 +1,346 @@
+using System.Collections.Generic;
+using AnimationOrTween;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// The scenes the start needs, registered by name and build index as the game's code expects them
+/// (TipsController: 0 MainMenu, 1 the loading scene, 2 Level1), each built as its scene file would place it.
+public static class Scenes {
+    public static void Register() {
+        // The boot scene checks the expansion file before the first scene of the build list.
+        SceneManager.Register("Boot", -1, Boot);
+        SceneManager.Register("MainMenu", 0, MainMenu);
+        SceneManager.Register("Loading", InterScene.LOADING_SCENE, Loading);
+        SceneManager.Register("Level1", 2, Level1);
+    }
+
+    static void Boot() {
+        Transform ui = UiRoot();
+        GameObject check = Obj("Obb Check", ui);
+        UIPlayTween permission = Tween("Permission Message", check.transform), error = Tween("Obb Error Message", check.transform);
+        UILabel errorLabel = Label("Error Label", check.transform, "The game data can't be found.");
+        ObbSceneController scene = check.AddComponent<ObbSceneController>();
+        scene.showMessageDownload = Tween("Download Message", check.transform);
+        scene.showMessagePermission = permission;
+        scene.showMessageErrorWithObb = error;
+        scene.errorLabel = errorLabel;
+        scene.spanishText = "No se encuentran los datos del juego.";
+        ObbCheck obb = check.AddComponent<ObbCheck>();
+        obb.showMessagePermission = permission;
+        obb.showMessageErrorWithObb = error;
+        obb.errorLabel = errorLabel;
+        obb.spanishText = scene.spanishText;
+    }
+
+    static void MainMenu() {
+        // The camera follows the tilt: the tutorial's rhombus meets its points as the view turns.
+        GameObject rig = Obj("Camera Rig", null);
+        GameObject cam = Obj("Main Camera", rig.transform, new Vector3(0f, 0f, -10f));
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        Camera3D camera3D = cam.AddComponent<Camera3D>();
+        AcelerometerCameraController tilt = cam.AddComponent<AcelerometerCameraController>();
+        GameObject origin = Obj("Tilt Origin", rig.transform);
+        origin.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+        tilt.originCoordinates = origin.transform;
+        tilt.actualCoordinates = Obj("Tilt", origin.transform).transform;
+        tilt.scale = 2f;
+
+        Transform ui = UiRoot();
+        GameObject tutorialGo = Obj("Perspective Tutorial", null);
+        tutorialGo.AddComponent<AudioSource>();
+        PerspectiveTutorial tutorial = tutorialGo.AddComponent<PerspectiveTutorial>();
+        tutorial.rombs = new[] { Obj("Romb", tutorialGo.transform, new Vector3(0f, 0f, -5f)).transform };
+        tutorial.points = new[] { Inactive(Obj("Point Right", tutorialGo.transform, new Vector3(2.27f, 0f, 0f))).transform,
+            Inactive(Obj("Point Left", tutorialGo.transform, new Vector3(-2.27f, 0f, 0f))).transform };
+        tutorial.connectDistance = 0.5f;
+        tutorial.screenLimit = Inactive(Obj("Screen Limit", ui));
+        tutorial.part1 = Tween("Tutorial Tilt", ui);
+        tutorial.part2 = Tween("Tutorial Tap", ui);
+
+        MMenu menu = Obj("Menu", ui).AddComponent<MMenu>();
+        menu.menuTween = Tween("Menu Buttons", menu.transform);
+        menu.tutorial = tutorial;
+
+        GameObject selectorGo = Obj("Level Selector", ui);
+        MainSelector main = selectorGo.AddComponent<MainSelector>();
+        main.selectorTween = Tween("Selector Buttons", selectorGo.transform);
+        LevelSelectorContinue selector = selectorGo.AddComponent<LevelSelectorContinue>();
+        selector.cam = cam.transform;
+        selector.disableBehaviours = new MonoBehaviour[] { tilt, camera3D };
+        selector.levels = new[] { Obj("Level1 Road End", rig.transform, new Vector3(0f, -2f, 4f)).transform };
+        LevelButton button = Obj("Level 1", selectorGo.transform).AddComponent<LevelButton>();
+        button.levelNameNumber = 1;
+        button.levelName = "Level1";
+        button.selector = selector;
+        selector.buttons = new[] { button };
+
+        Obj("Loading Screen", ui).AddComponent<LoadingScreen>();
+    }
+
+    static void Loading() {
+        Transform ui = UiRoot();
+        TipsController tips = Obj("Tips", ui).AddComponent<TipsController>();
+        tips.label = Label("Tip", tips.transform, "");
+        tips.tipsWidget = Obj("Tips Panel", tips.transform).AddComponent<UIWidget>();
+        tips.tipsWidget.alpha = 0f;
+        tips.images = new[] { Tween("Tip Image 1", tips.transform), Tween("Tip Image 2", tips.transform) };
+    }
+
+    /// Four platforms along x: the start, the checkpoint, past a spike pit the treasure, and the goal. On the
+    /// ground the player doesn't walk here (no root motion): jumps and rolls carry it.
+    public static void Level1() {
+        AudioMaterial stone = ScriptableObject.CreateInstance<AudioMaterial>();
+        stone.name = "Stone";
+        Platform start = Ground("Platform Start", -3f, 3f, stone), middle = Ground("Platform Checkpoint", 6f, 12f, stone),
+            treasure = Ground("Platform Treasure", 16.5f, 22.5f, stone), end = Ground("Platform Goal", 23.5f, 29.5f, stone);
+        start.nextPlatform = new[] { middle };
+        middle.nextPlatform = new[] { treasure };
+        treasure.nextPlatform = new[] { end };
+
+        GameObject rig = Obj("Camera Rig", null);
+        GameObject cam = Obj("Main Camera", rig.transform, new Vector3(0f, 4f, -14f));
+        cam.transform.localEulerAngles = new Vector3(10f, 0f, 0f);
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        FollowCharacter follow = rig.AddComponent<FollowCharacter>();
+        follow.x = 1;
+        follow.followSpeed = 3f;
+
+        GameObject player = Player(new Vector3(0f, 0f, 0f));
+
+        // The checkpoint stands on the ground, its trigger above it: the player respawns where it stands.
+        GameObject checkpointGo = Box("Checkpoint", new Vector3(8f, 0f, 0f), new Vector3(2f, 3f, 3f));
+        checkpointGo.GetComponent<BoxCollider>().center = new Vector3(0f, 1.5f, 0f);
+        SaveLevel save = checkpointGo.AddComponent<SaveLevel>();
+        save.levelPart = 0;
+        checkpointGo.AddComponent<CheckPoint>();
+        Box("Spikes", new Vector3(14.25f, -2.5f, 0f), new Vector3(4.5f, 1f, 3f)).AddComponent<KillOnTouch>();
+
+        // Found on touch (detectTrigger); its "Find" tag hands the player to the Find state while inside.
+        GameObject area = Box("Treasure Area", new Vector3(17.6f, 1f, 0f), new Vector3(2f, 2f, 3f));
+        area.tag = "Find";
+        FindArea find = area.AddComponent<FindArea>();
+        find.detectTrigger = true;
+        find.treasure = Inactive(Obj("Treasure", area.transform, new Vector3(0f, -0.5f, 0f))).AddComponent<Treasure>();
+        find.treasure.enabled = false;
+        Box("Level Goal", new Vector3(25f, 0.5f, 0f), new Vector3(2f, 1f, 3f)).AddComponent<LevelGoal>();
+
+        // Par time and prizes for all 14 levels, as the game reads them (EndLevel's achievement walk reads the next
+        // level's par before it sees that level unplayed); only Level1 is here, the others hold placeholders.
+        LevelConfigs configs = Obj("Level Configs", null).AddComponent<LevelConfigs>();
+        configs.levelsTime = new float[14];
+        configs.levelsItems = new int[14];
+        for (int i = 0; i < 14; i++) { configs.levelsTime[i] = 60f; configs.levelsItems[i] = 1; }
+
+        GameObject controller = Obj("Level Controller", null);
+        LevelController level = controller.AddComponent<LevelController>();
+        LevelSetup checkpoint = controller.AddComponent<LevelSetup>();
+        checkpoint.transforms = new[] { player.transform, rig.transform };
+        checkpoint.positions = new[] { checkpointGo.transform.position, new Vector3(8f, 0f, 0f) };
+        checkpoint.eulerAngles = new[] { new Vector3(0f, 90f, 0f), Vector3.zero };
+        checkpoint.triggersBeforeCheckpoint = new ObjectMover[0];
+        checkpoint.sendTriggerMessage = new GameObject[0];
+        checkpoint.disableFromCheckpoint = new GameObject[0];
+        checkpoint.platform = middle;
+        level.parts = new[] { checkpoint };
+
+        DeathEffect death = Obj("Death Effect", null).AddComponent<DeathEffect>();
+        death.effect = Obj("Death Particles", death.transform).AddComponent<ParticleSystem>();
+        Obj("Loading Screen", null).AddComponent<LoadingScreen>();
+        Gui(find);
+    }
+
+    /// The in-game UI: HUD, lives, save icon, pause menu, alert, goal screen and buy screen.
+    static void Gui(FindArea find) {
+        Transform ui = UiRoot();
+        GameObject guiGo = Obj("GUI", ui);
+        Color red = new Color(0.8f, 0.1f, 0.1f), green = new Color(0.1f, 0.7f, 0.2f);
+        EndLevel end = guiGo.AddComponent<EndLevel>();
+        end.secretItems = new[] { find };
+        end.time = Label("Time", guiGo.transform, "");
+        end.deaths = Label("Deaths", guiGo.transform, "");
+        end.prizes = Label("Prizes", guiGo.transform, "");
+        end.red = red;
+        end.green = green;
+        end.showScoresContainer = Tween("Scores", guiGo.transform, new EventDelegate(end, "StartTimer"));
+        end.showOpener = Tween("Opener Final", guiGo.transform);
+
+        // The alert shows and hides on one toggle: its tween turns on the dialog, and off again when played back.
+        GameObject alertGo = Obj("Alert", ui);
+        alertGo.AddComponent<TweenRotation>();
+        UIPlayTween toggle = alertGo.AddComponent<UIPlayTween>();
+        toggle.playDirection = Direction.Toggle;
+        toggle.ifDisabledOnPlay = EnableCondition.EnableThenPlay;
+        toggle.disableWhenFinished = DisableCondition.DisableAfterReverse;
+        AlertYesNo alert = alertGo.AddComponent<AlertYesNo>();
+        alert.alerts = new UIPlayTween[6];
+        for (int i = 0; i < 6; i++) alert.alerts[i] = Tween(((AlertYesNo.Alert)i).ToString(), alertGo.transform);
+        alert.background = Tween("Alert Background", alertGo.transform);
+
+        IngameGUI gui = guiGo.AddComponent<IngameGUI>();
+        gui.tweenOpener = Tween("Pause Button", guiGo.transform);
+        gui.tweenMenu = Tween("Pause Menu", guiGo.transform);
+        gui.tweenBackground = Tween("Background", guiGo.transform);
+        gui.tweenGameButtonsOpen = Tween("Game Buttons Open", guiGo.transform);
+        gui.tweenGameButtonsClose = Tween("Game Buttons Close", guiGo.transform);
+        gui.optionsTween = Tween("Options", guiGo.transform);
+        gui.hideOnAlert = Tween("Hide On Alert", guiGo.transform);
+        gui.alert = alert;
+        gui.levelStats = GoalStats(ui, red);
+
+        LifeLabel lives = Obj("Lives", ui).AddComponent<LifeLabel>();
+        lives.gameObject.AddComponent<UILabel>();
+        lives.infinite = Inactive(Obj("Lives Infinite", ui));
+        SaveLevelUI saved = Obj("Save Icon", ui).AddComponent<SaveLevelUI>();
+        saved.tweener = Tween("Save Icon Show", saved.transform);
+
+        GameObject buyGo = Obj("Buy Screen", ui);
+        GameObject panel = Inactive(Obj("Buy Panel", buyGo.transform));
+        UIBuyGame buy = buyGo.AddComponent<UIBuyGame>();
+        buy.tweener = buyGo.AddComponent<UIPlayTween>();
+        buy.tweener.tweenTarget = panel;
+        buy.tweener.ifDisabledOnPlay = EnableCondition.EnableThenPlay;
+        buy.tweener.disableWhenFinished = DisableCondition.DisableAfterReverse;
+        UIUnlockLevel unlock = buyGo.AddComponent<UIUnlockLevel>();
+        unlock.id = "rewardedVideo";
+        unlock.adButton = Obj("Ad Button", panel.transform).AddComponent<UIButton>();
+    }
+
+    /// The goal screen: level results, scores counted into the total, the medal bar and the chests.
+    static LevelGoalStats GoalStats(Transform ui, Color red) {
+        GameObject go = Obj("Goal Stats", ui);
+        Transform t = go.transform;
+        LevelGoalStats stats = go.AddComponent<LevelGoalStats>();
+        stats.loadRecord = true;
+        stats.textAnimationDuration = 1f;
+        stats.lerpSpeed = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+        stats.labelLevelNumber = new[] { Label("Level Number", t, "") };
+        stats.labelLevelTime = new[] { Label("Level Time", t, "") };
+        stats.labelParTime = new[] { Label("Par Time", t, "") };
+        stats.labelLevelDeaths = new[] { Label("Level Deaths", t, "") };
+        stats.labelLevelPrizes = new[] { Label("Level Prizes", t, "") };
+        stats.labelScoreTime = Label("Score Time", t, "");
+        stats.labelScoreDeaths = Label("Score Deaths", t, "");
+        stats.labelScorePrizes = Label("Score Prizes", t, "");
+        stats.labelScoreBonus = Label("Score Bonus", t, "");
+        stats.labelScoreTotal = Label("Score Total", t, "");
+        stats.labelScoreRecord = Label("Score Record", t, "");
+        stats.timeColorRed = red;
+        stats.newRecord = Inactive(Obj("New Record", t));
+        stats.background = Obj("Background", t).AddComponent<UIWidget>();
+        stats.misc = Obj("Misc", t).AddComponent<UIWidget>();
+        stats.colorBackground = new[] { new Color(0.3f, 0.6f, 0.9f) };
+        stats.colorMisc = new[] { Color.white };
+        stats.iconsHolder = new[] { Inactive(Obj("Level1 Icon", t)) };
+        stats.startBarTransform = Obj("Bar Start", t, new Vector3(-2f, 0f, 0f)).transform;
+        stats.endBarTransform = Obj("Bar End", t, new Vector3(2f, 0f, 0f)).transform;
+        stats.medalsFill = new OptionsGUI.GameObjectArray[3];
+        stats.medalTweeners = new UIPlayTween[3];
+        for (int i = 0; i < 3; i++) {
+            stats.medalsFill[i] = new OptionsGUI.GameObjectArray { gameObjects = new[] { Obj("Medal " + i + " Empty", t), Inactive(Obj("Medal " + i + " Full", t)) } };
+            stats.medalTweeners[i] = Tween("Medal " + i, t);
+        }
+        GameObject chest = Inactive(Obj("Level1 Chest", t));
+        chest.AddComponent<Animator>();
+        stats.prizesHolder = new[] { new LevelGoalStats.AnimatorArray { anims = new[] { chest.GetComponent<Animator>() } } };
+        stats.chestSource = new[] { chest.AddComponent<AudioSource>() };
+        stats.uiSource = go.AddComponent<AudioSource>();
+        stats.skipTweens = new UIPlayTween[0];
+        // The opening tween counts each score into the total, then opens the chests.
+        stats.initialTweener = Tween("Goal Open", t, Lerp(stats, stats.labelScoreTime), Lerp(stats, stats.labelScoreDeaths),
+            Lerp(stats, stats.labelScorePrizes), Lerp(stats, stats.labelScoreBonus), new EventDelegate(stats, "ShowPrizes"));
+        return stats;
+    }
+
+    static EventDelegate Lerp(LevelGoalStats stats, UILabel from) {
+        return new EventDelegate(stats, "LerpTexts") { parameters = new object[] { from } };
+    }
+
+    /// The player: body, capsule, animator (its controller holding the state machine behaviours PlayerDot
+    /// looks up), the controller and state components, feet and shadow.
+    public static GameObject Player(Vector3 position) {
+        GameObject go = Obj("Player", null, position);
+        go.layer = 9;
+        go.tag = "Player";
+        go.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
+        go.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
+        go.AddComponent<CapsuleCollider>();
+        Animator anim = go.AddComponent<Animator>();
+        anim.runtimeAnimatorController = new RuntimeAnimatorController {
+            name = "Player Controller",
+            behaviours = new StateMachineBehaviour[] { new IdleBehaviour(), new CustomState(), new TransitionToGround(), new ParticlesBehaviour() }
+        };
+        go.AddComponent<SoundCharacter>();
+        go.AddComponent<ScaleInterpolator>();
+        go.AddComponent<PlayerController>();
+        PlayerDot dot = go.AddComponent<PlayerDot>();
+        dot.lookTransform = new Transform[0];
+        dot.casos = new PlayerDot.Casos();
+        dot.advancedSettings = new PlayerDot.AdvancedSettings();
+        dot.groundCheckMask = dot.crouchCheckMask = ~(1 << 9);
+        dot.shadow = Obj("Shadow", go.transform, new Vector3(0f, 0.01f, 0f)).transform;
+        Obj("FootLeft", go.transform, new Vector3(-0.15f, 0f, 0f));
+        Obj("FootRight", go.transform, new Vector3(0.15f, 0f, 0f));
+        go.AddComponent<Respawn>().RESPAWN_FALL = -12f;
+        go.AddComponent<TouchState>().enabled = false;
+        go.AddComponent<Find>().enabled = false;
+        return go;
+    }
+
+    static Platform Ground(string name, float x0, float x1, AudioMaterial sound) {
+        GameObject go = Box(name, new Vector3((x0 + x1) * 0.5f, -0.5f, 0f), Vector3.one, false);
+        go.layer = 10;
+        go.transform.localScale = new Vector3(x1 - x0, 1f, 3f);
+        Obj("LineOrigin", go.transform, new Vector3(-0.5f, 0.5f, 0f));
+        Obj("LineEnd", go.transform, new Vector3(0.5f, 0.5f, 0f));
+        Platform p = go.AddComponent<Platform>();
+        p.soundSet = sound;
+        p.graphics = new GameObject[0];
+        p.nextPlatform = new Platform[0];
+        return p;
+    }
+
+    static GameObject Box(string name, Vector3 position, Vector3 size, bool trigger = true) {
+        GameObject go = Obj(name, null, position);
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.size = size;
+        box.isTrigger = trigger;
+        return go;
+    }
+
+    /// NGUI's root with its UI camera; panels and widgets go under it.
+    static Transform UiRoot() {
+        GameObject root = Obj("UI Root", null, new Vector3(0f, 1000f, 0f));
+        GameObject cam = Obj("Camera", root.transform);
+        Camera c = cam.AddComponent<Camera>();
+        c.orthographic = true;
+        c.depth = 1f;
+        cam.AddComponent<UICamera>();
+        return root.transform;
+    }
+
+    static GameObject Obj(string name, Transform parent, Vector3 localPosition = default(Vector3)) {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.transform.localPosition = localPosition;
+        return go;
+    }
+
+    static GameObject Inactive(GameObject go) {
+        go.SetActive(false);
+        return go;
+    }
+
+    static UIPlayTween Tween(string name, Transform parent, params EventDelegate[] onFinished) {
+        UIPlayTween tween = Obj(name, parent).AddComponent<UIPlayTween>();
+        tween.onFinished = new List<EventDelegate>(onFinished);
+        return tween;
+    }
+
+    static UILabel Label(string name, Transform parent, string text) {
+        UILabel label = Obj(name, parent).AddComponent<UILabel>();
+        label.text = text;
+        return label;
+    }
+}

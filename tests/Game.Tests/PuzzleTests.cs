@@ -1,0 +1,267 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+    public class PuzzleTests : GameTest {
+        GameObject player, crate, bridge;
+        ObjectActivatorController activator;
+
+        /// The player's object carries Respawn; its update is off (it needs PlayerDot), its list is the game's.
+        static GameObject RespawnHolder() {
+            var holder = new GameObject("Player");
+            holder.AddComponent<Respawn>().enabled = false;
+            return holder;
+        }
+        static void RunRespawnList(GameObject holder) { holder.SendMessage("RespawnList"); }
+
+        void BuildActivatorScene() {
+            PlayerLoop.Deferred(() => {
+                player = RespawnHolder();
+                Box("Floor", new Vector3(0f, -1f, 0f), new Vector3(8f, 1f, 4f));
+                bridge = Box("Bridge", new Vector3(10f, 0f, 0f), new Vector3(4f, 0.5f, 2f));
+                bridge.AddComponent<Rigidbody>().isKinematic = true;
+                bridge.AddComponent<FallingPlatform>().fallStartDelay = 0.5f;
+                GameObject pad = Box("Pad", Vector3.zero, new Vector3(2f, 1f, 2f), trigger: true);
+                activator = pad.AddComponent<ObjectActivatorController>();
+                activator.isRespawnable = true;
+                activator.activableObjects = new[] { bridge };
+                crate = Box("Crate", new Vector3(0f, 3f, 0f), Vector3.one, layer: 13);
+                crate.AddComponent<Rigidbody>();
+            });
+        }
+
+        void Drop(GameObject body, Vector3 at) {
+            body.transform.position = at;
+            body.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        }
+
+        [Fact]
+        public void CrateOnTheActivatorDropsTheBridgeAfterItsDelayAndRespawnStandsItBack() {
+            BuildActivatorScene();
+            PlayerLoop.Run(1f);
+            Assert.True(activator.activated);
+            Assert.True(bridge.GetComponent<Rigidbody>().isKinematic);
+            Assert.Equal(0f, bridge.transform.position.y);
+
+            PlayerLoop.Run(0.6f);
+            Assert.True(bridge.transform.position.y < -0.1f);
+            Assert.Equal(14, bridge.layer);
+            Assert.False(bridge.GetComponent<Platform>().activated);
+
+            RunRespawnList(player);
+            Assert.False(activator.activated);
+            Assert.Equal(new Vector3(10f, 0f, 0f), bridge.transform.position);
+            Assert.True(bridge.GetComponent<Rigidbody>().isKinematic);
+            Assert.Equal(0, bridge.layer);
+            Assert.True(bridge.GetComponent<Platform>().activated);
+        }
+
+        [Fact]
+        public void PlayerLayerIsIgnoredAndARespawnInsideTheDelayCancelsTheFallAndRearmsThePad() {
+            BuildActivatorScene();
+            GameObject walker = null;
+            PlayerLoop.Deferred(() => {
+                walker = Box("Walker", new Vector3(-3f, 3f, 0f), Vector3.one, layer: 9);
+                walker.AddComponent<Rigidbody>();
+            });
+            crate.transform.position = new Vector3(0f, 30f, 0f);
+            PlayerLoop.Run(0.5f);
+            walker.transform.position = new Vector3(0f, 1f, 0f);
+            PlayerLoop.Run(0.5f);
+            Assert.False(activator.activated);
+
+            Drop(walker, new Vector3(-3f, 1f, 0f));
+            Drop(crate, new Vector3(0f, 1f, 0f));
+            PlayerLoop.Run(0.2f);
+            Assert.True(activator.activated);
+            RunRespawnList(player);
+            PlayerLoop.Run(1f);
+            Assert.True(bridge.GetComponent<Rigidbody>().isKinematic);
+            Assert.Equal(0f, bridge.transform.position.y);
+
+            Drop(crate, new Vector3(0f, 3f, 0f));
+            PlayerLoop.Run(0.5f);
+            Drop(crate, new Vector3(0f, 1f, 0f));
+            PlayerLoop.Run(1f);
+            Assert.True(activator.activated);
+            Assert.True(bridge.transform.position.y < -0.1f);
+        }
+
+        [Fact]
+        public void MoverSlidesItsObjectWhileHeldReturnsWhenLeftResumesFromThereAndChainsAtTheEnd() {
+            ObjectMover mover = null, next = null;
+            Transform door = null;
+            GameObject walker = null;
+            PlayerLoop.Deferred(() => {
+                door = new GameObject("Door").transform;
+                door.position = new Vector3(10f, 0f, 0f);
+                var open = new GameObject("DoorOpen").transform;
+                open.position = new Vector3(10f, 4f, 0f);
+                var movable = door.gameObject.AddComponent<MovableObjects>();
+                movable.positions = new[] { open };
+                next = new GameObject("NextMover").AddComponent<ObjectMover>();
+                next.gameObject.SetActive(false);
+                GameObject pad = Box("Pad", Vector3.zero, new Vector3(2f, 2f, 2f), trigger: true);
+                mover = pad.AddComponent<ObjectMover>();
+                mover.objects = new[] { movable };
+                mover.moveTime = 2f;
+                mover.canReturn = true;
+                mover.returnSpeed = 2f;
+                mover.chainableMovers = new[] { next };
+                mover.deactivateTime = 0.5f;
+                walker = Box("Walker", new Vector3(0f, 10f, 0f), Vector3.one, layer: 9);
+                walker.AddComponent<Rigidbody>().useGravity = false;
+            });
+            PlayerLoop.Run(0.1f);
+            walker.transform.position = Vector3.zero;
+            PlayerLoop.Run(1f);
+            Assert.InRange(door.position.y, 1.8f, 2.2f);
+
+            walker.transform.position = new Vector3(0f, 10f, 0f);
+            PlayerLoop.Run(0.25f);
+            Assert.InRange(door.position.y, 0.8f, 1.2f);
+
+            walker.transform.position = Vector3.zero;
+            PlayerLoop.Run(1.3f);
+            Assert.InRange(door.position.y, 3.3f, 3.9f);
+            Assert.False(next.gameObject.activeSelf);
+            PlayerLoop.Run(0.3f);
+            Assert.Equal(new Vector3(10f, 4f, 0f), door.position);
+            Assert.True(next.gameObject.activeSelf);
+            Assert.True(mover.gameObject.activeSelf);
+            PlayerLoop.Run(0.5f);
+            Assert.False(mover.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void MayanLeversTurnTheRingsAndOpenEachDoorOnlyWhileItsCombinationStands() {
+            MayanCalendarController calendar = null;
+            MayanLever[] levers = null;
+            AnimableObject door = null, secretDoor = null;
+            AudioSource source = null;
+            AudioClip opened = AudioClip.Create("open", 44100, 1, 44100, false);
+            AudioClip closed = AudioClip.Create("close", 44100, 1, 44100, false);
+            PlayerLoop.Deferred(() => {
+                AnimableObject Animable(string name, params string[] states) {
+                    var go = new GameObject(name);
+                    go.AddComponent<Animator>();
+                    var a = go.AddComponent<AnimableObject>();
+                    a.animationsNameOrder = states;
+                    return a;
+                }
+                var root = new GameObject("Calendar");
+                calendar = root.AddComponent<MayanCalendarController>();
+                calendar.openConmbination = new[] { 1, 3, 3 };
+                calendar.secretCombination = new[] { 2, 3, 3 };
+                calendar.delayBetweenActivations = 1f;
+                calendar.calendar = new AnimableObject[3];
+                for (int i = 0; i < 3; i++) calendar.calendar[i] = Animable("Ring" + i, "R0", "R1", "R2", "R3");
+                calendar.levers = new[] { Animable("Lever0", "Up", "Down"), Animable("Lever1", "Up", "Down") };
+                calendar.leverPositions = new[] {
+                    new MayanCalendarController.LeverPosition { state = new[] { 0 }, dir = new[] { 1 } },
+                    new MayanCalendarController.LeverPosition { state = new[] { 1, 2 }, dir = new[] { -1, -1 } },
+                };
+                levers = new MayanLever[2];
+                for (int i = 0; i < 2; i++) {
+                    levers[i] = calendar.levers[i].gameObject.AddComponent<MayanLever>();
+                    levers[i].controller = calendar;
+                    levers[i].indexIdentifier = i;
+                }
+                calendar.door = door = Animable("Door", "Closed", "Open");
+                calendar.secretDoor = secretDoor = Animable("SecretDoor", "Closed", "Open");
+                calendar.secretPlatform = new GameObject("SecretPlatform").AddComponent<Platform>();
+                calendar.discs = new DiscColor[5];
+                for (int i = 0; i < 5; i++) {
+                    var disc = new GameObject("Disc" + i);
+                    disc.AddComponent<MeshRenderer>().materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+                    calendar.discs[i] = disc.AddComponent<DiscColor>();
+                    calendar.discs[i].right = Color.green;
+                    calendar.discs[i].wrong = Color.red;
+                }
+                calendar.soundController = root.AddComponent<MayanCalendarSound>();
+                source = root.AddComponent<AudioSource>();
+                calendar.soundController.openDoor = opened;
+                calendar.soundController.closeDoor = closed;
+            });
+            void Rings(int a, int b, int c) {
+                Assert.Equal(new[] { a, b, c }, calendar.currentConmbination);
+                for (int i = 0; i < 3; i++) Assert.Equal(calendar.currentConmbination[i], calendar.calendar[i].currentAnimation);
+            }
+
+            PlayerLoop.Run(0.5f);
+            levers[0].OnActivatorEnter();
+            Rings(0, 0, 0);
+            PlayerLoop.Run(0.6f);
+            levers[0].OnActivatorEnter();
+            levers[1].OnActivatorEnter();
+            Rings(1, 0, 0);
+            Assert.Equal(1, calendar.levers[0].currentAnimation);
+            Assert.Equal(0, calendar.levers[1].currentAnimation);
+
+            PlayerLoop.Run(1.1f);
+            levers[1].OnActivatorEnter();
+            Rings(1, 3, 3);
+            Assert.Equal(1, door.currentAnimation);
+            Assert.Same(opened, source.clip);
+            Assert.Equal(Color.green, calendar.discs[3].targetColor);
+            Assert.False(calendar.secretPlatform.activated);
+
+            PlayerLoop.Run(1.1f);
+            levers[0].OnActivatorEnter();
+            Rings(2, 3, 3);
+            Assert.Equal(0, door.currentAnimation);
+            Assert.Equal(Color.red, calendar.discs[3].targetColor);
+            Assert.Equal(1, secretDoor.currentAnimation);
+            Assert.True(calendar.secretPlatform.activated);
+
+            PlayerLoop.Run(1.1f);
+            levers[0].OnActivatorEnter();
+            Rings(3, 3, 3);
+            Assert.Equal(0, secretDoor.currentAnimation);
+            Assert.Same(closed, source.clip);
+            Assert.False(calendar.secretPlatform.activated);
+            Assert.Equal(0, door.currentAnimation);
+        }
+
+        [Fact]
+        public void CollapsingTileHoldsStillUnderThePlayerWhileItTipsButDropsAtOnceUnderACrate() {
+            GameObject holder = null;
+            CollapsingPlatformController underPlayer = null, underCrate = null;
+            PlayerLoop.Deferred(() => {
+                CollapsingPlatformController Tile(string name, float x) {
+                    GameObject go = Box(name, new Vector3(x, 0f, 0f), new Vector3(2f, 0.5f, 2f));
+                    go.AddComponent<Rigidbody>().isKinematic = true;
+                    var c = go.AddComponent<CollapsingPlatformController>();
+                    c.fallDirection = new Vector3(0f, 0f, 20f);
+                    c.fallAngle = 10f;
+                    return c;
+                }
+                holder = RespawnHolder();
+                underPlayer = Tile("TileA", 0f);
+                underCrate = Tile("TileB", 5f);
+                Box("Walker", new Vector3(0f, 1f, 0f), new Vector3(0.5f, 1f, 0.5f), layer: 9).AddComponent<Rigidbody>();
+                Box("Crate", new Vector3(5f, 1f, 0f), new Vector3(0.5f, 1f, 0.5f)).AddComponent<Rigidbody>();
+            });
+            PlayerLoop.Run(0.45f);
+            Assert.Equal(0f, underPlayer.transform.position.y);
+            Assert.InRange(underPlayer.transform.eulerAngles.z, 1f, 9.9f);
+            Assert.True(underCrate.transform.position.y < -0.05f);
+
+            PlayerLoop.Run(0.6f);
+            Assert.True(underPlayer.transform.position.y < -0.05f);
+            Assert.Equal(RigidbodyConstraints.None, underPlayer.GetComponent<Rigidbody>().constraints);
+
+            PlayerLoop.Run(5f);
+            Assert.False(underPlayer.gameObject.activeSelf);
+            Assert.False(underCrate.gameObject.activeSelf);
+
+            RunRespawnList(holder);
+            foreach (var tile in new[] { underPlayer, underCrate }) {
+                Assert.True(tile.gameObject.activeSelf);
+                Assert.Equal(0f, tile.transform.position.y);
+                Assert.Equal(Quaternion.identity, tile.transform.rotation);
+                Assert.True(tile.GetComponent<Rigidbody>().isKinematic);
+            }
+        }
+    }
+}
