@@ -22,9 +22,6 @@ namespace UnityEngine {
     public abstract class StateMachineBehaviour : ScriptableObject {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
         public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
@@ -130,21 +127,17 @@ namespace UnityEngine {
             names.TryGetValue(hash, out string n);
             return new AnimatorStateInfo { shortNameHash = hash, fullPathHash = n == null ? hash : StringToHash("Base Layer." + n) };
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return new AnimatorTransitionInfo(); }
         public bool IsInTransition(int layerIndex) { return false; }
 
-        public int layerCount { get { return layerWeights.Count; } }
         public float GetLayerWeight(int layerIndex) { return layerIndex < layerWeights.Count ? layerWeights[layerIndex] : 0f; }
         public void SetLayerWeight(int layerIndex, float weight) {
             while (layerWeights.Count <= layerIndex) layerWeights.Add(0f);
             layerWeights[layerIndex] = weight;
         }
 
-        public Vector3 rootPosition { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rootRotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public Vector3 deltaPosition { get { return Vector3.zero; } }
-        public Quaternion deltaRotation { get { return Quaternion.identity; } }
 
         /// The child named after the bone ("LeftFoot", or a rig's "mixamorig:LeftFoot"), or null.
         public Transform GetBoneTransform(HumanBodyBones humanBoneId) {
@@ -159,15 +152,10 @@ namespace UnityEngine {
         }
         public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { ikPositions[goal] = goalPosition; }
-        public Vector3 GetIKPosition(AvatarIKGoal goal) { return ikPositions.TryGetValue(goal, out Vector3 v) ? v : transform.position; }
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { ikRotations[goal] = goalRotation; }
-        public Quaternion GetIKRotation(AvatarIKGoal goal) { return ikRotations.TryGetValue(goal, out Quaternion q) ? q : transform.rotation; }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { ikPositionWeights[goal] = value; }
-        public float GetIKPositionWeight(AvatarIKGoal goal) { return ikPositionWeights.TryGetValue(goal, out float w) ? w : 0f; }
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) { ikRotationWeights[goal] = value; }
-        public float GetIKRotationWeight(AvatarIKGoal goal) { return ikRotationWeights.TryGetValue(goal, out float w) ? w : 0f; }
 
-        public void Rebind() { states.Clear(); }
         public void Update(float deltaTime) { }
     }
 }

@@ -12,10 +12,6 @@ namespace UnityEngine.Audio {
 
         public bool SetFloat(string name, float value) { floats[name] = value; return true; }
         public bool GetFloat(string name, out float value) { return floats.TryGetValue(name, out value); }
-        public AudioMixerSnapshot FindSnapshot(string name) {
-            if (!snapshots.TryGetValue(name, out AudioMixerSnapshot s)) snapshots[name] = s = new AudioMixerSnapshot { name = name, audioMixer = this };
-            return s;
-        }
         public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach) {
             int best = 0;
             for (int i = 1; i < weights.Length; i++) if (weights[i] > weights[best]) best = i;
@@ -43,10 +39,6 @@ namespace UnityEngine {
         }
     }
 
-    public static class AudioListener {
-        public static float volume = 1f;
-        public static bool pause;
-    }
 
     /// Playback follows the unscaled clock, as sound does: a clip plays for its length over the pitch,
     /// and a looping source or a clip without length plays until stopped.
@@ -79,7 +71,6 @@ namespace UnityEngine {
         public void PlayDelayed(float delay) { playing = true; paused = false; startedAt = now + delay; }
         public void Stop() { playing = paused = false; oneShotUntil = float.NegativeInfinity; }
         public void Pause() { if (playing && !paused) { paused = true; pausedAt = now; } }
-        public void UnPause() { if (paused) { paused = false; startedAt += now - pausedAt; } }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale) {
             if (clip != null) oneShotUntil = Mathf.Max(oneShotUntil, now + clip.length / Mathf.Max(Mathf.Abs(pitch), 1e-4f));

@@ -69,7 +69,6 @@ namespace UnityEngine {
     }
 
     public class MonoBehaviour : Behaviour {
-        public bool useGUILayout { get; set; }
         public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine) {
@@ -90,7 +89,6 @@ namespace UnityEngine {
         public void StopAllCoroutines() { PlayerLoop.StopCoroutinesOf(this); }
 
         public void Invoke(string methodName, float time) { PlayerLoop.Invoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.Invoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
         public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }

@@ -23,47 +23,33 @@ namespace UnityEngine {
         public bool enabled { get; set; }
         public float updateInterval { get; set; }
         public Vector3 rotationRate { get; set; }
-        public Vector3 rotationRateUnbiased { get; set; }
         public Vector3 gravity { get; set; }
-        public Quaternion attitude { get; set; } = Quaternion.identity;
     }
 
     public static class Input {
         static readonly List<Touch> touchList = new List<Touch>();
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
+        static readonly bool[] mouse = new bool[3];
         public static Vector3 acceleration { get; set; } = new Vector3(0f, 0f, -1f);
         public static Gyroscope gyro { get; private set; } = new Gyroscope();
         public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static int touchCount { get { return touchList.Count; } }
         public static Touch[] touches { get { return touchList.ToArray(); } }
-        public static Touch GetTouch(int index) { return touchList[index]; }
-        public static bool touchSupported { get { return true; } }
         public static bool anyKey { get { return held.Count > 0 || touchList.Count > 0 || mouse.Any(m => m); } }
-        public static bool anyKeyDown { get { return down.Count > 0 || mouseDown.Any(m => m); } }
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButton(int button) { return mouse[button]; }
-        public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
-        public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-        public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
-        public static bool GetButtonDown(string buttonName) { return GetAxis(buttonName) != 0f; }
 
         // The host's side: what a device would report.
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
         public static void SetKey(KeyCode key, bool pressed) {
             if (pressed && held.Add(key)) down.Add(key);
-            if (!pressed && held.Remove(key)) up.Add(key);
+            if (!pressed) held.Remove(key);
         }
         public static void SetMouseButton(int button, bool pressed, Vector3 position) {
-            if (pressed && !mouse[button]) mouseDown[button] = true;
-            if (!pressed && mouse[button]) mouseUp[button] = true;
             mouse[button] = pressed;
             mousePosition = position;
         }
@@ -80,8 +66,7 @@ namespace UnityEngine {
         }
 
         internal static void EndFrame() {
-            down.Clear(); up.Clear();
-            for (int b = 0; b < 3; b++) mouseDown[b] = mouseUp[b] = false;
+            down.Clear();
             touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
             for (int i = 0; i < touchList.Count; i++) {
                 Touch t = touchList[i];
@@ -89,8 +74,8 @@ namespace UnityEngine {
             }
         }
         internal static void Reset() {
-            touchList.Clear(); held.Clear(); down.Clear(); up.Clear(); axes.Clear();
-            for (int b = 0; b < 3; b++) mouse[b] = mouseDown[b] = mouseUp[b] = false;
+            touchList.Clear(); held.Clear(); down.Clear(); axes.Clear();
+            for (int b = 0; b < 3; b++) mouse[b] = false;
             acceleration = new Vector3(0f, 0f, -1f);
             gyro = new Gyroscope();
         }

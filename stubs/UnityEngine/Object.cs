@@ -64,7 +64,6 @@ namespace UnityEngine {
             if (IsNull(obj)) return;
             PlayerLoop.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
         internal virtual void DestroyNow() { destroyed = true; }
 
         public static void DontDestroyOnLoad(Object target) {

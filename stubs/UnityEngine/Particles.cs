@@ -68,13 +68,10 @@ namespace UnityEngine {
         float elapsed { get { return (paused ? pausedAt : Time.time) - startedAt; } }
         /// A looping system plays until stopped; another one until its duration and the last particle's life have passed.
         public bool isPlaying { get { return playing && !paused && (loopOf || elapsed < durationOf + startLifetimeOf.constantMax); } }
-        public bool isPaused { get { return paused; } }
-        public bool isStopped { get { return !isPlaying && !paused; } }
         public float time {
             get { float t = playing || paused ? Mathf.Max(elapsed, 0f) : 0f; return loopOf && durationOf > 0f ? t % durationOf : Mathf.Min(t, durationOf); }
             set { startedAt = (paused ? pausedAt : Time.time) - value; }
         }
-        public int particleCount { get { Prune(); return alive.Count; } }
 
         IEnumerable<ParticleSystem> With(bool withChildren) {
             return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };

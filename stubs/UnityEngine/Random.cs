@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         static System.Random s_Random = new System.Random();
 
-        public static void InitState(int seed) { s_Random = new System.Random(seed); }
 
         // A float in [0, 1], both ends included.
         public static float value => s_Random.Next(0x1000001) / (float)0x1000000;

@@ -184,9 +184,7 @@ namespace UnityEngine {
 
     public class LineRenderer : Renderer {
         Vector3[] points = new Vector3[2];
-        public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public Vector3 GetPosition(int index) { return points[index]; }
     }
 
     public class Light : Behaviour {

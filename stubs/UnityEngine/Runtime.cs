@@ -14,7 +14,6 @@ namespace UnityEngine {
         public static int frameCount { get; private set; }
         public static float time { get { return inFixed ? fixedTime : scaledTime; } }
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : scaledDelta; } }
-        public static float smoothDeltaTime { get { return scaledDelta; } }
         public static float timeSinceLevelLoad { get { return scaledTime - levelLoad; } }
 
         internal static void BeginFrame(float dt) {
@@ -35,7 +34,6 @@ namespace UnityEngine {
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug {
-        public static bool isDebugBuild { get { return true; } }
         static void Write(LogType type, object message) {
             string text = message == null ? "Null" : message.ToString();
             Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
@@ -49,7 +47,6 @@ namespace UnityEngine {
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
@@ -64,11 +61,7 @@ namespace UnityEngine {
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-        public static int targetFrameRate = -1;
         public static string persistentDataPath { get { return Environment.GetEnvironmentVariable("GAME_DATA") ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-data"); } }
-        public static bool quitRequested { get; private set; }
-        public static void Quit() { quitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
@@ -81,11 +74,8 @@ namespace UnityEngine {
 
     public static class Screen {
         public static int width = 1280, height = 720;
-        public static float dpi = 160f;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
         public static bool fullScreen = true;
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

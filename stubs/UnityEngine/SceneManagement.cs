@@ -10,8 +10,6 @@ namespace UnityEngine.SceneManagement {
         internal int handle;
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return handle != 0 && SceneManager.active.handle == handle; } }
-        public bool IsValid() { return handle != 0; }
         public GameObject[] GetRootGameObjects() {
             int h = handle;
             return GameObject.all.Where(g => !g.destroyed && g.transform.parent == null && g.sceneOf.handle == h).ToArray();

@@ -87,7 +87,6 @@ namespace UnityEngine {
             Vector3 d = worldPosition - position;
             if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
         }
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
         public Transform parent { get { return parentOf; } set { SetParent(value, true); } }
         public Transform root { get { return parentOf == null ? this : parentOf.root; } }
@@ -112,16 +111,7 @@ namespace UnityEngine {
             Changed();
         }
         static float Div(float a, float b) { return b == 0f ? a : a / b; }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentOf) if (t == p) return true; return false; }
-        public int GetSiblingIndex() { return parentOf == null ? 0 : parentOf.children.IndexOf(this); }
-        public void SetSiblingIndex(int index) {
-            if (parentOf == null) return;
-            parentOf.children.Remove(this);
-            parentOf.children.Insert(Mathf.Clamp(index, 0, parentOf.children.Count), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public Transform Find(string n) {
             Transform t = this;
