@@ -280,6 +280,7 @@ public static class Scenes {
         dot.advancedSettings = new PlayerDot.AdvancedSettings();
         dot.groundCheckMask = dot.crouchCheckMask = ~(1 << 9);
         dot.shadow = Obj("Shadow", go.transform, new Vector3(0f, 0.01f, 0f)).transform;
+        dot.wobbleParticle = Obj("Wobble Particles", go.transform, new Vector3(0f, 1.8f, 0f)).AddComponent<ParticleSystem>();
         Obj("FootLeft", go.transform, new Vector3(-0.15f, 0f, 0f));
         Obj("FootRight", go.transform, new Vector3(0.15f, 0f, 0f));
         go.AddComponent<Respawn>().RESPAWN_FALL = -12f;

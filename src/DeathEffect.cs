@@ -49,7 +49,10 @@ public class DeathEffect : MonoBehaviour, IRespawn
             effect.Play();
         }
         yield return new WaitForSeconds(duration);
-        LifeManager.OnPlayerDied(new EventDelegate(player.GetComponent<Respawn>(), "OnStop"));
+        EventDelegate respawn = new EventDelegate(player.GetComponent<Respawn>(), "OnStop");
+        // The full game's lives are endless, as LifeLabel shows them: a death there costs none.
+        if (BuyGame.instance.WasPurchased()) respawn.Execute();
+        else LifeManager.OnPlayerDied(respawn);
     }
 
     public void ReInit()

@@ -119,8 +119,8 @@ public class Fall : MonoBehaviour, IPlayerState, IRespawn
 
     public void ReInit()
     {
-        // Cancels the wobble already scheduled on this component.
-        CancelInvoke();
+        // Cancels the wobble OnDisable scheduled on the player.
+        PlayerDot.instance.CancelInvoke("StartWobble");
         ignoreDizzy = true;
     }
 }
