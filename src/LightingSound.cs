@@ -1,21 +1,5 @@
-using UnityEngine;
-
 /// <summary>
 /// Plays one of its thunder clips at random on every strike.
 /// </summary>
-public class LightingSound : MonoBehaviour {
-
-	public AudioSource source;
-	public AudioClip[] clips;
-
-	void Awake () {
-		if(!source)
-			source = GetComponent<AudioSource>();
-	}
-
-	public void PlaySound () {
-		if(clips.Length > 0)
-			source.clip = clips[Random.Range(0, clips.Length)];
-		source.Play();
-	}
+public class LightingSound : CollisionSound {
 }
