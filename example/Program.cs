@@ -57,6 +57,14 @@ public static class Program {
                 Input.SetTouch(0, at, true);
                 PlayerLoop.Frame(FrameTime);
                 break;
+            case "swipe":
+                Release();
+                Vector2 from = new Vector2(Number(w, 1), Number(w, 2)), to = new Vector2(Number(w, 3), Number(w, 4));
+                for (int i = 0; i <= 6; i++) {
+                    Input.SetTouch(0, Vector2.Lerp(from, to, i / 6f), i == 6);
+                    PlayerLoop.Frame(FrameTime);
+                }
+                break;
             case "tilt":
                 Release();
                 Input.acceleration = new Vector3(Number(w, 1), Number(w, 2), -1f);
@@ -73,7 +81,7 @@ public static class Program {
             case "state": break;
             case "quit": return false;
             default:
-                Console.WriteLine("  commands: left|right|up|down SECONDS, jump, roll, tap X Y, tilt X Y, send OBJECT METHOD [ARG], wait SECONDS, state, quit");
+                Console.WriteLine("  commands: left|right|up|down SECONDS, jump, roll, tap X Y, swipe X1 Y1 X2 Y2, tilt X Y, send OBJECT METHOD [ARG], wait SECONDS, state, quit");
                 return true;
         }
         Console.WriteLine(State());
@@ -125,6 +133,9 @@ public static class Program {
             s.Append("\n  animator " + string.Join(" ", p.GetComponent<Animator>().parameters
                 .Select(a => a.Key + "=" + (a.Value is float f ? ((float)Math.Round(f, 2) + 0f).ToString(CultureInfo.InvariantCulture) : a.Value))));
         }
+        RotateOnSwipe wheel = all.OfType<RotateOnSwipe>().FirstOrDefault();
+        if (wheel != null) s.AppendFormat(CultureInfo.InvariantCulture, "\n  chapter wheel at {0:0}°, swipes {1}; ambient sky {2}", wheel.transform.eulerAngles.z,
+            wheel.disableSwipe ? "off" : "on", RenderSettings.ambientSkyColor);
         LevelGoalStats goal = all.OfType<LevelGoalStats>().FirstOrDefault();
         if (goal != null && goal.gameObject.activeSelf)
             s.AppendFormat("\n  goal screen: time {0} (par {1}) deaths {2} prizes {3}; score total {4}, record {5}", goal.labelLevelTime[0].text, goal.labelParTime[0].text,

@@ -75,7 +75,22 @@ public static class Scenes {
         button.selector = selector;
         selector.buttons = new[] { button };
 
+        // The chapter wheel: on each menu load it makes its intro turn to the last chapter, then a sideways swipe
+        // turns it a quarter turn, one chapter, and the ambient light blends to that chapter's colours.
+        GameObject wheel = Obj("Chapter Wheel", null);
+        wheel.AddComponent<TweenRotation>();
+        RotateOnSwipe rotate = wheel.AddComponent<RotateOnSwipe>();
+        Tween(wheel, new EventDelegate(wheel.AddComponent<FirstTimeSwipe>(), "OnFinishRotate"));
+        ColorChangerOnRotation ambient = Obj("Chapter Ambient", wheel.transform).AddComponent<ColorChangerOnRotation>();
+        ambient.colors = new[] { Ambient(new Color(0.6f, 0.8f, 1f), 1f), Ambient(new Color(1f, 0.7f, 0.4f), 0.9f),
+            Ambient(new Color(0.5f, 1f, 0.6f), 0.8f), Ambient(new Color(0.7f, 0.5f, 1f), 0.7f) };
+        rotate.rotables = new[] { ambient.gameObject };
+
         Obj("Loading Screen", ui).AddComponent<LoadingScreen>();
+    }
+
+    static ColorChangerOnRotation.ColorsRotation Ambient(Color sky, float intensity) {
+        return new ColorChangerOnRotation.ColorsRotation { sky = sky, equator = sky * 0.6f, ground = sky * 0.3f, intensity = intensity };
     }
 
     static void Loading() {
@@ -334,7 +349,11 @@ public static class Scenes {
     }
 
     static UIPlayTween Tween(string name, Transform parent, params EventDelegate[] onFinished) {
-        UIPlayTween tween = Obj(name, parent).AddComponent<UIPlayTween>();
+        return Tween(Obj(name, parent), onFinished);
+    }
+
+    static UIPlayTween Tween(GameObject go, params EventDelegate[] onFinished) {
+        UIPlayTween tween = go.AddComponent<UIPlayTween>();
         tween.onFinished = new List<EventDelegate>(onFinished);
         return tween;
     }

@@ -1,4 +1,5 @@
 public interface IRotable {
+    void Init(int pos);
     void RotateRight();
     void RotateLeft();
 }

@@ -19,9 +19,12 @@ public class RotateOnSwipe : MonoBehaviour {
 	private bool rotating;
 
 	void Awake() {
+		// The wheel starts on the chapter FirstTimeSwipe turns it to.
+		int pos = Mathf.Min(GlobalConfig.LastPos(), 3);
 		foreach (GameObject o in rotables) {
 			foreach (IRotable r in o.GetComponents<IRotable>()) {
 				rotableScripts.Add(r);
+				r.Init(pos);
 			}
 		}
 	}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
@@ -70,6 +71,39 @@ namespace Game.Tests {
             PlayerLoop.Run(3f);
             Assert.True(AdManager.CanEnterLevel(3));
             Assert.Equal("Level3", SceneManager.GetActiveScene().name);
+        }
+    }
+
+    public class ChapterWheelTests : GameTest {
+        [Fact]
+        public void SwipesAfterTheIntroTurnTurnTheWheelAndBlendTheAmbientToTheNextChapterAndBack() {
+            var exceptions = new List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Application.logMessageReceived += log;
+            try {
+                LevelSelectorContinue.currentLevel = -1;
+                Scenes.Register();
+                SceneManager.Start("MainMenu");
+                PlayerLoop.Run(1f);
+                Transform wheel = GameObject.Find("Chapter Wheel").transform;
+                ColorChangerOnRotation ambient = wheel.GetComponentInChildren<ColorChangerOnRotation>();
+                Quaternion start = wheel.localRotation;
+
+                Program.Handle("swipe 500 360 800 360");
+                PlayerLoop.Run(0.5f);
+                Assert.Equal(90f, Quaternion.Angle(start, wheel.localRotation), 1);
+                // Half way through the blend the sky lies between the two chapters' colours.
+                Assert.InRange(RenderSettings.ambientSkyColor.b, ambient.colors[1].sky.b + 0.05f, ambient.colors[0].sky.b - 0.05f);
+                PlayerLoop.Run(1f);
+                Assert.Equal(ambient.colors[1].sky, RenderSettings.ambientSkyColor);
+
+                Program.Handle("swipe 800 360 500 360");
+                PlayerLoop.Run(1.5f);
+                Assert.Equal(0f, Quaternion.Angle(start, wheel.localRotation), 1);
+                Assert.Equal(ambient.colors[0].sky, RenderSettings.ambientSkyColor);
+                Assert.Equal(ambient.colors[0].intensity, RenderSettings.ambientIntensity);
+                Assert.Empty(exceptions);
+            } finally { Application.logMessageReceived -= log; }
         }
     }
 }

@@ -184,6 +184,7 @@ namespace Game.Tests {
             Assert.Equal(AlertYesNo.Alert.RestartLevel, alert.alertPlayed);
             Assert.True(ScreenParts.Shown(alert.alerts[(int)AlertYesNo.Alert.RestartLevel]));
             alert.OnClickYes();
+            PlayerLoop.Frame();
             Assert.False(alert.gameObject.activeSelf);
             PlayerLoop.Run(1f);
 

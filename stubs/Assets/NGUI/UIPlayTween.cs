@@ -1,4 +1,5 @@
-// Stand-in of NGUI (add-on): UIPlayTween, playing the tweens of its target at once and then running its onFinished delegates; the game's copy also answers IActivable.
+// Stand-in of NGUI (add-on): UIPlayTween, playing the tweens of its target at once and running its onFinished delegates on the next frame, as the tweens end; the game's copy also answers IActivable.
+using System.Collections;
 using System.Collections.Generic;
 using AnimationOrTween;
 using UnityEngine;
@@ -36,6 +37,18 @@ public class UIPlayTween : MonoBehaviour, IActivable {
             ended = fw;
         }
 
+        if (gameObject.activeInHierarchy) StartCoroutine(Finish(go, ended));
+        else Finished(go, ended);
+    }
+
+    // Frames pass whatever the time scale, so a paused screen gets its onFinished too.
+    IEnumerator Finish(GameObject go, bool ended) {
+        int frame = Time.frameCount;
+        while (Time.frameCount == frame) yield return null;
+        Finished(go, ended);
+    }
+
+    void Finished(GameObject go, bool ended) {
         EventDelegate.Execute(onFinished);
         if ((ended && disableWhenFinished == DisableCondition.DisableAfterForward) || (!ended && disableWhenFinished == DisableCondition.DisableAfterReverse))
             go.SetActive(false);
