@@ -143,6 +143,7 @@ public class PlayerController : MonoBehaviour
 
     void FixedUpdate()
     {
+        UpdateState();
         characterState.Move(move, crouch, jump, lookPos);
         jump = false;
     }

@@ -350,6 +350,36 @@ namespace Game.Tests {
         }
     }
 
+    public class ClimbStateTests : LevelStateTest {
+        [Fact]
+        public void ClimbEnteredOnTheGroundLaunchesThePlayerUpToTheLedgeAboveItsHands() {
+            Climb climb = null;
+            Platform ledge = null;
+            StartLevel(() => {
+                GameObject go = Box("Ledge", new Vector3(0f, 2.5f, 0f), Vector3.one, trigger: true);
+                go.transform.localScale = new Vector3(2f, 1f, 1f);
+                Child("LineOrigin", go.transform, new Vector3(-0.5f, 0.5f, 0f));
+                Child("LineEnd", go.transform, new Vector3(0.5f, 0.5f, 0f));
+                ledge = go.AddComponent<Platform>();
+                ledge.graphics = new GameObject[0];
+                ledge.nextPlatform = new Platform[0];
+                climb = player.AddComponent<Climb>();
+                climb.enabled = false;
+                climb.lookTransform = new[] { Child("Hands", player.transform, new Vector3(0f, 1.8f, 0f)).transform };
+                GameObject start = Box("Climb Start", new Vector3(0f, 1f, 0f), Vector3.one, trigger: true);
+                start.AddComponent<Switch>();
+                var on = start.AddComponent<ActivateObject>();
+                on.activableObjects = new GameObject[0];
+                on.activableComponents = new MonoBehaviour[] { climb };
+            });
+            Assert.True(Until(() => climb.enabled, 0.1f));
+            Assert.Equal(0f, player.transform.position.y, 2);
+            Assert.True(Until(() => climb.grabbed, 1f));
+            Assert.Same(ledge, PlayerDot.instance.platform);
+            Assert.Equal(3f, climb.lookTransform[0].position.y, 1);
+        }
+    }
+
     public class KiteStateTests : LevelStateTest {
         KiteState kite;
 
