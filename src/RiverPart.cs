@@ -226,6 +226,7 @@ public class RiverPart : MonoBehaviour
 public class RiverTextureRefresh : MonoBehaviour
 {
 	Thread thread;
+	volatile bool running = true;
 
 	public RiverTextureRefresh()
 	{
@@ -236,17 +237,18 @@ public class RiverTextureRefresh : MonoBehaviour
 		// Texture applies run on a separate thread every 500 ms, polling each part's hasChanged
 		// flag.
 		thread = new Thread(Refresh);
+		thread.IsBackground = true;
 		thread.Start();
 	}
 
 	void OnDestroy()
 	{
-		thread.Abort();
+		running = false;
 	}
 
 	void Refresh()
 	{
-		while (true)
+		while (running)
 		{
 			foreach (RiverPart col in RiverPart.collectors)
 			{

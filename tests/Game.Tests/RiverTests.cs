@@ -1,8 +1,11 @@
+using System.Reflection;
+using System.Threading;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests {
-    public class RiverTests : GameTest {
+    public class RiverTests : LevelStateTest {
         [Fact]
         public void RiverLaysAPlaneAtInitThatGrowsToEndAndRunsOffWhenItStops() {
             WaterRiver river = null;
@@ -31,6 +34,50 @@ namespace Game.Tests {
             PlayerLoop.Run(3f);
             Assert.Empty(river.planes);
             Assert.False(plane.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void LeavingTheRiverSceneEndsItsRefreshThread() {
+            RiverTextureRefresh refresh = null;
+            SceneManager.Register("River", 2, () => {
+                var collector = new GameObject("Collector");
+                collector.AddComponent<MeshRenderer>();
+                collector.AddComponent<RiverPart>();
+                refresh = new GameObject("River").AddComponent<RiverTextureRefresh>();
+            });
+            SceneManager.Register("MainMenu", 0, () => { });
+            SceneManager.Start("River");
+            PlayerLoop.Run(0.1f);
+            var thread = (Thread)typeof(RiverTextureRefresh).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(refresh);
+            Assert.True(thread.IsAlive);
+            Assert.True(thread.IsBackground);
+            SceneManager.LoadScene("MainMenu");
+            PlayerLoop.Run(0.1f);
+            Assert.True(thread.Join(1000));
+        }
+
+        [Fact]
+        public void PlayerRollingOntoSlipperyWaterIsCarriedAlongTheFlow() {
+            StartLevel(() => {
+                var river = new GameObject("River").AddComponent<WaterRiver>();
+                river.transform.eulerAngles = new Vector3(0f, 90f, 0f);
+                river.init = Child("Init", null, new Vector3(1.5f, 0f, 0f)).transform;
+                river.end = Child("End", null, new Vector3(3f, 0f, 0f)).transform;
+                river.velocity = 5f;
+                river.slippery = true;
+                player.AddComponent<Slide>().mask = ~(1 << 9);
+                player.GetComponent<Slide>().enabled = false;
+            });
+            PlayerLoop.Run(0.5f);
+            Input.SetKey(KeyCode.RightArrow, true);
+            Input.SetKey(KeyCode.C, true);
+            PlayerLoop.Run(0.1f);
+            Input.SetKey(KeyCode.C, false);
+            Assert.True(Until(() => player.GetComponent<Slide>().enabled, 1.5f));
+            Input.SetKey(KeyCode.RightArrow, false);
+            PlayerLoop.Run(0.1f);
+            Assert.Equal(9.81f, player.GetComponent<Rigidbody>().velocity.x, 2);
+            Assert.InRange(player.transform.position.x, 1.8f, 3f);
         }
     }
 }
