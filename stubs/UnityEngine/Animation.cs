@@ -32,8 +32,6 @@ namespace UnityEngine {
         public int fullPathHash { get; internal set; }
         public int tagHash { get { return shortNameHash; } }
         public float normalizedTime { get { return 0f; } }
-        public bool IsName(string name) { int h = Animator.StringToHash(name); return shortNameHash != 0 && (h == shortNameHash || h == fullPathHash); }
-        public bool IsTag(string tag) { return shortNameHash != 0 && Animator.StringToHash(tag) == shortNameHash; }
     }
 
     public struct AnimatorTransitionInfo {
@@ -106,13 +104,9 @@ namespace UnityEngine {
         public bool GetBool(int id) { return Get<bool>(id); }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { values[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { return Get<int>(id); }
-        /// A trigger stays set until it is reset: there are no transitions to consume it.
+        /// A trigger stays set: there are no transitions to consume it.
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { values[id] = true; }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { values[id] = false; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { states[Math.Max(layer, 0)] = stateNameHash; }
@@ -121,7 +115,7 @@ namespace UnityEngine {
         public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1, float fixedTime = 0f) { Play(stateName, layer); }
         public void CrossFadeInFixedTime(int stateNameHash, float transitionDuration, int layer = -1, float fixedTime = 0f) { Play(stateNameHash, layer); }
 
-        /// The state last played on the layer (IsName, IsTag and the hashes name it); time does not advance.
+        /// The state last played on the layer (its hashes name it); time does not advance.
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
             if (!states.TryGetValue(layerIndex, out int hash)) return new AnimatorStateInfo();
             names.TryGetValue(hash, out string n);

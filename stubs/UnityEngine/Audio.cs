@@ -46,10 +46,9 @@ namespace UnityEngine {
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop, mute;
+        public bool loop;
         public UnityEngine.Audio.AudioMixerGroup outputAudioMixerGroup;
         public bool playOnAwake = true;
-        public float spatialBlend;
         [System.NonSerialized] bool playing, paused;
         [System.NonSerialized] float startedAt, pausedAt, oneShotUntil = float.NegativeInfinity;
 
@@ -74,18 +73,6 @@ namespace UnityEngine {
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale) {
             if (clip != null) oneShotUntil = Mathf.Max(oneShotUntil, now + clip.length / Mathf.Max(Mathf.Abs(pitch), 1e-4f));
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) {
-            var go = new GameObject("One shot audio");
-            go.transform.position = position;
-            AudioSource source = go.AddComponent<AudioSource>();
-            source.clip = clip;
-            source.volume = volume;
-            source.spatialBlend = 1f;
-            source.Play();
-            Destroy(go, clip.length * Mathf.Max(Time.timeScale, 0.01f));
         }
     }
 }

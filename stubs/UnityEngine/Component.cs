@@ -103,7 +103,6 @@ namespace UnityEngine {
         internal bool done;
         internal object waiting;
         internal float waitUntil;
-        internal bool realtime;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
     }
     public sealed class WaitForSeconds : YieldInstruction {

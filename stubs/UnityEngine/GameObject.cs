@@ -123,7 +123,6 @@ namespace UnityEngine {
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
         public static GameObject[] FindGameObjectsWithTag(string tag) {
             return all.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
         }

@@ -10,7 +10,6 @@ namespace UnityEngine {
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -57,11 +56,11 @@ namespace UnityEngine {
         public static void SetTouch(int fingerId, Vector2 position, bool up = false) {
             int i = touchList.FindIndex(t => t.fingerId == fingerId);
             if (i < 0) {
-                if (!up) touchList.Add(new Touch { fingerId = fingerId, position = position, phase = TouchPhase.Began, tapCount = 1 });
+                if (!up) touchList.Add(new Touch { fingerId = fingerId, position = position, phase = TouchPhase.Began });
                 return;
             }
             Touch t0 = touchList[i];
-            touchList[i] = new Touch { fingerId = fingerId, position = position, deltaPosition = position - t0.position, tapCount = 1,
+            touchList[i] = new Touch { fingerId = fingerId, position = position, deltaPosition = position - t0.position,
                 phase = up ? TouchPhase.Ended : (position == t0.position ? TouchPhase.Stationary : TouchPhase.Moved) };
         }
 

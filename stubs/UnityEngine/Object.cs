@@ -6,13 +6,10 @@ using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52 }
-
     public class Object {
         string objectName;
         internal bool destroyed;
         public virtual string name { get { return objectName; } set { objectName = value; } }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override int GetHashCode() { return GetInstanceID(); }

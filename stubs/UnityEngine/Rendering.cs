@@ -23,8 +23,6 @@ namespace UnityEngine {
         }
         public static void SetGlobalFloat(string name, float value) { globals[PropertyToID(name)] = value; }
         public static void SetGlobalFloat(int nameID, float value) { globals[nameID] = value; }
-        public static float GetGlobalFloat(string name) { return GetGlobalFloat(PropertyToID(name)); }
-        public static float GetGlobalFloat(int nameID) { return globals.TryGetValue(nameID, out object v) ? (float)v : 0f; }
     }
 
     public class Material : Object {
@@ -49,8 +47,6 @@ namespace UnityEngine {
         public Vector2 mainTextureScale { get { return Get(Shader.PropertyToID("_MainTex_Scale"), Vector2.one); } set { properties[Shader.PropertyToID("_MainTex_Scale")] = value; } }
 
         T Get<T>(int id, T fallback) { return properties.TryGetValue(id, out object v) && v is T t ? t : fallback; }
-        public bool HasProperty(string name) { return HasProperty(Shader.PropertyToID(name)); }
-        public bool HasProperty(int nameID) { return properties.ContainsKey(nameID) || nameID == Shader.PropertyToID("_Color") || nameID == Shader.PropertyToID("_MainTex"); }
 
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public void SetColor(int nameID, Color value) { properties[nameID] = value; }
@@ -84,21 +80,17 @@ namespace UnityEngine {
         }
     }
 
-    public enum TextureWrapMode { Repeat, Clamp }
-
     public class Texture : Object {
         public int width { get; protected set; }
         public int height { get; protected set; }
-        public TextureWrapMode wrapMode;
     }
 
     public class Texture2D : Texture {
         Color[] pixels;
         public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
-        /// Coordinates outside the texture repeat or clamp by its wrap mode, as Unity does.
+        /// Coordinates outside the texture repeat, as with Unity's default wrap mode.
         int Index(int x, int y) {
-            if (wrapMode == TextureWrapMode.Repeat) { x = ((x % width) + width) % width; y = ((y % height) + height) % height; }
-            else { x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1); }
+            x = ((x % width) + width) % width; y = ((y % height) + height) % height;
             return y * width + x;
         }
         public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }

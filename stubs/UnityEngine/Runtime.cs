@@ -41,8 +41,6 @@ namespace UnityEngine {
         }
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void Log(object message, Object context) { Write(LogType.Log, message); }
-        public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
@@ -62,20 +60,18 @@ namespace UnityEngine {
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string persistentDataPath { get { return Environment.GetEnvironmentVariable("GAME_DATA") ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-data"); } }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public struct Resolution {
-        public int width, height, refreshRate;
+        public int width, height;
         public override string ToString() { return width + " x " + height; }
     }
 
     public static class Screen {
         public static int width = 1280, height = 720;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static bool fullScreen = true;
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

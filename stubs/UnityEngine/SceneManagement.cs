@@ -57,7 +57,6 @@ namespace UnityEngine.SceneManagement {
 
         internal static void LoadPending() {
             if (pending == null) return;
-            if (pendingOperation != null && !pendingOperation.allowSceneActivation) return;
             Entry e = pending;
             AsyncOperation op = pendingOperation;
             pending = null; pendingOperation = null;
@@ -76,7 +75,6 @@ namespace UnityEngine {
     public class AsyncOperation : YieldInstruction {
         public bool isDone { get; private set; }
         public float progress { get { return isDone ? 1f : 0.9f; } }
-        public bool allowSceneActivation = true;
         public int priority;
         internal void Finish() { isDone = true; }
     }

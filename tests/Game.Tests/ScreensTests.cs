@@ -239,6 +239,16 @@ namespace Game.Tests {
             Assert.Equal(-width * 30f / 180f, cam.localPosition.x, 2);
         }
 
+        [Fact]
+        public void GyroCameraTurnsTheGyroOnAtStart() {
+            PlayerLoop.Deferred(() => {
+                var cam = ScreenParts.Child("Main Camera", new GameObject("Camera Rig").transform);
+                cam.AddComponent<GyroCamera>().cams = new[] { cam.AddComponent<Camera>() };
+            });
+            PlayerLoop.Run(0.1f);
+            Assert.True(Input.gyro.enabled);
+        }
+
         static GameObject View(string name, Vector3 position, float yaw) {
             var view = new GameObject(name);
             view.transform.position = position;

@@ -32,7 +32,6 @@ namespace RootMotion.FinalIK {
         // Body, left arm, right arm, left leg, right leg.
         public FBIKChain[] chain = { new FBIKChain(), new FBIKChain(), new FBIKChain(), new FBIKChain(), new FBIKChain() };
         public IKMappingBone headMapping = new IKMappingBone();
-        public Transform rootNode;
 
         public IKEffector GetEffector(FullBodyBipedEffector effector) { return effectors[(int)effector]; }
 
@@ -53,7 +52,6 @@ namespace RootMotion.FinalIK {
 
         public void SetReferences(BipedReferences references, Transform rootNode) {
             this.references = references;
-            solver.rootNode = rootNode;
         }
     }
 }
