@@ -70,18 +70,21 @@ public static class Program {
                 Input.acceleration = new Vector3(Number(w, 1), Number(w, 2), -1f);
                 PlayerLoop.Frame(FrameTime);
                 break;
-            case "send":
+            case "click":
                 Release();
-                GameObject go = w.Length > 2 ? GameObject.Find(w[1]) : null;
-                if (go == null) Console.WriteLine("  no active object " + (w.Length > 1 ? w[1] : "named"));
-                else go.SendMessage(w[2], w.Length > 3 ? Arg(w[3]) : null, SendMessageOptions.DontRequireReceiver);
+                // A tap on a control shown on the screen: NGUI sends "OnClick" to it, and its UIButton runs its onClick.
+                GameObject go = w.Length > 1 ? GameObject.Find(w[1]) : null;
+                UIButton button = go != null ? go.GetComponent<UIButton>() : null;
+                if (button == null) Console.WriteLine("  no button " + (w.Length > 1 ? w[1] : "named") + " on the screen");
+                else if (!button.isEnabled) Console.WriteLine("  the button " + w[1] + " is disabled");
+                else go.SendMessage("OnClick");
                 PlayerLoop.Frame(FrameTime);
                 break;
             case "wait": Release(); PlayerLoop.Run(Number(w, 1), FrameTime); break;
             case "state": break;
             case "quit": return false;
             default:
-                Console.WriteLine("  commands: left|right|up|down SECONDS, jump, roll, tap X Y, swipe X1 Y1 X2 Y2, tilt X Y, send OBJECT METHOD [ARG], wait SECONDS, state, quit");
+                Console.WriteLine("  commands: left|right|up|down SECONDS, jump, roll, tap X Y, swipe X1 Y1 X2 Y2, tilt X Y, click BUTTON, wait SECONDS, state, quit");
                 return true;
         }
         Console.WriteLine(State());
@@ -107,19 +110,15 @@ public static class Program {
     static float Number(string[] w, int i) {
         return w.Length > i && float.TryParse(w[i], NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0f;
     }
-    static object Arg(string s) {
-        if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) return i;
-        if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) return f;
-        if (bool.TryParse(s, out bool b)) return b;
-        return s;
-    }
 
     /// What the screen shows: the scene, the player and its animator, lives, HUD, save, and the open screens.
     public static string State() {
         var s = new StringBuilder();
         Scene scene = SceneManager.GetActiveScene();
-        s.AppendFormat(CultureInfo.InvariantCulture, "  [{0} at {1:0.00}s]", scene.name, Time.timeSinceLevelLoad);
+        s.AppendFormat(CultureInfo.InvariantCulture, "  [{0} at {1:0.00}s{2}]", scene.name, Time.timeSinceLevelLoad, Time.timeScale == 0f ? ", paused" : "");
         var all = scene.GetRootGameObjects().SelectMany(g => g.GetComponentsInChildren<MonoBehaviour>(true)).ToList();
+        string[] panels = all.OfType<UIPlayTween>().Where(t => t.tweenTarget != null && t.tweenTarget.activeInHierarchy).Select(t => t.name).ToArray();
+        if (panels.Length > 0) s.Append("\n  panels shown: " + string.Join(", ", panels));
         PlayerDot p = PlayerDot.instance;
         if (p != null) {
             s.AppendFormat("\n  player {0} {1} on {2}, respawn point {3}", V(p.transform.position), p.onGround ? "grounded" : "airborne",
@@ -140,6 +139,16 @@ public static class Program {
         if (goal != null && goal.gameObject.activeSelf)
             s.AppendFormat("\n  goal screen: time {0} (par {1}) deaths {2} prizes {3}; score total {4}, record {5}", goal.labelLevelTime[0].text, goal.labelParTime[0].text,
                 goal.labelLevelDeaths[0].text, goal.labelLevelPrizes[0].text, goal.labelScoreTotal.text, goal.labelScoreRecord.text);
+        NewExtrasStats stats = all.OfType<NewExtrasStats>().FirstOrDefault();
+        if (stats != null && stats.gameObject.activeSelf) {
+            NewExtrasStats.LevelObjects level1 = stats.levels[0];
+            s.AppendFormat("\n  stats screen: Level1 time {0} (par {1}) deaths {2} prizes {3}, {4}; all levels {5}", level1.bestTime.text, level1.parTime.text,
+                level1.deaths.text, level1.prizes.text, level1.pointsTotal.text, stats.pointsTotal.text);
+        }
+        ExtrasStats extras = all.OfType<ExtrasStats>().FirstOrDefault();
+        if (extras != null && extras.gameObject.activeSelf)
+            s.AppendFormat("\n  extras: all levels time {0} deaths {1} prizes {2}, {3}", extras.labelTotalTime.text, extras.labelTotalDeaths.text,
+                extras.labelTotalItems.text, extras.labelScoreTotalTotal.text);
         UIBuyGame buy = all.OfType<UIBuyGame>().FirstOrDefault();
         if (buy != null && buy.tweener.tweenTarget.activeSelf) s.Append("\n  buy screen: level " + UIBuyGame.currentLevel + " waits for an ad or the purchase");
         if (AlertYesNo.instance != null && AlertYesNo.instance.gameObject.activeSelf) s.Append("\n  alert: " + AlertYesNo.instance.alertPlayed);

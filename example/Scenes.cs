@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using AnimationOrTween;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -58,22 +59,33 @@ public static class Scenes {
         tutorial.part1 = Tween("Tutorial Tilt", ui);
         tutorial.part2 = Tween("Tutorial Tap", ui);
 
+        Configs();
         MMenu menu = Obj("Menu", ui).AddComponent<MMenu>();
-        menu.menuTween = Tween("Menu Buttons", menu.transform);
+        menu.menuTween = Panel("Menu Buttons", menu.transform, true);
         menu.tutorial = tutorial;
 
         GameObject selectorGo = Obj("Level Selector", ui);
         MainSelector main = selectorGo.AddComponent<MainSelector>();
-        main.selectorTween = Tween("Selector Buttons", selectorGo.transform);
+        main.selectorTween = Panel("Selector Buttons", selectorGo.transform, true);
+        Button("Stats", main.selectorTween.tweenTarget.transform, main, "ShowStats");
+        main.stats = Stats(ui);
+        Extras(ui, menu);
         LevelSelectorContinue selector = selectorGo.AddComponent<LevelSelectorContinue>();
         selector.cam = cam.transform;
         selector.disableBehaviours = new MonoBehaviour[] { tilt, camera3D };
-        selector.levels = new[] { Obj("Level1 Road End", rig.transform, new Vector3(0f, -2f, 4f)).transform };
-        LevelButton button = Obj("Level 1", selectorGo.transform).AddComponent<LevelButton>();
-        button.levelNameNumber = 1;
-        button.levelName = "Level1";
-        button.selector = selector;
-        selector.buttons = new[] { button };
+        // Level 1 is free, Level 3 waits for an ad or the purchase; Level 2 is not placed in the start.
+        selector.levels = new Transform[3];
+        selector.buttons = new LevelButton[3];
+        foreach (int level in new[] { 1, 3 }) {
+            selector.levels[level - 1] = Obj("Level" + level + " Road End", rig.transform, new Vector3(level - 1f, -2f, 4f)).transform;
+            LevelButton button = Obj("Level " + level, selectorGo.transform).AddComponent<LevelButton>();
+            button.gameObject.AddComponent<UIButton>();
+            button.levelNameNumber = level;
+            button.levelName = "Level" + level;
+            button.selector = selector;
+            selector.buttons[level - 1] = button;
+        }
+        BuyScreen(ui);
 
         // The chapter wheel: on each menu load it makes its intro turn to the last chapter, then a sideways swipe
         // turns it a quarter turn, one chapter, and the ambient light blends to that chapter's colours.
@@ -87,6 +99,86 @@ public static class Scenes {
         rotate.rotables = new[] { ambient.gameObject };
 
         Obj("Loading Screen", ui).AddComponent<LoadingScreen>();
+    }
+
+    /// Par time and prizes for all 14 levels, as the game reads them (EndLevel's achievement walk reads the next
+    /// level's par before it sees that level unplayed); only Level1 is played here, the others hold placeholders.
+    static void Configs() {
+        LevelConfigs configs = Obj("Level Configs", null).AddComponent<LevelConfigs>();
+        configs.levelsTime = new float[14];
+        configs.levelsItems = new int[14];
+        for (int i = 0; i < 14; i++) { configs.levelsTime[i] = 60f; configs.levelsItems[i] = 1; }
+    }
+
+    /// The level selector's stats summary (NewExtrasStats): totals and a row for each of the 14 levels, worked out
+    /// from the saved results when the menu loads.
+    static NewExtrasStats Stats(Transform ui) {
+        UIPlayTween show = Panel("Stats Screen", ui, true);
+        NewExtrasStats stats = show.tweenTarget.AddComponent<NewExtrasStats>();
+        stats.tweener = show;
+        stats.ambientColor = new Color(0.8f, 0.8f, 0.8f);
+        Transform t = stats.transform;
+        Wire(stats, t);
+        stats.medals = new[] { Tween("Medal 1", t), Tween("Medal 2", t), Tween("Medal 3", t) };
+        stats.levels = new NewExtrasStats.LevelObjects[14];
+        stats.levelGOs = new GameObject[14];
+        stats.levelsNumber = new UIWidget[14];
+        for (int i = 0; i < 14; i++) {
+            Transform row = Obj("Level" + (i + 1) + " Stats", t).transform;
+            var level = stats.levels[i] = new NewExtrasStats.LevelObjects();
+            Wire(level, row);
+            level.medals = new[] { Tween("Medal 1", row), Tween("Medal 2", row), Tween("Medal 3", row) };
+            // A prize each, and the combined prize after them.
+            level.treasures = new[] { Inactive(Obj("Treasure 1", row)), Inactive(Obj("Treasure Combined", row)) };
+            level.chests = new[] { Obj("Chest 1", row) };
+            stats.levelGOs[i] = row.gameObject;
+            stats.levelsNumber[i] = Obj("Level" + (i + 1) + " Number", t).AddComponent<UIWidget>();
+        }
+        Button("Close Stats", t, stats, "HideStats");
+        return stats;
+    }
+
+    /// The main menu's extras screen (ExtrasStats): the totals, then level by level through the chapters.
+    static void Extras(Transform ui, MMenu menu) {
+        GameObject go = Obj("Extras Screen", ui);
+        go.AddComponent<UIPlayTween>();
+        ExtrasStats extras = go.AddComponent<ExtrasStats>();
+        Wire(extras, go.transform);
+        extras.menu = menu;
+        extras.ambientColor = new Color(0.8f, 0.8f, 0.8f);
+        extras.prizesPositions = new Transform[15];
+        for (int i = 0; i < 15; i++) extras.prizesPositions[i] = Obj("Prizes Position " + i, go.transform, new Vector3(-i, 0f, 0f)).transform;
+        extras.lerpSpeed = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+        // Four chapters of levels 1-5, 6-9, 10-13 and 14, linked as the chapter and level lists.
+        int[] firsts = { 1, 6, 10, 14, 15 };
+        ChapterStats previous = null;
+        LevelStats before = null;
+        for (int c = 0; c < 4; c++) {
+            ChapterStats chapter = Obj("Chapter " + (c + 1), go.transform).AddComponent<ChapterStats>();
+            Wire(chapter, chapter.transform);
+            chapter.levels = new LevelStats[firsts[c + 1] - firsts[c]];
+            for (int l = 0; l < chapter.levels.Length; l++) {
+                LevelStats level = chapter.levels[l] = Obj("Level " + (firsts[c] + l), chapter.transform).AddComponent<LevelStats>();
+                level.chapter = chapter;
+                level.levelNumber = firsts[c] + l;
+                level.levelIndicator = Label("Indicator", level.transform, "" + level.levelNumber);
+                level.prizes = new[] { Obj("Prize 1", level.transform).AddComponent<UIButton>().gameObject };
+                level.prevLevel = before;
+                if (before != null) before.nextLevel = level;
+                before = level;
+            }
+            chapter.prevChapter = previous;
+            if (previous != null) previous.nextChapter = chapter;
+            previous = chapter;
+            if (c == 0) { extras.currentChapter = chapter; extras.currentLevel = chapter.levels[0]; }
+        }
+        extras.prevChapterButton.onClick.Add(new EventDelegate(extras, "PrevChapter"));
+        extras.nextChapterButton.onClick.Add(new EventDelegate(extras, "NextChapter"));
+        extras.prevLevelButton.onClick.Add(new EventDelegate(extras, "PrevLevel"));
+        extras.nextLevelButton.onClick.Add(new EventDelegate(extras, "NextLevel"));
+        Button("Extras Back", go.transform, extras, "OnBackPressed");
+        UIButton open = Button("Extras", menu.menuTween.tweenTarget.transform, menu.menuTween, "Play", false);
+        open.onClick.Add(new EventDelegate(extras, "OpenStats") { parameters = new object[] { 0 } });
     }
 
     static ColorChangerOnRotation.ColorsRotation Ambient(Color sky, float intensity) {
@@ -141,12 +233,7 @@ public static class Scenes {
         find.treasure.enabled = false;
         Box("Level Goal", new Vector3(25f, 0.5f, 0f), new Vector3(2f, 1f, 3f)).AddComponent<LevelGoal>();
 
-        // Par time and prizes for all 14 levels, as the game reads them (EndLevel's achievement walk reads the next
-        // level's par before it sees that level unplayed); only Level1 is here, the others hold placeholders.
-        LevelConfigs configs = Obj("Level Configs", null).AddComponent<LevelConfigs>();
-        configs.levelsTime = new float[14];
-        configs.levelsItems = new int[14];
-        for (int i = 0; i < 14; i++) { configs.levelsTime[i] = 60f; configs.levelsItems[i] = 1; }
+        Configs();
 
         GameObject controller = Obj("Level Controller", null);
         LevelController level = controller.AddComponent<LevelController>();
@@ -193,16 +280,35 @@ public static class Scenes {
         for (int i = 0; i < 6; i++) alert.alerts[i] = Tween(((AlertYesNo.Alert)i).ToString(), alertGo.transform);
         alert.background = Tween("Alert Background", alertGo.transform);
 
+        Button("Yes", alertGo.transform, alert, "OnClickYes");
+        Button("No", alertGo.transform, alert, "OnClickNo");
+
+        // The pause button, the pause menu and the options show while their tweens stand forward.
         IngameGUI gui = guiGo.AddComponent<IngameGUI>();
-        gui.tweenOpener = Tween("Pause Button", guiGo.transform);
-        gui.tweenMenu = Tween("Pause Menu", guiGo.transform);
+        gui.tweenOpener = Panel("Pause Opener", guiGo.transform, true);
+        Button("Pause", gui.tweenOpener.tweenTarget.transform, gui, "PauseGame");
+        gui.tweenMenu = Panel("Pause Menu", guiGo.transform);
+        Transform menu = gui.tweenMenu.tweenTarget.transform;
+        Button("Resume", menu, gui, "ResumeGame");
+        Button("Options", menu, gui, "ShowOptions");
+        Button("Photo", menu, gui, "PhotoEnter");
+        Button("Restart", menu, gui, "RestartGame");
+        Button("Level Selection", menu, gui, "ExitLevel");
+        Button("Main Menu", menu, gui, "ExitLevelSelection");
+        gui.optionsTween = Panel("Options Menu", guiGo.transform);
+        Button("Close Options", gui.optionsTween.tweenTarget.transform, gui, "CloseOptions");
+        // In photo mode only the scene shows, and this button back to the menu.
+        Button("Photo Exit", guiGo.transform, gui, "PhotoExit");
         gui.tweenBackground = Tween("Background", guiGo.transform);
         gui.tweenGameButtonsOpen = Tween("Game Buttons Open", guiGo.transform);
         gui.tweenGameButtonsClose = Tween("Game Buttons Close", guiGo.transform);
-        gui.optionsTween = Tween("Options", guiGo.transform);
         gui.hideOnAlert = Tween("Hide On Alert", guiGo.transform);
         gui.alert = alert;
         gui.levelStats = GoalStats(ui, red);
+        Transform goal = gui.levelStats.transform;
+        Button("Next Level", goal, gui, "NextLevel");
+        Button("Restart", goal, gui, "RestartGame");
+        Button("Main Menu", goal, gui, "ExitLevelSelection");
 
         LifeLabel lives = Obj("Lives", ui).AddComponent<LifeLabel>();
         lives.gameObject.AddComponent<UILabel>();
@@ -210,16 +316,20 @@ public static class Scenes {
         SaveLevelUI saved = Obj("Save Icon", ui).AddComponent<SaveLevelUI>();
         saved.tweener = Tween("Save Icon Show", saved.transform);
 
-        GameObject buyGo = Obj("Buy Screen", ui);
-        GameObject panel = Inactive(Obj("Buy Panel", buyGo.transform));
-        UIBuyGame buy = buyGo.AddComponent<UIBuyGame>();
-        buy.tweener = buyGo.AddComponent<UIPlayTween>();
-        buy.tweener.tweenTarget = panel;
-        buy.tweener.ifDisabledOnPlay = EnableCondition.EnableThenPlay;
-        buy.tweener.disableWhenFinished = DisableCondition.DisableAfterReverse;
-        UIUnlockLevel unlock = buyGo.AddComponent<UIUnlockLevel>();
+        BuyScreen(ui);
+    }
+
+    /// The screen that offers a locked level for a rewarded ad or the full game, with its close button.
+    static void BuyScreen(Transform ui) {
+        UIPlayTween show = Panel("Buy Screen", ui);
+        Transform panel = show.tweenTarget.transform;
+        UIBuyGame buy = show.gameObject.AddComponent<UIBuyGame>();
+        buy.tweener = show;
+        UIUnlockLevel unlock = show.gameObject.AddComponent<UIUnlockLevel>();
         unlock.id = "rewardedVideo";
-        unlock.adButton = Obj("Ad Button", panel.transform).AddComponent<UIButton>();
+        unlock.adButton = Button("Ad Button", panel, unlock, "UnlockWithAd");
+        Button("Buy Button", panel, buy, "BuyCompleteGame");
+        Button("Close Button", panel, buy, "HideShowScreen", false);
     }
 
     /// The goal screen: level results, scores counted into the total, the medal bar and the chests.
@@ -356,6 +466,33 @@ public static class Scenes {
         UIPlayTween tween = go.AddComponent<UIPlayTween>();
         tween.onFinished = new List<EventDelegate>(onFinished);
         return tween;
+    }
+
+    /// A panel below its tween's object, shown while the tween stands forward and hidden after it plays back.
+    static UIPlayTween Panel(string name, Transform parent, bool shown = false) {
+        UIPlayTween tween = Tween(name, parent);
+        tween.tweenTarget = Obj(name + " Panel", tween.transform);
+        tween.tweenTarget.SetActive(shown);
+        tween.ifDisabledOnPlay = EnableCondition.EnableThenPlay;
+        tween.disableWhenFinished = DisableCondition.DisableAfterReverse;
+        return tween;
+    }
+
+    /// A control NGUI can tap: its click calls the method the scene names, with the arguments the scene gives.
+    static UIButton Button(string name, Transform parent, MonoBehaviour target, string method, params object[] args) {
+        UIButton button = Obj(name, parent).AddComponent<UIButton>();
+        button.onClick.Add(new EventDelegate(target, method) { parameters = args.Length > 0 ? args : null });
+        return button;
+    }
+
+    static readonly System.Type[] Wired = { typeof(UILabel), typeof(UITexture), typeof(UIPlayTween), typeof(UIButton), typeof(UIProgressBar), typeof(Transform) };
+
+    /// Points each unset field that holds a label, texture, tween, button, bar or transform at a child of that
+    /// name, as the scene's references do.
+    static void Wire(object holder, Transform parent) {
+        foreach (FieldInfo f in holder.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            if (System.Array.IndexOf(Wired, f.FieldType) >= 0 && (f.GetValue(holder) as Object) == null)
+                f.SetValue(holder, f.FieldType == typeof(Transform) ? Obj(f.Name, parent).transform : Obj(f.Name, parent).AddComponent(f.FieldType));
     }
 
     static UILabel Label(string name, Transform parent, string text) {
