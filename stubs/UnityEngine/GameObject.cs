@@ -172,9 +172,9 @@ namespace UnityEngine {
                 transform.children[i].gameObject.CopyFieldsFrom(source.transform.children[i].gameObject, map);
         }
 
-        // As Unity's serializer does for a new component: serialized strings, arrays, lists and
+        // As Unity's serializer does for a new component or asset: serialized strings, arrays, lists and
         // [Serializable] classes are never null.
-        static void InitSerialized(object o, int depth) {
+        internal static void InitSerialized(object o, int depth) {
             for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (f.IsNotSerialized || f.IsInitOnly || f.GetValue(o) != null) continue;

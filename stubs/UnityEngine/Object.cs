@@ -86,6 +86,6 @@ namespace UnityEngine {
     }
 
     public class ScriptableObject : Object {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
+        public static T CreateInstance<T>() where T : ScriptableObject, new() { T o = new T(); GameObject.InitSerialized(o, 0); return o; }
     }
 }

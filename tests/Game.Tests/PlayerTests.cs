@@ -97,6 +97,43 @@ namespace Game.Tests {
         }
     }
 
+    public class PlayerSoundTests : LevelPlayTest {
+        [Fact]
+        public void AJumpPlaysTheGroundsTakeoffThenLandingClipAndNoneWhileSliding() {
+            Play("Level1", 2, () => {
+                Scenes.Level1();
+                Slide slide = GameObject.Find("Player").AddComponent<Slide>();
+                slide.mask = ~(1 << 9);
+                slide.enabled = false;
+            });
+            AudioSource source = player.GetComponent<AudioSource>();
+            AudioMaterial set = player.platform.soundSet;
+            set.TakeoffSounds = new[] { AudioClip.Create("Takeoff", 8820, 1, 44100, false) };
+            set.LandSounds = new[] { AudioClip.Create("Land", 88200, 1, 44100, false) };
+
+            // The takeoff clip lasts 0.2 s, the landing clip 2 s; the top of the jump plays nothing.
+            Hold(KeyCode.Space, 0.1f);
+            Assert.True(source.isPlaying);
+            PlayerLoop.Run(0.6f);
+            Assert.False(source.isPlaying);
+            PlayerLoop.Run(0.8f);
+            Assert.True(player.onGround && source.isPlaying);
+            PlayerLoop.Run(2f);
+            Assert.False(source.isPlaying);
+
+            // Sliding, Slide has turned the sounds off: its jump plays no takeoff.
+            Box("Slide Area", player.transform.position, new Vector3(6f, 2f, 3f), trigger: true).tag = "Slide";
+            PlayerLoop.Run(0.1f);
+            Assert.False(player.GetComponent<SoundCharacter>().enabled);
+            Input.SetKey(KeyCode.Space, true);
+            PlayerLoop.Frame();
+            Input.SetKey(KeyCode.Space, false);
+            PlayerLoop.Run(0.05f);
+            Assert.True(player.rig.velocity.y > 8f);
+            Assert.False(source.isPlaying);
+        }
+    }
+
     public class DeathAndLivesTests : LevelPlayTest {
         [Fact]
         public void EachDeathTakesALifeAndRespawnsAtTheLastCheckpointUntilTheLastOpensTheAdsMenu() {
