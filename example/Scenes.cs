@@ -35,17 +35,7 @@ public static class Scenes {
 
     static void MainMenu() {
         // The camera follows the tilt: the tutorial's rhombus meets its points as the view turns.
-        GameObject rig = Obj("Camera Rig", null);
-        GameObject cam = Obj("Main Camera", rig.transform, new Vector3(0f, 0f, -10f));
-        cam.tag = "MainCamera";
-        cam.AddComponent<Camera>();
-        Camera3D camera3D = cam.AddComponent<Camera3D>();
-        AcelerometerCameraController tilt = cam.AddComponent<AcelerometerCameraController>();
-        GameObject origin = Obj("Tilt Origin", rig.transform);
-        origin.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
-        tilt.originCoordinates = origin.transform;
-        tilt.actualCoordinates = Obj("Tilt", origin.transform).transform;
-        tilt.scale = 2f;
+        Transform cam = TiltRig(), rig = cam.parent;
 
         Transform ui = UiRoot();
         GameObject tutorialGo = Obj("Perspective Tutorial", null);
@@ -71,13 +61,13 @@ public static class Scenes {
         main.stats = Stats(ui);
         Extras(ui, menu);
         LevelSelectorContinue selector = selectorGo.AddComponent<LevelSelectorContinue>();
-        selector.cam = cam.transform;
-        selector.disableBehaviours = new MonoBehaviour[] { tilt, camera3D };
+        selector.cam = cam;
+        selector.disableBehaviours = new MonoBehaviour[] { cam.GetComponent<AcelerometerCameraController>(), cam.GetComponent<Camera3D>() };
         // Level 1 is free, Level 3 waits for an ad or the purchase; Level 2 is not placed in the start.
         selector.levels = new Transform[3];
         selector.buttons = new LevelButton[3];
         foreach (int level in new[] { 1, 3 }) {
-            selector.levels[level - 1] = Obj("Level" + level + " Road End", rig.transform, new Vector3(level - 1f, -2f, 4f)).transform;
+            selector.levels[level - 1] = Obj("Level" + level + " Road End", rig, new Vector3(level - 1f, -2f, 4f)).transform;
             LevelButton button = Obj("Level " + level, selectorGo.transform).AddComponent<LevelButton>();
             button.gameObject.AddComponent<UIButton>();
             button.levelNameNumber = level;
@@ -179,6 +169,22 @@ public static class Scenes {
         Button("Extras Back", go.transform, extras, "OnBackPressed");
         UIButton open = Button("Extras", menu.menuTween.tweenTarget.transform, menu.menuTween, "Play", false);
         open.onClick.Add(new EventDelegate(extras, "OpenStats") { parameters = new object[] { 0 } });
+    }
+
+    /// The camera 10 units before its rig, moved by the device's tilt; the tilt at rest is the phone lying face up.
+    public static Transform TiltRig() {
+        GameObject rig = Obj("Camera Rig", null);
+        GameObject cam = Obj("Main Camera", rig.transform, new Vector3(0f, 0f, -10f));
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        cam.AddComponent<Camera3D>();
+        AcelerometerCameraController tilt = cam.AddComponent<AcelerometerCameraController>();
+        GameObject origin = Obj("Tilt Origin", rig.transform);
+        origin.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+        tilt.originCoordinates = origin.transform;
+        tilt.actualCoordinates = Obj("Tilt", origin.transform).transform;
+        tilt.scale = 2f;
+        return cam.transform;
     }
 
     static ColorChangerOnRotation.ColorsRotation Ambient(Color sky, float intensity) {
@@ -469,7 +475,7 @@ public static class Scenes {
     }
 
     /// A panel below its tween's object, shown while the tween stands forward and hidden after it plays back.
-    static UIPlayTween Panel(string name, Transform parent, bool shown = false) {
+    public static UIPlayTween Panel(string name, Transform parent, bool shown = false) {
         UIPlayTween tween = Tween(name, parent);
         tween.tweenTarget = Obj(name + " Panel", tween.transform);
         tween.tweenTarget.SetActive(shown);

@@ -20,37 +20,15 @@ namespace Game.Tests {
 
         /// A tween that shows its panel going forward and hides it going back; a toggle one flips it each play.
         public static UIPlayTween Panel(string name, Transform parent, bool shown = false, bool toggle = false) {
-            var holder = Child(name, parent);
-            var panel = Child(name + " Panel", holder.transform);
-            panel.SetActive(shown);
-            var tween = holder.AddComponent<UIPlayTween>();
-            tween.tweenTarget = panel;
-            tween.ifDisabledOnPlay = EnableCondition.EnableThenPlay;
-            tween.disableWhenFinished = DisableCondition.DisableAfterReverse;
+            var tween = Scenes.Panel(name, parent, shown);
             if (toggle) {
                 tween.playDirection = Direction.Toggle;
-                panel.AddComponent<TweenRotation>();
+                tween.tweenTarget.AddComponent<TweenRotation>();
             }
             return tween;
         }
 
         public static bool Shown(UIPlayTween tween) { return tween.tweenTarget.activeSelf; }
-
-        /// The camera 10 units before its rig, moved by the device's tilt; the tilt at rest is the phone lying face up.
-        public static Transform TiltRig() {
-            var rig = new GameObject("Camera Rig");
-            var cam = Child("Main Camera", rig.transform, new Vector3(0f, 0f, -10f));
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<Camera3D>();
-            var tilt = cam.AddComponent<AcelerometerCameraController>();
-            var origin = Child("Tilt Origin", rig.transform);
-            origin.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
-            tilt.originCoordinates = origin.transform;
-            tilt.actualCoordinates = Child("Tilt", origin.transform).transform;
-            tilt.scale = 2f;
-            return cam.transform;
-        }
 
         /// The device turned by degrees about its long side (to the right for positive degrees).
         public static Vector3 TiltedRight(float degrees) {
@@ -218,7 +196,7 @@ namespace Game.Tests {
 
         [Fact]
         public void TiltMovesTheCameraAcrossItsRigUpToTheMaximumAngleAndPauseHoldsIt() {
-            Transform cam = PlayerLoop.Deferred(ScreenParts.TiltRig);
+            Transform cam = PlayerLoop.Deferred(Scenes.TiltRig);
             PlayerLoop.Run(1f);
             Assert.Equal(0f, cam.localPosition.x, 3);
 
@@ -309,7 +287,7 @@ namespace Game.Tests {
 
         public TutorialTests() {
             SceneManager.Register("MainMenu", 0, () => {
-                ScreenParts.TiltRig();
+                Scenes.TiltRig();
                 var ui = new GameObject("UI Root").transform;
                 var go = new GameObject("Perspective Tutorial");
                 go.AddComponent<AudioSource>();
