@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The player's sounds: plays a random clip of the ground's sound set on the events it reads from
-/// the player's animator, and plays the wobble.
+/// The player's sounds: plays a random clip of the ground's sound set on the events it reads from the player
+/// and its animator, and plays the wobble.
 /// </summary>
 [RequireComponent(typeof(AudioSource))]
 public class SoundCharacter : MonoBehaviour
@@ -12,6 +12,7 @@ public class SoundCharacter : MonoBehaviour
 
     AudioSource source;
     Animator anim;
+    PlayerDot player;
     AudioMaterial soundSet;
 
     bool grounded;
@@ -24,6 +25,7 @@ public class SoundCharacter : MonoBehaviour
     {
         source = GetComponent<AudioSource>();
         anim = GetComponent<Animator>();
+        player = GetComponent<PlayerDot>();
     }
 
     void Update()
@@ -32,7 +34,7 @@ public class SoundCharacter : MonoBehaviour
         // while Jump still rises. A landing comes down (Jump below 0); standing at the start does not.
         float jump = anim.GetFloat(PlayerDot.HashPara.jump);
         bool ground = anim.GetBool(PlayerDot.HashPara.onGround) && jump <= 0;
-        bool roll = anim.GetCurrentAnimatorStateInfo(0).shortNameHash == PlayerDot.HashPara.roll;
+        bool roll = player.IsRolling;
         bool climb = anim.GetBool(PlayerDot.HashPara.climb);
         bool grab = anim.GetBool(PlayerDot.HashPara.pushpull);
         float forward = anim.GetFloat(PlayerDot.HashPara.forward);

@@ -99,7 +99,7 @@ namespace Game.Tests {
 
     public class PlayerSoundTests : LevelPlayTest {
         [Fact]
-        public void AJumpPlaysTheGroundsTakeoffThenLandingClipAndNoneWhileSliding() {
+        public void AJumpPlaysTheGroundsTakeoffThenLandingClipEachRollItsRollClipAndNoneWhileSliding() {
             Play("Level1", 2, () => {
                 Scenes.Level1();
                 Slide slide = GameObject.Find("Player").AddComponent<Slide>();
@@ -120,6 +120,17 @@ namespace Game.Tests {
             Assert.True(player.onGround && source.isPlaying);
             PlayerLoop.Run(2f);
             Assert.False(source.isPlaying);
+
+            // Each roll plays the roll clip (0.2 s), the second as the first; the set has no steps.
+            set.RollSounds = new[] { AudioClip.Create("Roll", 8820, 1, 44100, false) };
+            foreach (KeyCode way in new[] { KeyCode.RightArrow, KeyCode.LeftArrow }) {
+                Input.SetKey(way, true);
+                Hold(KeyCode.C, 0.1f);
+                Assert.True(player.IsRolling && source.isPlaying);
+                PlayerLoop.Run(1f);
+                Input.SetKey(way, false);
+                Assert.False(source.isPlaying);
+            }
 
             // Sliding, Slide has turned the sounds off: its jump plays no takeoff.
             Box("Slide Area", player.transform.position, new Vector3(6f, 2f, 3f), trigger: true).tag = "Slide";
