@@ -21,6 +21,8 @@ public class RotateOnSwipe : MonoBehaviour {
 	void Awake() {
 		// The wheel starts on the chapter FirstTimeSwipe turns it to.
 		int pos = Mathf.Min(GlobalConfig.LastPos(), 3);
+		// Back from a level FirstTimeSwipe doesn't turn it: it stands there at once.
+		if (MainSelector.loadLevelSelector) transform.localRotation = Quaternion.Euler(0, 0, 90 * pos);
 		foreach (GameObject o in rotables) {
 			foreach (IRotable r in o.GetComponents<IRotable>()) {
 				rotableScripts.Add(r);

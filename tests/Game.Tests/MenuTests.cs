@@ -76,7 +76,7 @@ namespace Game.Tests {
 
     public class ChapterWheelTests : GameTest {
         [Fact]
-        public void SwipesAfterTheIntroTurnTurnTheWheelAndBlendTheAmbientToTheNextChapterAndBack() {
+        public void SwipesAfterTheIntroTurnTurnTheWheelAndBlendTheAmbientToTheNextChapterAndBackAndBackFromALevelBothStandOnTheSavedChapter() {
             var exceptions = new List<string>();
             Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
             Application.logMessageReceived += log;
@@ -102,8 +102,23 @@ namespace Game.Tests {
                 Assert.Equal(0f, Quaternion.Angle(start, wheel.localRotation), 1);
                 Assert.Equal(ambient.colors[0].sky, RenderSettings.ambientSkyColor);
                 Assert.Equal(ambient.colors[0].intensity, RenderSettings.ambientIntensity);
+
+                // Left for the level selector from a chapter 2 level: no intro turn, the wheel stands on chapter 2 with its
+                // colours, and a swipe moves both to chapter 3.
+                GlobalConfig.SaveLastPos(1);
+                MainSelector.loadLevelSelector = true;
+                SceneManager.LoadScene("MainMenu");
+                PlayerLoop.Run(1f);
+                wheel = GameObject.Find("Chapter Wheel").transform;
+                ambient = wheel.GetComponentInChildren<ColorChangerOnRotation>();
+                Assert.Equal(90f, Quaternion.Angle(Quaternion.identity, wheel.localRotation), 1);
+                Assert.Equal(ambient.colors[1].sky, RenderSettings.ambientSkyColor);
+                Program.Handle("swipe 500 360 800 360");
+                PlayerLoop.Run(1.5f);
+                Assert.Equal(180f, Quaternion.Angle(Quaternion.identity, wheel.localRotation), 1);
+                Assert.Equal(ambient.colors[2].sky, RenderSettings.ambientSkyColor);
                 Assert.Empty(exceptions);
-            } finally { Application.logMessageReceived -= log; }
+            } finally { Application.logMessageReceived -= log; MainSelector.loadLevelSelector = false; }
         }
     }
 }
