@@ -254,14 +254,16 @@ namespace Game.Tests {
             Assert.True(ads.gameObject.activeInHierarchy);
             Vector3 down = player.transform.position;
 
-            ads.SendMessage("ShowShortVideo");
+            // No video was watched yet: the menu's layout holds no button for the ad.
+            Assert.Null(GameObject.Find("Ad"));
+            Program.Handle("click Video");
             PlayerLoop.Run(2f);
             Assert.Equal("1", lives.text);
             Assert.False(player.activate);
             AssertNear(down, player.transform.position);
             Assert.True(ads.gameObject.activeInHierarchy);
 
-            ads.SendMessage("ShowIAP");
+            Program.Handle("click Buy");
             PlayerLoop.Run(1f);
             Assert.False(player.activate);
             BuyGame.instance.CompletePurchaseForTest();
