@@ -102,7 +102,7 @@ public class Find : MonoBehaviour, IPlayerState
             // is out of reach while the object still exists.
             findArea.transform.Translate(Vector3.down * 1000f, Space.World);
         }
-        if (EndLevel.instance != null)
+        if (findArea != null && EndLevel.instance != null)
         {
             EndLevel.instance.ItemFound(findArea.id);
         }

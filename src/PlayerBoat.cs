@@ -215,10 +215,11 @@ public class PlayerBoat : MonoBehaviour, IRespawn, IActivable, ILoadingScreen, I
 	}
 
 	void DetachPart(){
+		// Once every part is detached a hit has none left to lose.
+		if(!System.Array.Exists(boatParts, p => !p.detached))
+			return;
 		int rand = Random.Range(0,boatParts.Length);
 		Detach target = boatParts[rand];
-		// Never ends if every part is already detached, so boatLife must not exceed the part
-		// count.
 		while(target.detached){
 			rand = Random.Range(0,boatParts.Length);
 			target = boatParts[rand];

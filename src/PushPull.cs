@@ -119,8 +119,9 @@ public class PushPull : MonoBehaviour, IPlayerState {
 					ppArea = nextArea[0];
 					nextArea.RemoveAt(0);
 				} else {
-					ppArea = null;
+					// OnDisable still sees the area, so it lets go of its mechanism.
 					enabled = false;
+					ppArea = null;
 				}
 			} else {
 				nextArea.Remove(newppArea);

@@ -119,6 +119,26 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void BoatSwitchedOnByAnActivatorKeepsTakingHitsOnceEveryPartIsGone() {
+            StartLevel(() => {
+                Boat();
+                boat.enabled = false;
+                Box("Rock", new Vector3(0f, 0f, 9f), new Vector3(4f, 2f, 6f));
+                GameObject go = Box("Boat Activator", new Vector3(0f, 1f, 0f), Vector3.one, trigger: true);
+                var activator = go.AddComponent<ObjectActivatorController>();
+                activator.isPlayerActivable = true;
+                activator.activableObjects = new[] { boat.gameObject };
+            });
+            // Ten lives and two parts: the third hit finds no part left to lose.
+            var run = new System.Threading.Thread(() => PlayerLoop.Run(4f)) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(TimeSpan.FromSeconds(60)));
+            Assert.True(boat.enabled);
+            Assert.Equal(2, Detached());
+            Assert.False(CameraMovement.stop);
+        }
+
+        [Fact]
         public void WhirlpoolSinksTheBoatSilentlyAndSpinsItRoundThePivotUntilRespawn() {
             Whirlpool whirlpool = null;
             StartLevel(() => {
@@ -188,6 +208,26 @@ namespace Game.Tests {
             Assert.True(PlayerDot.instance.enabled);
             Assert.False(anim.GetBool(PlayerDot.HashPara.customState));
             Assert.True(player.transform.position.y > 0.5f);
+        }
+    }
+
+    public class FindStateTests : LevelStateTest {
+        [Fact]
+        public void FindClipEndingAfterTheStateLeftTheTreasureAreaKeepsTheFindAndThrowsNothing() {
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Application.logMessageReceived += log;
+            try {
+                StartLevel(() => player.transform.position = new Vector3(17.6f, 0f, 0f));
+                Find find = player.GetComponent<Find>();
+                Assert.True(Until(() => find.enabled, 0.2f));
+                Assert.True(Until(() => !find.enabled, 0.2f));
+                Assert.Equal("1/1", EndLevel.instance.prizes.text);
+                // The find clip's end event comes once the state has left the area.
+                player.SendMessage("FindAnimationCompleted", 0);
+                Assert.Equal("1/1", EndLevel.instance.prizes.text);
+                Assert.Empty(exceptions);
+            } finally { Application.logMessageReceived -= log; }
         }
     }
 
