@@ -263,7 +263,7 @@ public class Climb : MonoBehaviour, IPlayerState
 
                 transform.position = newPlatformPos;
 
-				rig.velocity = Vector3.zero;
+				rig.velocity = velocity = Vector3.zero;
 				platform = hit;
             }
         }

@@ -105,9 +105,9 @@ public class Fall : MonoBehaviour, IPlayerState, IRespawn
         Vector3 pos = transform.position;
         float delta = move.x * airControl * Time.deltaTime;
         RaycastHit hit;
-        // The sideways step is skipped when the sweep hits something. A negative delta sweeps with
-        // a negative distance.
-        if (!rig.SweepTest(cam.right, out hit, delta, QueryTriggerInteraction.Ignore))
+        // The sideways step is skipped when the sweep hits something. The sweep runs the way the
+        // step goes, so a negative delta sweeps to the left.
+        if (!rig.SweepTest(cam.right * Mathf.Sign(delta), out hit, Mathf.Abs(delta), QueryTriggerInteraction.Ignore))
         {
             pos += cam.right * delta;
         }

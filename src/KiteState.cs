@@ -193,7 +193,7 @@ public class KiteState : MonoBehaviour, IPlayerState, IRespawn
         Vector3 localMove = transform.InverseTransformDirection(moveInput);
         // Zero input gives no turn; otherwise Atan2 gives the angle in radians, e.g. pure right
         // input (1,0) gives about 1.57.
-        turnAmount = localMove.x + localMove.z == 0 ? 0 : Mathf.Atan2(localMove.x, localMove.z);
+        turnAmount = localMove.x == 0 && localMove.z == 0 ? 0 : Mathf.Atan2(localMove.x, localMove.z);
         forwardAmount = localMove.z;
     }
 

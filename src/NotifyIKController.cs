@@ -198,6 +198,7 @@ public class NotifyIKController : MonoBehaviour, INotify
                     // swap.
                     ResetEffector(e);
                     e.effector = ik.solver.effectors[(int)FullBodyBipedEffector.RightHand];
+                    e.chain = ik.solver.GetChain(FullBodyBipedEffector.RightHand);
                 }
             }
             else
@@ -206,6 +207,7 @@ public class NotifyIKController : MonoBehaviour, INotify
                 {
                     ResetEffector(e);
                     e.effector = ik.solver.effectors[(int)FullBodyBipedEffector.LeftHand];
+                    e.chain = ik.solver.GetChain(FullBodyBipedEffector.LeftHand);
                 }
             }
         }

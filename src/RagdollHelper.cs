@@ -322,13 +322,14 @@ public class RagdollHelper : MonoBehaviour, IRespawn
                     }
                 }
 
-                // AddForce already includes normal gravity, so only the extra part is added: with
-                // multiplier 4 that is 3 × gravity.
+                // The bodies' own gravity already applies, so only the extra part is added: with
+                // multiplier 4 that is 3 × gravity, as a velocity change over this frame's time so
+                // that neither mass nor frame rate scales it.
                 Vector3 gravitySpeed = Physics.gravity * player.gravityMultiplier - Physics.gravity;
 
                 for (int i = 0; i < rigs.Length; i++)
                 {
-                    rigs[i].AddForce(gravitySpeed);
+                    rigs[i].AddForce(gravitySpeed * Time.deltaTime, ForceMode.VelocityChange);
                 }
             }
             else

@@ -374,6 +374,17 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void FallingPlayerSteeredLeftStopsAtAWall() {
+            Drop();
+            Box("Wall", new Vector3(-1.5f, 3f, 0f), new Vector3(1f, 8f, 3f));
+            Assert.True(Until(() => fall.enabled, 0.1f));
+            Input.SetKey(KeyCode.LeftArrow, true);
+            PlayerLoop.Run(0.3f);
+            Input.SetKey(KeyCode.LeftArrow, false);
+            Assert.InRange(player.transform.position.x, -0.5f, -0.3f);
+        }
+
+        [Fact]
         public void DizzinessDueAfterAFallIsCalledOffWhenThePlayerRespawnsFirst() {
             Drop();
             Assert.True(Until(() => fall.enabled && player.transform.position.y < 0.01f, 1.5f));
