@@ -119,8 +119,8 @@ public class Fall : MonoBehaviour, IPlayerState, IRespawn
 
     public void ReInit()
     {
-        // Cancels the wobble OnDisable scheduled on the player.
+        // Cancels the wobble OnDisable scheduled on the player; a fall under way skips its wobble.
         PlayerDot.instance.CancelInvoke("StartWobble");
-        ignoreDizzy = true;
+        ignoreDizzy = enabled;
     }
 }

@@ -276,6 +276,11 @@ public class KiteState : MonoBehaviour, IPlayerState, IRespawn
             transform.position = finalPos;
             rig.velocity = Vector3.zero;
 
+            // The kite being ridden is left before the first one is entered.
+            if (lastKite)
+            {
+                lastKite.OnPlayerExit();
+            }
             lastKite = platform.GetComponent<KiteController>();
             if (lastKite)
             {

@@ -116,6 +116,12 @@ public class PushPull : MonoBehaviour, IPlayerState {
 			// waiting, the state ends.
 			if (newppArea.Equals(ppArea)) {
 				if (nextArea.Count > 0) {
+					// The left area's mechanism is let go, and the push direction is worked out
+					// again for the new one.
+					if (ppArea.mechanism) {
+						ppArea.mechanism.isGrabbed = false;
+					}
+					rotated = false;
 					ppArea = nextArea[0];
 					nextArea.RemoveAt(0);
 				} else {
