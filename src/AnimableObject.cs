@@ -72,7 +72,10 @@ public class AnimableObject : MonoBehaviour, IActivable, IRespawn {
 			calls.Clear();
 			StopAllCoroutines();
 			currentAnimation = startAnimation;
-			anim.Play(animationList[currentAnimation]);
+			if(playOnAwake)
+				anim.Play(animationList[currentAnimation]);
+			else
+				currentAnimation--;
 		}
 	}
 }

@@ -205,15 +205,15 @@ public class Connector : MonoBehaviour
             // Offsets the platform by the gap between its pivot and the connection, so the
             // connection itself lands exactly on the target.
             this.connectedPlatform.position = this.towardsPosition - (this.currentConection.position - this.connectedPlatform.position);
-            this.connectedPlatform.rotation = this.towardsRotation;
+            this.connectedPlatform.rotation = this.towardsRotation * Quaternion.Inverse(this.currentConection.rotation) * this.connectedPlatform.rotation;
             ReactivatePlayer();
         }
         else
         {
             this.connectedPlatform.position = Vector3.MoveTowards(this.connectedPlatform.position, this.towardsPosition - (this.currentConection.position - this.connectedPlatform.position), movSpeed * Time.deltaTime);
-            // Rotation steps from the connection's rotation and is applied to the platform, so
-            // this matches only when the two share orientation.
-            this.connectedPlatform.rotation = Quaternion.RotateTowards(this.currentConection.rotation, this.towardsRotation, this.rotSpeed * Time.deltaTime);
+            // The platform turns by what the connection still lacks, so the connection itself
+            // reaches the target rotation.
+            this.connectedPlatform.rotation = Quaternion.RotateTowards(this.connectedPlatform.rotation, this.towardsRotation * Quaternion.Inverse(this.currentConection.rotation) * this.connectedPlatform.rotation, this.rotSpeed * Time.deltaTime);
         }
     }
 

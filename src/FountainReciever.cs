@@ -154,8 +154,8 @@ public class FountainReciever : MonoBehaviour, ITriggerIdentifier
         if (connector && connector != c)
             return;
         disconnected = true;
-        startSpeed = downSpeed;
-        currentAcceleration = downAcceleration;
+        startSpeed = -downSpeed;
+        currentAcceleration = -downAcceleration;
     }
 
 

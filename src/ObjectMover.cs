@@ -128,9 +128,9 @@ public class ObjectMover : MonoBehaviour, IRespawn {
 
     void OnTriggerEnter(Collider c)
     {
-        // A new enter is ignored while moving forward; it is accepted only when idle or while
-        // returning.
-        if (enabled && !returning)
+        // A new enter is ignored while moving forward and once finished, until the deactivation;
+        // it is accepted only when idle or while returning.
+        if ((enabled && !returning) || IsInvoking("DeactivateMover"))
         {
             return;
         }
@@ -283,6 +283,8 @@ public class ObjectMover : MonoBehaviour, IRespawn {
             return;
         }
         currentActivationCount = 0;
+        // A deactivation still pending from before the respawn would hide the mover again.
+        CancelInvoke("DeactivateMover");
         // On respawn, movers that need chained activations start hidden.
         gameObject.SetActive(activationCount > 0 ? false : true);
         currentMoveTime = 0.01f;

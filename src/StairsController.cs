@@ -43,7 +43,7 @@ public class StairsController : MonoBehaviour, IRespawn {
 			stairsModes[lastMode].Stop();
 			Next();
 		}
-		else if(stairsModes[currentMode].stairsConfig.Length > 1)
+		else if(stairsModes[currentMode].stairsConfig.Length > 0)
 			Next();
 
 		lastMode = currentMode;

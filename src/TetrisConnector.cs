@@ -119,7 +119,7 @@ public class TetrisConnector : MonoBehaviour, IActivable, IReady {
 
 		// Movement sound plays while the part is over 2 units of camera depth away from its
 		// target.
-		if(magnitude > 2.0f) {
+		if(magnitude > 2.0f && SoundController) {
 			SoundController.PlayMovementPiece();
 		}
 

@@ -5,6 +5,8 @@ namespace Game.Tests {
     public class PuzzleTests : GameTest {
         GameObject player, crate, bridge;
         ObjectActivatorController activator;
+        Connector connector;
+        Connection turned;
 
         /// The player's object carries Respawn; its update is off (it needs PlayerDot), its list is the game's.
         static GameObject RespawnHolder() {
@@ -13,6 +15,23 @@ namespace Game.Tests {
             return holder;
         }
         static void RunRespawnList(GameObject holder) { holder.SendMessage("RespawnList"); }
+
+        static AnimableObject Animable(string name, params string[] states) {
+            var go = new GameObject(name);
+            go.AddComponent<Animator>();
+            var a = go.AddComponent<AnimableObject>();
+            a.animationsNameOrder = states;
+            return a;
+        }
+
+        /// The main camera at z -10 looking along z, and the start's player standing on a floor out of the way.
+        static void CameraAndPlayer() {
+            var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+            cam.transform.position = new Vector3(0f, 0f, -10f);
+            cam.AddComponent<Camera>();
+            Box("Player Floor", new Vector3(-30f, -0.5f, 0f), new Vector3(4f, 1f, 4f));
+            Scenes.Player(new Vector3(-30f, 0f, 0f));
+        }
 
         void BuildActivatorScene() {
             PlayerLoop.Deferred(() => {
@@ -142,13 +161,6 @@ namespace Game.Tests {
             AudioClip opened = AudioClip.Create("open", 44100, 1, 44100, false);
             AudioClip closed = AudioClip.Create("close", 44100, 1, 44100, false);
             PlayerLoop.Deferred(() => {
-                AnimableObject Animable(string name, params string[] states) {
-                    var go = new GameObject(name);
-                    go.AddComponent<Animator>();
-                    var a = go.AddComponent<AnimableObject>();
-                    a.animationsNameOrder = states;
-                    return a;
-                }
                 var root = new GameObject("Calendar");
                 calendar = root.AddComponent<MayanCalendarController>();
                 calendar.openConmbination = new[] { 1, 3, 3 };
@@ -262,6 +274,181 @@ namespace Game.Tests {
                 Assert.Equal(Quaternion.identity, tile.transform.rotation);
                 Assert.True(tile.GetComponent<Rigidbody>().isKinematic);
             }
+        }
+
+        [Fact]
+        public void AMoverReenteredBeforeItsDeactivationDoesNotFinishAgainAndARespawnThenKeepsItShown() {
+            ObjectMover mover = null, next = null;
+            GameObject walker = null, holder = null;
+            PlayerLoop.Deferred(() => {
+                holder = RespawnHolder();
+                var door = new GameObject("Door").transform;
+                var open = new GameObject("DoorOpen").transform;
+                open.position = new Vector3(0f, 4f, 0f);
+                var movable = door.gameObject.AddComponent<MovableObjects>();
+                movable.positions = new[] { open };
+                next = new GameObject("NextMover").AddComponent<ObjectMover>();
+                next.activationCount = 2;
+                next.gameObject.SetActive(false);
+                mover = Box("Pad", new Vector3(10f, 0f, 0f), new Vector3(2f, 2f, 2f), trigger: true).AddComponent<ObjectMover>();
+                mover.objects = new[] { movable };
+                mover.moveTime = 0.5f;
+                mover.chainableMovers = new[] { next };
+                mover.deactivateTime = 1f;
+                mover.respawnable = true;
+                walker = Box("Walker", new Vector3(10f, 10f, 0f), Vector3.one, layer: 9);
+                walker.AddComponent<Rigidbody>().useGravity = false;
+            });
+            PlayerLoop.Run(0.1f);
+            walker.transform.position = new Vector3(10f, 0f, 0f);
+            PlayerLoop.Run(0.7f);
+            walker.transform.position = new Vector3(10f, 10f, 0f);
+            PlayerLoop.Run(0.1f);
+            walker.transform.position = new Vector3(10f, 0f, 0f);
+            PlayerLoop.Run(0.3f);
+            Assert.True(mover.gameObject.activeSelf);
+            Assert.False(next.gameObject.activeSelf);
+
+            RunRespawnList(holder);
+            PlayerLoop.Run(1f);
+            Assert.True(mover.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ARespawnableStepListWithoutPlayOnAwakeStartsOverAtItsFirstStepAfterRespawn() {
+            GameObject holder = null;
+            AnimableObject gate = null;
+            PlayerLoop.Deferred(() => {
+                holder = RespawnHolder();
+                gate = Animable("Gate", "Open", "Half", "Closed");
+                gate.playOnAwake = false;
+                gate.respawnable = true;
+            });
+            PlayerLoop.Run(0.1f);
+            gate.OnActivatorEnter();
+            gate.OnActivatorEnter();
+            Assert.Equal(1, gate.currentAnimation);
+
+            RunRespawnList(holder);
+            gate.OnActivatorEnter();
+            Assert.Equal(0, gate.currentAnimation);
+            Assert.Equal(Animator.StringToHash("Open"), gate.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash);
+        }
+
+        [Fact]
+        public void StairsWithASingleConfigurationApplyItWhenTheLevelLoads() {
+            AnimableObject[] stairs = null;
+            PlayerLoop.Deferred(() => {
+                stairs = new[] { Animable("Stair0", "On", "Off"), Animable("Stair1", "On", "Off") };
+                var sounds = new RandomSoundTimer[2];
+                for (int i = 0; i < 2; i++) {
+                    sounds[i] = stairs[i].gameObject.AddComponent<RandomSoundTimer>();
+                    sounds[i].source = stairs[i].gameObject.AddComponent<AudioSource>();
+                }
+                var controller = new GameObject("Stairs").AddComponent<StairsController>();
+                controller.stairs = stairs;
+                controller.soundPlayers = sounds;
+                controller.stairsModes = new[] { new StairsController.Mode {
+                    stairsConfig = new[] { new StairsController.Stairs { status = new[] { false, true } } } } };
+            });
+            PlayerLoop.Run(0.1f);
+            Assert.Equal(1, stairs[0].currentAnimation);
+            Assert.Equal(0, stairs[1].currentAnimation);
+        }
+
+        [Fact]
+        public void TetrisPartTravelsToItsSlotAndGoesInWithoutASoundController() {
+            TetrisConnector tetris = null;
+            Transform part = null;
+            PlayerLoop.Deferred(() => {
+                CameraAndPlayer();
+                part = Box("Part", Vector3.zero, Vector3.one).transform;
+                part.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+                tetris = new GameObject("Tetris").AddComponent<TetrisConnector>();
+                tetris.tetrisParts = new[] { part };
+                tetris.tetrisPartsHighlight = new[] { new GameObject("Highlight").transform };
+                tetris.tetrisPartsHighlightColored = new[] { new GameObject("Highlight Colored").transform };
+                tetris.startPosition = new GameObject("Drop").transform;
+                tetris.defaultTarget = new GameObject("Slot").transform;
+                tetris.defaultTarget.position = new Vector3(0f, 0f, 10f);
+                tetris.activateOnAwake = true;
+            });
+            PlayerLoop.Run(3f);
+            Assert.True(tetris.done);
+            Assert.Equal(new Vector3(5f, 0f, 10f), part.position);
+        }
+
+        [Fact]
+        public void FountainLiftsItsPlatformAndWhenStoppedThePlatformSinksBackToItsStart() {
+            FountainConnector fountain = null;
+            FountainReciever lift = null;
+            PlayerLoop.Deferred(() => {
+                CameraAndPlayer();
+                fountain = new GameObject("Fountain").AddComponent<FountainConnector>();
+                fountain.isActivable = true;
+                fountain.start = fountain.transform;
+                fountain.end = new GameObject("Jet End").transform;
+                fountain.end.SetParent(fountain.transform, false);
+                fountain.end.localPosition = new Vector3(0f, 10f, 0f);
+                fountain.fountain = new GameObject("Jet").AddComponent<LerpToSize>();
+                fountain.sourceStart = fountain.gameObject.AddComponent<RandomSoundTimer>();
+                fountain.sourceStart.source = fountain.gameObject.AddComponent<AudioSource>();
+                var go = new GameObject("Lift");
+                go.transform.position = new Vector3(0f, 2f, 0f);
+                lift = go.AddComponent<FountainReciever>();
+                lift.left = new GameObject("Left").transform;
+                lift.left.position = new Vector3(-1f, 2f, 0f);
+                lift.left.SetParent(go.transform, true);
+                lift.right = new GameObject("Right").transform;
+                lift.right.position = new Vector3(1f, 2f, 0f);
+                lift.right.SetParent(go.transform, true);
+                lift.area = new GameObject("Lift Area").AddComponent<IdentifyTrigger>();
+                fountain.recievers = new[] { lift };
+            });
+            fountain.OnActivatorEnter();
+            PlayerLoop.Run(0.3f);
+            Assert.True(lift.transform.position.y > 2.5f);
+
+            fountain.OnActivatorRestart();
+            PlayerLoop.Run(6f);
+            Assert.Equal(new Vector3(0f, 2f, 0f), lift.transform.position);
+            Assert.False(lift.enabled);
+        }
+
+        /// A platform with two snap points, the second turned a quarter about y, and a connector above it.
+        void BuildConnectionScene() {
+            PlayerLoop.Deferred(() => {
+                CameraAndPlayer();
+                GameObject Mesh(string name, Transform parent, Vector3 localPosition) {
+                    var go = new GameObject(name);
+                    go.transform.SetParent(parent, false);
+                    go.transform.localPosition = localPosition;
+                    go.AddComponent<MeshFilter>();
+                    go.AddComponent<MeshRenderer>();
+                    return go;
+                }
+                Transform platform = Mesh("Platform", null, Vector3.zero).transform;
+                Mesh("Straight", platform, new Vector3(-1f, 0f, 0f)).AddComponent<Connection>();
+                GameObject second = Mesh("Turned", platform, new Vector3(1f, 0f, 0f));
+                second.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
+                turned = second.AddComponent<Connection>();
+                connector = Mesh("Connector", null, new Vector3(3f, 2f, 0f)).AddComponent<Connector>();
+                connector.activatorTransform = new GameObject("Activator").transform;
+                connector.activatorTransform.gameObject.AddComponent<Activator2>();
+                connector.connections = platform.GetComponentsInChildren<Connection>();
+            });
+        }
+
+        [Fact]
+        public void ATurnedConnectionIsBroughtOntoTheConnectorAndThePlayerGetsItsInputBack() {
+            BuildConnectionScene();
+            PlayerLoop.Run(0.1f);
+            connector.Connect(turned);
+            PlayerLoop.Run(3f);
+            Assert.Equal(Connector.ConnectionState.Connected, connector.state);
+            Assert.True(PlayerDot.instance.activate);
+            Assert.True(Vector3.Distance(new Vector3(3f, 2f, 0f), turned.position) < 0.01f);
+            Assert.True(Quaternion.Angle(Quaternion.identity, turned.rotation) < 0.1f);
         }
     }
 }
