@@ -66,6 +66,8 @@ public class FallingPlatform : MonoBehaviour, IActivable, IRespawn
     {
         if(this.isRespawnable)
         {
+            // Cancels a pending fall so the reset platform stays standing.
+            this.CancelInvoke();
             this.rig.isKinematic = true;
             this.platform.activated = true;
             this.transform.position = this.initPos;

@@ -38,8 +38,8 @@ public class MovingPlatform : MonoBehaviour, IActivable, IRespawn
 		currentTarget = startAt + 1;
 		currentDelay = stopTime;
 
-		// Starting on the last target wraps to the first when looping; otherwise there is nowhere
-		// to go.
+		// Starting on the last target wraps to the first; a non-looping platform also waits there
+		// disabled, as after reaching its last target.
 		if(currentTarget >= targets.Length)
 		{
 			if(loop)
@@ -47,6 +47,7 @@ public class MovingPlatform : MonoBehaviour, IActivable, IRespawn
 				currentTarget = 0;
 			}else
 			{
+				currentTarget = 0;
 				enabled = false;
 			}
 		}
@@ -145,6 +146,8 @@ public class MovingPlatform : MonoBehaviour, IActivable, IRespawn
         }
 
         currentTarget = startAt + 1;
+        if (currentTarget >= targets.Length)
+            currentTarget = 0;
         currentDelay = stopTime;
 
         enabled = false;
