@@ -81,8 +81,10 @@ public class MeteorController : MonoBehaviour, IActivable, IRespawn {
 
 			// Points the explosion back along the flight path, then lifts it 1.55 units along that
 			// axis.
-			particles[2].transform.up = -dir;
-			particles[2].transform.Translate(0, 1.55f, 0);
+			if(particles.Length > 2) {
+				particles[2].transform.up = -dir;
+				particles[2].transform.Translate(0, 1.55f, 0);
+			}
 
             foreach (var p in explosions) {
                 // Resets the systems so each impact plays from the start.
@@ -141,7 +143,7 @@ public class MeteorController : MonoBehaviour, IActivable, IRespawn {
             p.Stop(false);
         }
 		// Undoes the impact offset so the next explosion starts at the meteor.
-		particles[2].transform.localPosition = Vector3.zero;
+		if(particles.Length > 2) particles[2].transform.localPosition = Vector3.zero;
 		Halo.SetActive(false);
 	}
 

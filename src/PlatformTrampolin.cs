@@ -108,11 +108,10 @@ public class PlatformTrampolin : MonoBehaviour, IRespawn
         {
             activatorIsPlayer = true;
             activator = PlayerDot.instance.capsule;
-            // playerRig is only fetched when the player is the implicit activator, so PushOnLimit
-            // relies on that case.
-            if (pushOnLimit)
-                playerRig = activator.GetComponent<Rigidbody>();
         }
+        // PushOnLimit pushes the activator's body, the player's or the one set in the inspector.
+        if (pushOnLimit)
+            playerRig = activator.GetComponent<Rigidbody>();
     }
 
     private IEnumerator PushOnLimit()

@@ -21,12 +21,12 @@ public class RopeCreator : MonoBehaviour
 		Transform joint = transform;
 		// Walks the first-child chain from this transform; the root only gets the tag, never a
 		// body or collider.
-		ConfigureJoint(joint);
+		ConfigureJoint(joint, constrains);
 		// Runs after ConfigureJoint, so the first child is expected to own a Rigidbody by now.
 		FreezeRoot();
 	}
 
-	Transform ConfigureJoint(Transform joint)
+	Transform ConfigureJoint(Transform joint, RigidbodyConstraints constrains)
 	{
 		joint.tag = "Rope";
 
@@ -37,6 +37,7 @@ public class RopeCreator : MonoBehaviour
 			Rigidbody rig = joint.GetComponent<Rigidbody>();
 			if (!rig)
 				rig = joint.gameObject.AddComponent<Rigidbody>();
+			rig.constraints = constrains;
 
 			// The joint goes on the grandchild and connects back to this body; the last link in
 			// the chain gets no joint.
@@ -53,7 +54,7 @@ public class RopeCreator : MonoBehaviour
 			col.isTrigger = true;
 
 			// Recurses once per link, so the depth equals the chain length.
-			return ConfigureJoint(joint);
+			return ConfigureJoint(joint, constrains);
 		}
 
 		return joint;

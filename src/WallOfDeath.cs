@@ -13,6 +13,7 @@ public class WallOfDeath : MonoBehaviour
     private Switch activator;
     private bool movingTowards;
     private bool moving;
+    private bool switchWasOn;
 
     void Awake()
     {
@@ -24,11 +25,13 @@ public class WallOfDeath : MonoBehaviour
 
     void Update()
     {
-        if(this.activator.activated)
+        // Only the switch turning on starts a run, so a latched switch does not restart it.
+        if(this.activator.activated && !this.switchWasOn)
         {
             movingTowards = true;
             moving = true;
         }
+        this.switchWasOn = this.activator.activated;
 
         if(this.moving)
         {

@@ -54,5 +54,89 @@ namespace Game.Tests {
             Assert.False(mechanism.enabled);
             Assert.False(source.isPlaying);
         }
+
+        [Fact]
+        public void MeteorWithoutExplosionLandsAndRespawnsEveryTime() {
+            MeteorController meteor = null;
+            GameObject halo = null, holder = null;
+            AudioSource source = null;
+            AudioClip crash = AudioClip.Create("crash", 44100, 1, 44100, false);
+            PlayerLoop.Deferred(() => {
+                holder = new GameObject("Player");
+                holder.AddComponent<Respawn>().enabled = false;
+                Box("Target", new Vector3(20f, 0f, 0f), Vector3.one);
+                GameObject go = Box("Meteor", Vector3.zero, Vector3.one);
+                go.AddComponent<Rigidbody>().isKinematic = true;
+                halo = new GameObject("Halo");
+                halo.transform.SetParent(go.transform);
+                source = go.AddComponent<AudioSource>();
+                go.AddComponent<MeteorActivation>().SoundController = new MeteorActivation.MeteorSound { source = source, collisionClips = new[] { crash } };
+                meteor = go.AddComponent<MeteorController>();
+                meteor.target = GameObject.Find("Target").transform;
+                meteor.Halo = halo;
+                meteor.speed = 40f;
+                meteor.particles = new[] { new GameObject("Meteor FX").AddComponent<ParticleSystem>(), new GameObject("Smoke").AddComponent<ParticleSystem>() };
+                meteor.enabled = false;
+            });
+
+            meteor.OnActivatorEnter();
+            PlayerLoop.Run(1f);
+            Assert.Equal(new Vector3(20f, 0f, 0f), meteor.transform.position);
+            Assert.False(halo.activeSelf);
+            Assert.True(source.isPlaying);
+            Assert.Same(crash, source.clip);
+
+            for (int i = 0; i < 2; i++) {
+                holder.SendMessage("RespawnList");
+                Assert.Equal(Vector3.zero, meteor.transform.position);
+                Assert.False(halo.activeSelf);
+                meteor.OnActivatorEnter();
+                PlayerLoop.Run(0.2f);
+                Assert.True(meteor.transform.position.x > 1f);
+            }
+        }
+
+        [Fact]
+        public void TrampolineAtItsLimitPushesTheActivatorSetInTheInspector() {
+            GameObject rider = null;
+            PlayerLoop.Deferred(() => {
+                Box("Floor", new Vector3(0f, -1f, 0f), new Vector3(20f, 1f, 4f));
+                rider = Box("Crate", new Vector3(2f, 0f, 0f), Vector3.one);
+                rider.AddComponent<Rigidbody>();
+                var pivot = new GameObject("Pivot");
+                GameObject board = Box("Board", Vector3.zero, new Vector3(6f, 2f, 2f), trigger: true);
+                board.transform.SetParent(pivot.transform);
+                var trampoline = board.AddComponent<PlatformTrampolin>();
+                trampoline.activator = rider.GetComponent<Collider>();
+                trampoline.rotationSpeed = 30f;
+                trampoline.limits = true;
+                trampoline.minAngle = -10f;
+                trampoline.maxAngle = 10f;
+                trampoline.pushOnLimit = true;
+                trampoline.force = 20f;
+            });
+
+            PlayerLoop.Run(0.5f);
+            Assert.True(rider.transform.position.x < 1.5f);
+        }
+
+        [Fact]
+        public void RopeLinksKeepTheConstraintsSetInTheInspector() {
+            Transform rope = PlayerLoop.Deferred(() => {
+                Transform link = new GameObject("Rope").transform;
+                link.gameObject.AddComponent<RopeCreator>().constrains = new[] { RigidbodyConstraints.FreezePositionY };
+                for (int i = 0; i < 3; i++) {
+                    var next = new GameObject("Link" + i).transform;
+                    next.SetParent(link);
+                    next.localPosition = new Vector3(0f, -1f, 0f);
+                    link = next;
+                }
+                return link.root;
+            });
+
+            rope.GetComponent<RopeCreator>().ConvertToRope();
+            PlayerLoop.Run(1f);
+            Assert.Equal(-3f, rope.Find("Link0/Link1/Link2").position.y, 3);
+        }
     }
 }
