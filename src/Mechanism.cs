@@ -16,7 +16,7 @@ public class Mechanism : MechanismBase
 	private float currentReturnDelay = 0f;      // Cuando llegamos a 0 regresa
 	private MechanismBase[] bases;				//Copia de los mecanismos que tiene este mismo objeto, para habilitarlos todos a la vez.
 		
-	private float lastPosX = 0f;                //La lastPos, la timeToPause y cam pertenecen al sonido de la palanca -> si estamos moviendo mucho la palanca activa el sonido y lo mismo si no.
+	private Vector3 lastPos;                    //La lastPos, la timeToPause y cam pertenecen al sonido de la palanca -> si estamos moviendo mucho la palanca activa el sonido y lo mismo si no.
 	private float timeToPause = 0f;
 	private Transform cam;
 	private bool oneFrame = false;
@@ -45,7 +45,7 @@ public class Mechanism : MechanismBase
 
 	//Cuando iniciamos un nuevo juego no tenemos posición inicial, como nuevo accionamiento de todo
 	void OnEnable(){
-		lastPosX = transform.position.sqrMagnitude;
+		lastPos = transform.position;
 		currentReturnDelay=0;
 		timeToPause = pauseAfterSeconds;
 		foreach (MechanismBase mec in bases) {
@@ -130,8 +130,8 @@ public class Mechanism : MechanismBase
 			currentReturnDelay = returnDelay;			//Delay que podemos cambiar en el editor. Esperamos a volver a la posición de inicio.
 
 			//Sonido aquí gestionamos algo que comenté arriba, si nos movemos mucho el sonido se activa si no se para.
-			float curPos = transform.position.sqrMagnitude;
-			float deltaAbs = Mathf.Abs(curPos - lastPosX);
+			Vector3 curPos = transform.position;
+			float deltaAbs = (curPos - lastPos).magnitude;
 
 			if (deltaAbs > minPauseDistance && !oneFrame){
 				timeToPause=0;
@@ -146,7 +146,7 @@ public class Mechanism : MechanismBase
 					SoundPlayer.StopSound();
 				}
 			}
-			lastPosX = curPos;
+			lastPos = curPos;
 
         }
 		endTransform.position = endPosition;

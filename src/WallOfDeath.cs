@@ -55,7 +55,7 @@ public class WallOfDeath : MonoBehaviour
                     this.moving = false;
             }
 
-            this.transform.Translate(movement);
+            this.transform.Translate(movement, Space.World);
         }
     }
 }

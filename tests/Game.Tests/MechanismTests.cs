@@ -138,5 +138,33 @@ namespace Game.Tests {
             PlayerLoop.Run(1f);
             Assert.Equal(-3f, rope.Find("Link0/Link1/Link2").position.y, 3);
         }
+
+        [Fact]
+        public void WallOfDeathOnTheSwitchGoesToItsMarkAndBackOnceAlsoWhenTurned() {
+            Transform wall = null;
+            PlayerLoop.Deferred(() => {
+                GameObject sw = Box("Switch", new Vector3(0f, 0f, 10f), Vector3.one, trigger: true);
+                sw.AddComponent<Switch>();
+                Box("Player", new Vector3(0f, 0f, 10f), Vector3.one, layer: 9).AddComponent<Rigidbody>().isKinematic = true;
+                wall = new GameObject("Wall").transform;
+                wall.rotation = Quaternion.Euler(0f, 90f, 0f);
+                var mark = new GameObject("MoveTo").transform;
+                mark.SetParent(wall);
+                mark.position = new Vector3(4f, 0f, 0f);
+                var death = wall.gameObject.AddComponent<WallOfDeath>();
+                death.switches = sw.transform;
+                death.speed = 5f;
+            });
+
+            float nearest = float.MaxValue;
+            for (int i = 0; i < 120; i++) {
+                PlayerLoop.Frame();
+                nearest = Mathf.Min(nearest, (wall.position - new Vector3(4f, 0f, 0f)).magnitude);
+            }
+            Assert.True(nearest < 0.01f);
+            Assert.Equal(Vector3.zero, wall.position);
+            PlayerLoop.Run(1f);
+            Assert.Equal(Vector3.zero, wall.position);
+        }
     }
 }
