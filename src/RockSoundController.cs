@@ -48,7 +48,10 @@ public class RockSoundController : MonoBehaviour {
         {
             // Falling faster than 0.5 does not play dragging; it counts towards stopping.
             if(rigid.velocity.y >= -0.5f)
+            {
+                pauseTimer = 0; // mientras se arrastra no cuenta el tiempo quieta
                 setState(SoundState.PLAYING); // se arrastra sin caer: suena el arrastre
+            }
             else
             {
                 pauseTimer += Time.deltaTime;
@@ -101,6 +104,7 @@ public class RockSoundController : MonoBehaviour {
             source.loop = false;
             source.clip = fallingClip;
             source.Play();
+            currentState = SoundState.STOPED; // el golpe sustituye al arrastre, que vuelve a sonar si sigue deslizando
         }
     }
 	
