@@ -133,10 +133,8 @@ public class EndLevel : MonoBehaviour, IRespawn, ILoadingScreen {
 		// When final14 is set, the prize arrays come from the old instance. If there was no old
 		// instance, they stay null.
 		if (!final14) {
-			if (secretItems.Length > 0) {
-				recolectedItems = new bool[secretItems.Length];
-				prevRecolectedItems = new bool[secretItems.Length];
-			}
+			recolectedItems = new bool[secretItems.Length];
+			prevRecolectedItems = new bool[secretItems.Length];
 			string itemKey = currentLevelName + KEY_ITEM;
 			int i;
 			// Gives each prize its array index as its id, which ItemFound later receives back.

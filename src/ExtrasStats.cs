@@ -182,8 +182,13 @@ public class ExtrasStats : MonoBehaviour
 		float bestTime = PlayerPrefs.GetFloat (prefix + "T", float.MaxValue);
 		float parTime = LevelConfigs.instance.levelsTime [level - 1];
 
-		if (bestTime == float.MaxValue)
+		if (bestTime == float.MaxValue) {
+			currentCoroutine = nextCoroutine;
+			nextCoroutine = null;
+			if (currentCoroutine != null)
+				StartCoroutine (currentCoroutine);
 			yield break;
+		}
 		
 		// A missing death count defaults to int.MaxValue here, while the totals default it to 0.
 		int deaths = PlayerPrefs.GetInt (prefix + "D", int.MaxValue);

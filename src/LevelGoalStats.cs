@@ -260,7 +260,6 @@ public class LevelGoalStats : MonoBehaviour
         float lerp = 0f;
         float time = 0;
         // progress is kept in whole "bar units" out of 9. Each step adds up to 3.
-        float currentProgress = progress;
         float toProgress = progressBarIncrements[progressIndex];
         progressIndex++;
         float prevProgress = 0f;
@@ -272,7 +271,7 @@ public class LevelGoalStats : MonoBehaviour
             time += Time.unscaledDeltaTime * (1f / textAnimationDuration);
             lerp = Mathf.Clamp01(lerpSpeed.Evaluate(time));
 
-            newProgress = Mathf.Lerp(currentProgress, toProgress, lerp);
+            newProgress = Mathf.Lerp(0f, toProgress, lerp);
             // Adds only the change since the last frame, so the amount stacks on the progress that
             // earlier steps already added.
             progress = progress - prevProgress + newProgress;

@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests {
     public abstract class ResultsTest : GameTest {
         protected const float Par = 60f;
-        protected static readonly int[] Items = { 2, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+        protected readonly int[] Items = { 2, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
         protected EndLevel endLevel;
         protected IngameGUI gui;
         protected LevelGoalStats panel;
@@ -41,7 +41,7 @@ namespace Game.Tests {
                     f.SetValue(c, Child<T>(c.transform, f.Name));
         }
 
-        protected static LevelConfigs Configs() {
+        protected LevelConfigs Configs() {
             var configs = new GameObject("Level Configs").AddComponent<LevelConfigs>();
             configs.levelsTime = Enumerable.Repeat(Par, 14).ToArray();
             configs.levelsItems = Items;
@@ -189,6 +189,36 @@ namespace Game.Tests {
             Assert.Equal(scoreTime + 10000 + 5000 + "", panel.labelScoreTotal.text);
             Assert.Equal(submitted + 1, Leaderboards.Score.submitted.Count);
         }
+
+        [Fact]
+        public void ScoresCountedOneAfterAnotherFillOnlyTheMedalsTheirProgressReaches() {
+            RegisterLevel(1, 0);
+            SceneManager.Start("Level1");
+            PlayerLoop.Run(40f);
+            // Each score is counted once the one before it is in the total.
+            panel.initialTweener.onFinished.Clear();
+            ReachGoal();
+            foreach (UILabel from in new[] { panel.labelScoreTime, panel.labelScoreDeaths, panel.labelScorePrizes, panel.labelScoreBonus }) {
+                panel.LerpTexts(from);
+                PlayerLoop.Run(1.5f);
+            }
+            Assert.Equal("36600", panel.labelScoreTotal.text);
+            Assert.Equal(new[] { true, true, false }, panel.medalsFill.Select(m => m.gameObjects[1].activeSelf));
+        }
+
+        [Fact]
+        public void ALevelWithoutPrizesSetsUpAndSavesItsResult() {
+            Items[6] = 0;
+            RegisterLevel(7);
+            SceneManager.Start("Level7");
+            PlayerLoop.Run(5f);
+            Assert.Equal("0/0", endLevel.prizes.text);
+            ReachGoal();
+            PlayerLoop.Run(2f);
+            Assert.Equal(EndLevel.TimeElapsed, PlayerPrefs.GetFloat("Level7T"));
+            Assert.Equal("0/0", panel.labelLevelPrizes[0].text);
+            Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        }
     }
 
     public class StatsScreenTests : ResultsTest {
@@ -262,6 +292,25 @@ namespace Game.Tests {
             Assert.Equal("1:00", extras.labelParTime.text);
             Assert.Equal("1", extras.labelLevelDeaths.text);
             Assert.Equal((15000 + 9000 + 2 * 1600 + 2 * 5000) + " Points", extras.labelScoreTotal.text);
+        }
+
+        [Fact]
+        public void AnUnplayedLevelPassedOnTheWayLetsTheNextLevelShowItsStats() {
+            GlobalConfig.SaveShownPerspective(true);
+            SaveResult(1, 45.2f, 1, 2, 0);
+            SaveResult(4, 70f, 3, 1, 0);
+            SaveResult(6, 50f, 0, 3, 0);
+            Scenes.Register();
+            SceneManager.Start("MainMenu");
+            PlayerLoop.Run(1f);
+            extras = GameObject.Find("UI Root").GetComponentInChildren<ExtrasStats>(true);
+            // The totals, then Level1, Level6 in the next chapter, back to the unplayed Level5 and on to Level4.
+            foreach (string button in new[] { "Extras", "nextLevelButton", "nextChapterButton", "prevLevelButton", "prevLevelButton" }) {
+                Program.Handle("click " + button);
+                PlayerLoop.Run(2.5f);
+            }
+            Assert.Equal("1:10", extras.labelLevelTime.text);
+            Assert.Equal("3", extras.labelLevelDeaths.text);
         }
     }
 
