@@ -74,7 +74,7 @@ public class LifeManager {
 
 		for (int i = 0; i < lifeListeners.Count; i++) {
 			var item = lifeListeners[i];
-			if (item == null) {
+			if (item == null || item.Equals(null)) {
 				lifeListeners.RemoveAt(i);
 				// Stepping back after removal keeps the next entry from being skipped.
 				--i;
@@ -87,6 +87,7 @@ public class LifeManager {
 	public static void OnUnlockLevel(ShowResult result) {
 		if (result == ShowResult.Finished) {
 			++lifes;
+			NotifyListeners();
 		}
 	}
 }

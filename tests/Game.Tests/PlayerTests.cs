@@ -181,6 +181,21 @@ namespace Game.Tests {
             Assert.False(player.activate);
             Assert.True(player.transform.position.y < -1f);
         }
+
+        [Fact]
+        public void AfterTheLevelIsLoadedAgainADeathUpdatesOnlyTheNewLivesLabel() {
+            Play("Level3", 4, Scenes.Level1);
+            UILabel left = lives;
+            SceneManager.LoadScene("Level3");
+            PlayerLoop.Run(1f);
+            lives = GameObject.Find("UI Root").GetComponentInChildren<LifeLabel>(true).GetComponent<UILabel>();
+            Right(KeyCode.Space);
+            DieInThePit();
+            Assert.Equal("4", lives.text);
+            // The label of the scene left behind is no longer told.
+            Assert.Equal("5", left.text);
+            AssertNear(new Vector3(8f, 0f, 0f), PlayerDot.instance.transform.position);
+        }
     }
 
     public class CheckpointSaveTests : LevelPlayTest {
