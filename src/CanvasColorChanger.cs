@@ -12,7 +12,7 @@ public class CanvasColorChanger : MonoBehaviour, INotify {
     public float transitionDuration = 1;
     public bool onlyOnce = true;
     public bool onEnd = true;
-    private static bool blocked = false;
+    private static CanvasColorChanger blocked = null;
     const float fps = 0;
 
     void OnTriggerEnter(Collider c) {
@@ -35,11 +35,11 @@ public class CanvasColorChanger : MonoBehaviour, INotify {
 
     private IEnumerator CrossFadeColor() {
 
-        while(blocked) {
+        while(blocked && blocked.gameObject.activeInHierarchy) {
             yield return new WaitForSeconds(fps);
         }
 
-        blocked = true;
+        blocked = this;
 
         float total = 0;
 
@@ -60,7 +60,7 @@ public class CanvasColorChanger : MonoBehaviour, INotify {
         }
         canvasImage.color = newColor;
 
-        blocked = false;
+        blocked = null;
     }
 
     #region INotify implementation

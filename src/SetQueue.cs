@@ -37,7 +37,7 @@ public class SetQueue : MonoBehaviour
 			}
 		} else {
 			Material mat = shared ? rend.sharedMaterial : rend.material;
-			mat.renderQueue = additive ? rend.material.renderQueue - queue : queue;
+			mat.renderQueue = additive ? mat.renderQueue - queue : queue;
 		}
 
 	}

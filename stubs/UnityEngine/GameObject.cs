@@ -37,10 +37,10 @@ namespace UnityEngine {
 
         public void SetActive(bool value) {
             if (active == value) return;
-            var before = Behaviours(true).Where(b => b.isActiveAndEnabled).ToList();
+            var before = Behaviours(true).Where(b => b.gameObjectOf.activeInHierarchy).ToList();
             active = value;
             if (value) PlayerLoop.Activate(this);
-            else foreach (var b in before) { PlayerLoop.StopCoroutinesOf(b); PlayerLoop.Call(b, "OnDisable"); }
+            else foreach (var b in before) { PlayerLoop.StopCoroutinesOf(b); if (b.enabledOf && b.awoken) PlayerLoop.Call(b, "OnDisable"); }
         }
 
         internal IEnumerable<Behaviour> Behaviours(bool children) {
