@@ -11,7 +11,7 @@ public class LightColorChanger : MonoBehaviour, INotify {
     public float transitionDuration = 1;
     public bool onlyOnce = true;
     public bool onEnd = true;
-    private static bool blocked = false;
+    private static LightColorChanger blocked = null;
     const float fps = 0;
 
     void OnTriggerEnter(Collider c) {
@@ -34,11 +34,11 @@ public class LightColorChanger : MonoBehaviour, INotify {
 
     private IEnumerator CrossFadeColor() {
 
-        while(blocked) {
+        while(blocked && blocked.gameObject.activeInHierarchy) {
             yield return new WaitForSeconds(fps);
         }
 
-        blocked = true;
+        blocked = this;
 
         float total = 0;
 
@@ -60,7 +60,8 @@ public class LightColorChanger : MonoBehaviour, INotify {
         }
 
         light.color = newColor;
-        blocked = false;
+        light.intensity = intensity;
+        blocked = null;
     }
 
     #region INotify implementation

@@ -18,7 +18,8 @@ public class NotifyRelay : MonoBehaviour, INotify {
 			INotify[] script = go.GetComponents<INotify>();
 			foreach(INotify s in script)
 			{
-				notify.Add(s);
+				if(!ReferenceEquals(s, this))
+					notify.Add(s);
 			}
 		}
 	}

@@ -10,6 +10,6 @@ public class SetQueueParticle : SetQueue
 		ParticleSystemRenderer rend = GetComponent<ParticleSystemRenderer> ();
 		Material mat = shared ? rend.sharedMaterial : rend.material;
 		// Additive here adds queue instead of subtracting it.
-		mat.renderQueue = additive ? rend.material.renderQueue + queue : queue;
+		mat.renderQueue = additive ? mat.renderQueue + queue : queue;
 	}
 }

@@ -8,6 +8,6 @@ public class SetQueueSprite : SetQueue
 		SpriteRenderer rend = GetComponent<SpriteRenderer> ();
 		Material mat = shared ? rend.sharedMaterial : rend.material;
 		// Additive here adds queue instead of subtracting it.
-		mat.renderQueue = additive ? rend.material.renderQueue + queue : queue;
+		mat.renderQueue = additive ? mat.renderQueue + queue : queue;
 	}
 }

@@ -94,5 +94,77 @@ namespace Game.Tests {
             PlayerLoop.Run(1.3f);
             Assert.Equal(Color.blue, RenderSettings.fogColor);
         }
+
+        static void ColourFades(GameObject go, Light light, UITexture canvas, Color color, float intensity, bool notify) {
+            var l = go.AddComponent<LightColorChanger>();
+            l.light = light;
+            l.newColor = color;
+            l.intensity = intensity;
+            l.isNotify = notify;
+            var c = go.AddComponent<CanvasColorChanger>();
+            c.canvasImage = canvas;
+            c.newColor = color;
+            c.isNotify = notify;
+        }
+
+        [Fact]
+        public void AFadeCutOffWithItsZoneLeavesFreeTheNextFadesThatARelayListingItsOwnPadStarts() {
+            Light lamp = null;
+            UITexture canvas = null;
+            GameObject dusk = null;
+            PlayerLoop.Deferred(() => {
+                lamp = new GameObject("Lamp").AddComponent<Light>();
+                canvas = new GameObject("Canvas").AddComponent<UITexture>();
+                dusk = Box("Dusk", Vector3.zero, new Vector3(2f, 2f, 2f), trigger: true);
+                ColourFades(dusk, lamp, canvas, Color.red, 1f, false);
+                var night = new GameObject("Night");
+                ColourFades(night, lamp, canvas, Color.blue, 2.5f, true);
+                var door = new GameObject("Door");
+                var open = new GameObject("DoorOpen").transform;
+                open.position = new Vector3(0f, 4f, 0f);
+                var movable = door.AddComponent<MovableObjects>();
+                movable.positions = new[] { open };
+                GameObject pad = Box("Pad", Vector3.zero, new Vector3(2f, 2f, 2f), trigger: true);
+                var mover = pad.AddComponent<ObjectMover>();
+                mover.objects = new[] { movable };
+                mover.moveTime = 1.2f;
+                mover.deactivateTime = 5f;
+                pad.AddComponent<NotifyRelay>().sendNotify = new[] { pad, night };
+                Box("Floor", new Vector3(0f, -1.5f, 0f), new Vector3(4f, 1f, 4f));
+                Box("Walker", new Vector3(0f, 2f, 0f), Vector3.one, layer: 9).AddComponent<Rigidbody>();
+            });
+            PlayerLoop.Run(0.6f);
+            Assert.InRange(lamp.color.g, 0.5f, 0.9f);
+            Assert.InRange(canvas.color.g, 0.5f, 0.9f);
+            dusk.SetActive(false);
+
+            PlayerLoop.Run(2.4f);
+            Assert.Equal(Color.blue, lamp.color);
+            Assert.Equal(2.5f, lamp.intensity);
+            Assert.Equal(Color.blue, canvas.color);
+        }
+
+        static Renderer Queued<Q, R>(Material mat, int queue) where Q : SetQueue where R : Renderer {
+            var go = new GameObject(typeof(Q).Name);
+            R rend = go.AddComponent<R>();
+            rend.sharedMaterial = mat;
+            Q q = go.AddComponent<Q>();
+            q.queue = queue;
+            q.shared = true;
+            q.additive = true;
+            return rend;
+        }
+
+        [Fact]
+        public void SharedAdditiveQueuesShiftTheSharedMaterialThatEachRendererKeepsUsing() {
+            var glow = new Material(Shader.Find("Particles/Additive")) { renderQueue = 3000 };
+            Renderer[] rends = null;
+            PlayerLoop.Deferred(() => {
+                rends = new[] { Queued<SetQueue, MeshRenderer>(glow, 5), Queued<SetQueueParticle, ParticleSystemRenderer>(glow, 10),
+                    Queued<SetQueueSprite, SpriteRenderer>(glow, 20) };
+            });
+            foreach (Renderer r in rends) Assert.Same(glow, r.sharedMaterial);
+            Assert.Equal(3025, glow.renderQueue);
+        }
     }
 }
