@@ -51,6 +51,8 @@ public class MaterialGradient : MonoBehaviour, IRespawn, IActivable
             return;
         _time = 0;
         mat.color = start;
+        if (offset)
+            mat.mainTextureOffset = offsetStart;
         enabled = false;
     }
     void OnTriggerEnter(Collider c)

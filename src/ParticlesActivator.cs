@@ -14,7 +14,8 @@ public class ParticlesActivator : MonoBehaviour, IRespawn{
 	void OnTriggerEnter(Collider c) {
 		if(c.gameObject.layer == 9) {
 			particles.Play();
-			// Stops after one main duration; repeated entries schedule extra stops.
+			// Stops after one main duration; a repeated entry starts the count again.
+			CancelInvoke("StopParticles");
 			Invoke("StopParticles", particles.main.duration);
 		}
 	}

@@ -52,6 +52,12 @@ public class ResolutionController: MonoBehaviour, IOptions {
         texture.gameObject.SetActive(false);
     }
     
+    void OnDestroy() {
+        if(renderTexture != null) {
+            RenderTexture.ReleaseTemporary(renderTexture);
+        }
+    }
+
     public void OnOptionsLoaded(OptionsGUI options) {
         if(initialized) {
             return;

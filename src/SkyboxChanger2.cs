@@ -53,9 +53,10 @@ public class SkyboxChanger2 : MonoBehaviour,IActivable {
 	}
 
 	public void Init(){
-		// Snapshot of the shared material so OnDestroy can put its properties back after runtime
-		// edits.
-		prev = new Material(material);
+		// Snapshot of the shared material, taken on the first Init only, so OnDestroy can put its
+		// properties back after runtime edits.
+		if(prev == null)
+			prev = new Material(material);
 		SkyboxTextures current = skyboxes[initial];
 		material.SetTexture(frontTex1,current.front);
 		material.SetTexture(backTex1,current.back);
@@ -114,7 +115,10 @@ public class SkyboxChanger2 : MonoBehaviour,IActivable {
 	}
 
 	void OnDestroy(){
+		if(prev == null)
+			return;
 		material.CopyPropertiesFromMaterial(prev);
+		Destroy(prev);
 	}
 
 	public void OnActivatorEnter(){

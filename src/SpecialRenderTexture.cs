@@ -18,6 +18,7 @@ public class SpecialRenderTexture: MonoBehaviour {
     void OnDestroy() {
         if(texture != null) {
             texture.Release();
+            Destroy(texture);
         }
     }
 }
