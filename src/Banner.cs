@@ -33,7 +33,8 @@ public class Banner : MonoBehaviour {
                 // float.Parse needs a plain number string.
                 realPrice.text = string.Empty + (float.Parse(p) * 3);
                 // Waits until showDelay seconds of game time, at least 0.1 second from now.
-                Invoke("PlayTween", Mathf.Max(showDelay - Time.time, 0.1f));
+                if (!IsInvoking("PlayTween"))
+                    Invoke("PlayTween", Mathf.Max(showDelay - Time.time, 0.1f));
             }
             else {
                 priceCurrency.text = "USD";

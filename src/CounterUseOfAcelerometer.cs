@@ -86,7 +86,7 @@ public class CounterUseOfAcelerometer : MonoBehaviour, IRespawn {
     public void ReInit ()
     {
         this.currentUse = 0f;
-        this.previusAngle = Vector2.zero;
+        this.previusAngle = this.cam.position;
         // Restart is sent only if activation happened, since activables toggle and an unpaired
         // call would invert them.
         if(this.activated)

@@ -113,11 +113,10 @@ public class ObbSceneController : MonoBehaviour
                 UnityEngine.SceneManagement.SceneManager.LoadScene(sceneToLoad);
             else
             {
-                // Cleared so the check that follows can start a fresh load attempt; a lasting
-                // error keeps repeating the load.
+                // Cleared so a later permission callback can start a fresh load attempt.
                 loadStarted = false;
                 Debug.LogError("Error while loading OBB " + www.error);
-                CheckIfObbExists();
+                showMessageErrorWithObb.Play(true);
             }
         }
     }

@@ -86,9 +86,9 @@ public class PerspectiveTutorial : MonoBehaviour
 
     void Tap()
     {
-        // Any touch or held mouse button counts. It is checked every frame while the component is
-        // enabled.
-        if (Input.touchCount > 0 || Input.GetMouseButton(0))
+        // A touch or mouse press that begins in this stage counts, not one still held from the drag.
+        // It is checked every frame while the component is enabled.
+        if ((Input.touchCount > 0 && Input.touches[0].phase == TouchPhase.Began) || Input.GetMouseButtonDown(0))
         {
             enabled = false;
             menu.OnTutorialEnd();

@@ -29,7 +29,7 @@ namespace UnityEngine {
         static readonly List<Touch> touchList = new List<Touch>();
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static readonly bool[] mouse = new bool[3];
+        static readonly bool[] mouse = new bool[3], mouseDown = new bool[3];
         public static Vector3 acceleration { get; set; } = new Vector3(0f, 0f, -1f);
         public static Gyroscope gyro { get; private set; } = new Gyroscope();
         public static Vector3 mousePosition { get; set; }
@@ -40,6 +40,7 @@ namespace UnityEngine {
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetMouseButton(int button) { return mouse[button]; }
+        public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
 
         // The host's side: what a device would report.
@@ -49,6 +50,7 @@ namespace UnityEngine {
             if (!pressed) held.Remove(key);
         }
         public static void SetMouseButton(int button, bool pressed, Vector3 position) {
+            if (pressed && !mouse[button]) mouseDown[button] = true;
             mouse[button] = pressed;
             mousePosition = position;
         }
@@ -66,6 +68,7 @@ namespace UnityEngine {
 
         internal static void EndFrame() {
             down.Clear();
+            for (int b = 0; b < 3; b++) mouseDown[b] = false;
             touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
             for (int i = 0; i < touchList.Count; i++) {
                 Touch t = touchList[i];
@@ -74,7 +77,7 @@ namespace UnityEngine {
         }
         internal static void Reset() {
             touchList.Clear(); held.Clear(); down.Clear(); axes.Clear();
-            for (int b = 0; b < 3; b++) mouse[b] = false;
+            for (int b = 0; b < 3; b++) mouse[b] = mouseDown[b] = false;
             acceleration = new Vector3(0f, 0f, -1f);
             gyro = new Gyroscope();
         }

@@ -3,7 +3,7 @@ using System;
 using System.IO;
 
 namespace UnityEngine {
-    /// A request for a local file (a file:// URI or a path): done at the first check, error null when the file exists.
+    /// A request for a local file (a file:// URI or a path): done at the first check, error null when the file opens.
     public class WWW : CustomYieldInstruction, IDisposable {
         readonly string path;
         public string error { get; private set; }
@@ -14,7 +14,7 @@ namespace UnityEngine {
 
         public WWW(string url) {
             path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring("file://".Length)) : url;
-            if (!File.Exists(path)) error = "Couldn't open file " + path;
+            try { File.OpenRead(path).Dispose(); } catch (Exception) { error = "Couldn't open file " + path; }
         }
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
         public void Dispose() { }

@@ -86,6 +86,16 @@ namespace Game.Tests {
             Assert.False(ScreenParts.Shown(permission));
             Assert.Equal("Boot", SceneManager.GetActiveScene().name);
         }
+
+        [Fact]
+        public void ExpansionFileThatCannotBeReadShowsTheErrorAndStaysOnTheBootScene() {
+            // A link left pointing at a removed file: found by its name, but it can't be opened.
+            File.CreateSymbolicLink(Path.Combine(obbFolder, "main.1.com.example.obb"), Path.Combine(obbFolder, "gone.obb"));
+            SceneManager.Start("Boot");
+            PlayerLoop.Run(3f);
+            Assert.True(ScreenParts.Shown(error));
+            Assert.Equal("Boot", SceneManager.GetActiveScene().name);
+        }
     }
 
     public class IngameMenuTests : GameTest {
@@ -342,6 +352,24 @@ namespace Game.Tests {
             PlayerLoop.Run(0.5f);
             Assert.False(tutorial.gameObject.activeSelf);
             Assert.True(ScreenParts.Shown(menuButtons));
+        }
+
+        [Fact]
+        public void AFingerStillDownWhenTheLastPointMeetsLeavesTheTapStageWaitingForANewTap() {
+            SceneManager.Start("MainMenu");
+            PlayerLoop.Run(0.5f);
+            Input.SetTouch(0, new Vector2(640f, 360f));
+            Input.acceleration = ScreenParts.TiltedRight(26.5f);
+            PlayerLoop.Run(3f);
+            Input.SetTouch(0, new Vector2(640f, 360f), up: true);
+            PlayerLoop.Frame();
+            Assert.True(tutorial.enabled);
+            Assert.True(ScreenParts.Shown(tap));
+            Assert.False(GlobalConfig.ShownPerspective());
+
+            Touch();
+            Assert.False(tutorial.enabled);
+            Assert.True(GlobalConfig.ShownPerspective());
         }
     }
 
