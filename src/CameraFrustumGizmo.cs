@@ -9,6 +9,6 @@ public class CameraFrustumGizmo : MonoBehaviour {
             cam = GetComponent<Camera>();
         }
         Gizmos.matrix = transform.localToWorldMatrix;
-        Gizmos.DrawFrustum(transform.position, cam.fieldOfView, cam.nearClipPlane, cam.farClipPlane, cam.aspect);
+        Gizmos.DrawFrustum(Vector3.zero, cam.fieldOfView, cam.nearClipPlane, cam.farClipPlane, cam.aspect);
     }
 }

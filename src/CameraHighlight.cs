@@ -76,7 +76,7 @@ public class CameraHighlight : MonoBehaviour, IRespawn, IActivable {
             }
         foreach (var p in specialHighlight)
         {
-            if (p.highlighted) continue;
+            if (p == null || p.highlighted) continue;
             p.Highlight(0);
         }
        

@@ -32,6 +32,7 @@ public class CounterUseOfAcelerometer : MonoBehaviour, IRespawn {
         }
 
         this.cam = Camera.main.GetComponent<Camera3D>();
+        this.enabled = false;
         if(this.respawnable)
             Respawn.AddToRespawnList(this);
     }

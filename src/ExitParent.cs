@@ -7,7 +7,7 @@ public class ExitParent : MonoBehaviour, INotify {
 
 	public void OnEnd () {
 		foreach (var o in objects)
-			o.parent = newParent ?? RuntimeObjectHolder.instance;
+			o.parent = newParent ? newParent : RuntimeObjectHolder.instance;
 	}
 	public void OnStart () { }
 	public void OnReturn () { }

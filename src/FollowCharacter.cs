@@ -167,7 +167,7 @@ public class FollowCharacter : MonoBehaviour, IRespawn {
         // Re-entering the current zone is ignored unless canBeReactivated, in which case its
         // values are copied again.
         if (fc.Equals(currentArea) && !fc.canBeReactivated) return;
-        if (!currentArea) {
+        if (!currentArea || fc.Equals(currentArea)) {
             CopyValues(fc);
             currentArea = fc;
         } else if (fc != currentArea) {

@@ -14,7 +14,6 @@ public class ScaleInterpolator : MonoBehaviour
     void Start()
     {
         GetTransform();
-        originalScale = scaled.localScale;
     }
 
     void GetTransform()
@@ -24,6 +23,7 @@ public class ScaleInterpolator : MonoBehaviour
             scaled = ModelSelectorSystem.GetCachedTransform();
         }
         else scaled = transform;
+        if (scaled != null) originalScale = scaled.localScale;
     }
 
     void Update()

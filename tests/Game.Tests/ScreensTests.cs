@@ -288,6 +288,51 @@ namespace Game.Tests {
             Assert.Equal(0, LevelController.CURRENT_PART);
             Assert.True(Vector3.Distance(rig.position, first.transform.position) <= 0.1f);
         }
+
+        [Fact]
+        public void TiltingTheViewCountsOnlyWhileThePlayerIsInTheZoneAndARespawnStartsTheCountAfresh() {
+            GameObject zone = null;
+            Rigidbody rock = null;
+            SceneManager.Register("Level1", 2, () => {
+                Scenes.Level1();
+                // The level's camera tilts with the device, as the tilt rig's does.
+                GameObject cam = Camera.main.gameObject;
+                cam.AddComponent<Camera3D>();
+                var tilt = cam.AddComponent<AcelerometerCameraController>();
+                var origin = ScreenParts.Child("Tilt Origin", cam.transform.parent);
+                origin.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+                tilt.originCoordinates = origin.transform;
+                tilt.actualCoordinates = ScreenParts.Child("Tilt", origin.transform).transform;
+                tilt.scale = 2f;
+                // A rock that drops once the view has turned enough; the zone starts away from the player.
+                rock = Box("Rock", new Vector3(0f, 8f, 5f), Vector3.one).AddComponent<Rigidbody>();
+                rock.isKinematic = true;
+                rock.gameObject.AddComponent<RigidbodyActivator>();
+                zone = Box("Shake Zone", new Vector3(0f, 1f, 20f), new Vector3(2f, 2f, 3f), trigger: true);
+                var counter = zone.AddComponent<CounterUseOfAcelerometer>();
+                counter.activables = new[] { rock.gameObject };
+                counter.maxUse = 0.3f;
+            });
+            SceneManager.Start("Level1");
+            PlayerLoop.Run(0.5f);
+
+            // Turned right to the limit the view moves a third of its range: outside the zone that counts nothing.
+            Input.acceleration = ScreenParts.TiltedRight(40f);
+            PlayerLoop.Run(1f);
+            Assert.True(rock.isKinematic);
+
+            zone.transform.position = PlayerDot.instance.transform.position + Vector3.up;
+            PlayerLoop.Run(0.5f);
+            Assert.True(rock.isKinematic);
+            Input.acceleration = ScreenParts.TiltedRight(-40f);
+            PlayerLoop.Run(1f);
+            Assert.False(rock.isKinematic);
+
+            // Respawned inside with the view still turned: the rock hangs again until the view turns again.
+            PlayerDot.instance.SendMessage("PlayerKilled");
+            PlayerLoop.Run(1.5f);
+            Assert.True(rock.isKinematic);
+        }
     }
 
     public class TutorialTests : GameTest {
@@ -426,6 +471,30 @@ namespace Game.Tests {
             Assert.Same(model.Find("Julie Mesh/Right Hand"), ModelSelectorSystem.GetCachedTransform(LookTransform.LookTarget.RightHand));
             Assert.Equal(new Vector3(3.4f, 1f, 0f), lamp.transform.position);
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<SkinnedMeshRenderer>(), r => r.name == "Chack Mesh");
+        }
+
+        [Fact]
+        public void AModelMadeAfterThePlayerStartsKeepsItsScale() {
+            ModelSelectorSystem selector = null;
+            PlayerLoop.Deferred(() => {
+                var prefabs = new GameObject("Prefabs");
+                prefabs.SetActive(false);
+                var player = new GameObject("Player") { layer = 9 };
+                player.AddComponent<Animator>();
+                player.AddComponent<ScaleInterpolator>().scalePlayerModel = true;
+                var go = ScreenParts.Child("Model Selector", player.transform);
+                go.SetActive(false);
+                selector = go.AddComponent<ModelSelectorSystem>();
+                selector.useModelSelectorSystem = true;
+                selector.models = new[] { Model("Chack", prefabs.transform) };
+                selector.controllers = new[] { new RuntimeAnimatorController { name = "Chack" } };
+                selector.avatars = new[] { new Avatar { name = "Chack" } };
+                selector.modelMaterial = new[] { new Material((Shader)null) { name = "Chack" } };
+            });
+            PlayerLoop.Frame();
+            selector.gameObject.SetActive(true);
+            PlayerLoop.Run(3f);
+            Assert.Equal(Vector3.one, selector.currentModel.transform.localScale);
         }
     }
 }
