@@ -146,6 +146,8 @@ public class CameraHighlight : MonoBehaviour, IRespawn, IActivable {
 	public void ReInit() {
 		if (!enabled) return;
 		CancelInvoke();
+		if (particles != null)
+			particles.Stop();
 		Color filterColor2 = filterMaterial.color;
         filterColor2.a = 0;
         filterMaterial.color = filterColor2;

@@ -56,6 +56,8 @@ public class FocusController : MonoBehaviour, IRespawn, IActivable {
 	/// </summary>
 	public void OnActivatorEnter () {
 		gameObject.SetActive (true);
+		enabled = true;
+		returning = false;
 		prevCamPos = cam.position;
 		prevCamParent = cam.parent;
 		cam.SetParent (camParent);

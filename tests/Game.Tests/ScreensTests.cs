@@ -333,6 +333,85 @@ namespace Game.Tests {
             PlayerLoop.Run(1.5f);
             Assert.True(rock.isKinematic);
         }
+
+        [Fact]
+        public void AHighlightDimsTheViewForItsTimeAndARespawnEndsItWithItsParticles() {
+            CameraHighlight highlight = null;
+            ParticleSystem sparks = null;
+            SceneManager.Register("Level1", 2, () => {
+                Scenes.Level1();
+                GameObject cam = Camera.main.gameObject;
+                highlight = cam.AddComponent<CameraHighlight>();
+                highlight.enabled = false;
+                highlight.fadeDuration = 0.5f;
+                highlight.highlightDuration = 1f;
+                highlight.highlightCamera = ScreenParts.Child("Highlight Camera", cam.transform).AddComponent<Camera>();
+                highlight.filterCamera = ScreenParts.Child("Filter Camera", cam.transform).AddComponent<Camera>();
+                highlight.filterObject = ScreenParts.Child("Filter", cam.transform).AddComponent<MeshRenderer>();
+                highlight.filterObject.sharedMaterial = new Material((Shader)null);
+                // A special platform slot left empty in the scene.
+                highlight.specialHighlight = new Platform[1];
+                var particles = ScreenParts.Child("Highlight Particles", cam.transform);
+                sparks = ScreenParts.Child("Sparks", particles.transform).AddComponent<ParticleSystem>();
+                highlight.particles = particles.AddComponent<ParticlePlayer>();
+            });
+            SceneManager.Start("Level1");
+            PlayerLoop.Run(0.5f);
+            var gui = UnityEngine.Object.FindObjectOfType<IngameGUI>();
+
+            gui.HighlightPlatforms();
+            PlayerLoop.Run(1f);
+            Assert.True(highlight.filterObject.enabled && sparks.isPlaying);
+            Assert.True(PlayerDot.instance.platform.highlighted);
+            PlayerLoop.Run(1.2f);
+            Assert.False(highlight.enabled || highlight.filterObject.enabled || sparks.isPlaying);
+            Assert.False(PlayerDot.instance.platform.highlighted);
+
+            gui.HighlightPlatforms();
+            PlayerLoop.Run(1f);
+            PlayerDot.instance.SendMessage("PlayerKilled");
+            PlayerLoop.Frame();
+            Assert.False(highlight.enabled || highlight.filterObject.enabled || sparks.isPlaying);
+        }
+
+        [Fact]
+        public void AFocusSceneFreezesTimeAndEasesTheCameraToTheCloseUpAndBackEachTimeItPlays() {
+            FocusController focus = null;
+            Transform cam = null, rig = null, closeUp = null;
+            GameObject gui = null;
+            PlayerLoop.Deferred(() => {
+                rig = new GameObject("Camera Rig").transform;
+                cam = ScreenParts.Child("Main Camera", rig, new Vector3(0f, 0f, -10f)).transform;
+                cam.gameObject.AddComponent<Camera>();
+                gui = new GameObject("GUI");
+                var go = new GameObject("Focus Dragon");
+                go.AddComponent<Animator>();
+                focus = go.AddComponent<FocusController>();
+                focus.gui = gui;
+                focus.cam = cam;
+                focus.camParent = ScreenParts.Child("Focus Rig", go.transform).transform;
+                focus.camPosition = closeUp = ScreenParts.Child("Close Up", go.transform, new Vector3(2f, 1f, -3f)).transform;
+                go.SetActive(false);
+            });
+            PlayerLoop.Frame();
+
+            for (int play = 0; play < 2; play++) {
+                focus.OnActivatorEnter();
+                PlayerLoop.Run(1f);
+                Assert.Equal(0f, Time.timeScale);
+                Assert.False(gui.activeSelf);
+                Assert.True(Vector3.Distance(cam.position, closeUp.position) < 0.01f);
+
+                // The clip's events: halfway it turns back, at its end the camera and time are handed back.
+                focus.SendMessage("AnimationMid");
+                PlayerLoop.Run(1f);
+                Assert.True(Vector3.Distance(cam.position, new Vector3(0f, 0f, -10f)) < 0.01f);
+                focus.SendMessage("AnimationEnd");
+                Assert.Same(rig, cam.parent);
+                Assert.Equal(1f, Time.timeScale);
+                Assert.True(gui.activeSelf);
+            }
+        }
     }
 
     public class TutorialTests : GameTest {
