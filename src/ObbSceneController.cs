@@ -118,6 +118,7 @@ public class ObbSceneController : MonoBehaviour
                 Debug.LogError("Error while loading OBB " + www.error);
                 showMessageErrorWithObb.Play(true);
             }
+            www.Dispose();
         }
     }
 
