@@ -76,7 +76,7 @@ public class CameraHighlight : MonoBehaviour, IRespawn, IActivable {
             }
         foreach (var p in specialHighlight)
         {
-            if (p.highlighted) continue;
+            if (p == null || p.highlighted) continue;
             p.Highlight(0);
         }
        
@@ -146,6 +146,8 @@ public class CameraHighlight : MonoBehaviour, IRespawn, IActivable {
 	public void ReInit() {
 		if (!enabled) return;
 		CancelInvoke();
+		if (particles != null)
+			particles.Stop();
 		Color filterColor2 = filterMaterial.color;
         filterColor2.a = 0;
         filterMaterial.color = filterColor2;

@@ -86,6 +86,16 @@ namespace Game.Tests {
             Assert.False(ScreenParts.Shown(permission));
             Assert.Equal("Boot", SceneManager.GetActiveScene().name);
         }
+
+        [Fact]
+        public void ExpansionFileThatCannotBeReadShowsTheErrorAndStaysOnTheBootScene() {
+            // A link left pointing at a removed file: found by its name, but it can't be opened.
+            File.CreateSymbolicLink(Path.Combine(obbFolder, "main.1.com.example.obb"), Path.Combine(obbFolder, "gone.obb"));
+            SceneManager.Start("Boot");
+            PlayerLoop.Run(3f);
+            Assert.True(ScreenParts.Shown(error));
+            Assert.Equal("Boot", SceneManager.GetActiveScene().name);
+        }
     }
 
     public class IngameMenuTests : GameTest {
@@ -278,6 +288,130 @@ namespace Game.Tests {
             Assert.Equal(0, LevelController.CURRENT_PART);
             Assert.True(Vector3.Distance(rig.position, first.transform.position) <= 0.1f);
         }
+
+        [Fact]
+        public void TiltingTheViewCountsOnlyWhileThePlayerIsInTheZoneAndARespawnStartsTheCountAfresh() {
+            GameObject zone = null;
+            Rigidbody rock = null;
+            SceneManager.Register("Level1", 2, () => {
+                Scenes.Level1();
+                // The level's camera tilts with the device, as the tilt rig's does.
+                GameObject cam = Camera.main.gameObject;
+                cam.AddComponent<Camera3D>();
+                var tilt = cam.AddComponent<AcelerometerCameraController>();
+                var origin = ScreenParts.Child("Tilt Origin", cam.transform.parent);
+                origin.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+                tilt.originCoordinates = origin.transform;
+                tilt.actualCoordinates = ScreenParts.Child("Tilt", origin.transform).transform;
+                tilt.scale = 2f;
+                // A rock that drops once the view has turned enough; the zone starts away from the player.
+                rock = Box("Rock", new Vector3(0f, 8f, 5f), Vector3.one).AddComponent<Rigidbody>();
+                rock.isKinematic = true;
+                rock.gameObject.AddComponent<RigidbodyActivator>();
+                zone = Box("Shake Zone", new Vector3(0f, 1f, 20f), new Vector3(2f, 2f, 3f), trigger: true);
+                var counter = zone.AddComponent<CounterUseOfAcelerometer>();
+                counter.activables = new[] { rock.gameObject };
+                counter.maxUse = 0.3f;
+            });
+            SceneManager.Start("Level1");
+            PlayerLoop.Run(0.5f);
+
+            // Turned right to the limit the view moves a third of its range: outside the zone that counts nothing.
+            Input.acceleration = ScreenParts.TiltedRight(40f);
+            PlayerLoop.Run(1f);
+            Assert.True(rock.isKinematic);
+
+            zone.transform.position = PlayerDot.instance.transform.position + Vector3.up;
+            PlayerLoop.Run(0.5f);
+            Assert.True(rock.isKinematic);
+            Input.acceleration = ScreenParts.TiltedRight(-40f);
+            PlayerLoop.Run(1f);
+            Assert.False(rock.isKinematic);
+
+            // Respawned inside with the view still turned: the rock hangs again until the view turns again.
+            PlayerDot.instance.SendMessage("PlayerKilled");
+            PlayerLoop.Run(1.5f);
+            Assert.True(rock.isKinematic);
+        }
+
+        [Fact]
+        public void AHighlightDimsTheViewForItsTimeAndARespawnEndsItWithItsParticles() {
+            CameraHighlight highlight = null;
+            ParticleSystem sparks = null;
+            SceneManager.Register("Level1", 2, () => {
+                Scenes.Level1();
+                GameObject cam = Camera.main.gameObject;
+                highlight = cam.AddComponent<CameraHighlight>();
+                highlight.enabled = false;
+                highlight.fadeDuration = 0.5f;
+                highlight.highlightDuration = 1f;
+                highlight.highlightCamera = ScreenParts.Child("Highlight Camera", cam.transform).AddComponent<Camera>();
+                highlight.filterCamera = ScreenParts.Child("Filter Camera", cam.transform).AddComponent<Camera>();
+                highlight.filterObject = ScreenParts.Child("Filter", cam.transform).AddComponent<MeshRenderer>();
+                highlight.filterObject.sharedMaterial = new Material((Shader)null);
+                // A special platform slot left empty in the scene.
+                highlight.specialHighlight = new Platform[1];
+                var particles = ScreenParts.Child("Highlight Particles", cam.transform);
+                sparks = ScreenParts.Child("Sparks", particles.transform).AddComponent<ParticleSystem>();
+                highlight.particles = particles.AddComponent<ParticlePlayer>();
+            });
+            SceneManager.Start("Level1");
+            PlayerLoop.Run(0.5f);
+            var gui = UnityEngine.Object.FindObjectOfType<IngameGUI>();
+
+            gui.HighlightPlatforms();
+            PlayerLoop.Run(1f);
+            Assert.True(highlight.filterObject.enabled && sparks.isPlaying);
+            Assert.True(PlayerDot.instance.platform.highlighted);
+            PlayerLoop.Run(1.2f);
+            Assert.False(highlight.enabled || highlight.filterObject.enabled || sparks.isPlaying);
+            Assert.False(PlayerDot.instance.platform.highlighted);
+
+            gui.HighlightPlatforms();
+            PlayerLoop.Run(1f);
+            PlayerDot.instance.SendMessage("PlayerKilled");
+            PlayerLoop.Frame();
+            Assert.False(highlight.enabled || highlight.filterObject.enabled || sparks.isPlaying);
+        }
+
+        [Fact]
+        public void AFocusSceneFreezesTimeAndEasesTheCameraToTheCloseUpAndBackEachTimeItPlays() {
+            FocusController focus = null;
+            Transform cam = null, rig = null, closeUp = null;
+            GameObject gui = null;
+            PlayerLoop.Deferred(() => {
+                rig = new GameObject("Camera Rig").transform;
+                cam = ScreenParts.Child("Main Camera", rig, new Vector3(0f, 0f, -10f)).transform;
+                cam.gameObject.AddComponent<Camera>();
+                gui = new GameObject("GUI");
+                var go = new GameObject("Focus Dragon");
+                go.AddComponent<Animator>();
+                focus = go.AddComponent<FocusController>();
+                focus.gui = gui;
+                focus.cam = cam;
+                focus.camParent = ScreenParts.Child("Focus Rig", go.transform).transform;
+                focus.camPosition = closeUp = ScreenParts.Child("Close Up", go.transform, new Vector3(2f, 1f, -3f)).transform;
+                go.SetActive(false);
+            });
+            PlayerLoop.Frame();
+
+            for (int play = 0; play < 2; play++) {
+                focus.OnActivatorEnter();
+                PlayerLoop.Run(1f);
+                Assert.Equal(0f, Time.timeScale);
+                Assert.False(gui.activeSelf);
+                Assert.True(Vector3.Distance(cam.position, closeUp.position) < 0.01f);
+
+                // The clip's events: halfway it turns back, at its end the camera and time are handed back.
+                focus.SendMessage("AnimationMid");
+                PlayerLoop.Run(1f);
+                Assert.True(Vector3.Distance(cam.position, new Vector3(0f, 0f, -10f)) < 0.01f);
+                focus.SendMessage("AnimationEnd");
+                Assert.Same(rig, cam.parent);
+                Assert.Equal(1f, Time.timeScale);
+                Assert.True(gui.activeSelf);
+            }
+        }
     }
 
     public class TutorialTests : GameTest {
@@ -343,6 +477,24 @@ namespace Game.Tests {
             Assert.False(tutorial.gameObject.activeSelf);
             Assert.True(ScreenParts.Shown(menuButtons));
         }
+
+        [Fact]
+        public void AFingerStillDownWhenTheLastPointMeetsLeavesTheTapStageWaitingForANewTap() {
+            SceneManager.Start("MainMenu");
+            PlayerLoop.Run(0.5f);
+            Input.SetTouch(0, new Vector2(640f, 360f));
+            Input.acceleration = ScreenParts.TiltedRight(26.5f);
+            PlayerLoop.Run(3f);
+            Input.SetTouch(0, new Vector2(640f, 360f), up: true);
+            PlayerLoop.Frame();
+            Assert.True(tutorial.enabled);
+            Assert.True(ScreenParts.Shown(tap));
+            Assert.False(GlobalConfig.ShownPerspective());
+
+            Touch();
+            Assert.False(tutorial.enabled);
+            Assert.True(GlobalConfig.ShownPerspective());
+        }
     }
 
     public class ModelChoiceTests : GameTest {
@@ -398,6 +550,30 @@ namespace Game.Tests {
             Assert.Same(model.Find("Julie Mesh/Right Hand"), ModelSelectorSystem.GetCachedTransform(LookTransform.LookTarget.RightHand));
             Assert.Equal(new Vector3(3.4f, 1f, 0f), lamp.transform.position);
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<SkinnedMeshRenderer>(), r => r.name == "Chack Mesh");
+        }
+
+        [Fact]
+        public void AModelMadeAfterThePlayerStartsKeepsItsScale() {
+            ModelSelectorSystem selector = null;
+            PlayerLoop.Deferred(() => {
+                var prefabs = new GameObject("Prefabs");
+                prefabs.SetActive(false);
+                var player = new GameObject("Player") { layer = 9 };
+                player.AddComponent<Animator>();
+                player.AddComponent<ScaleInterpolator>().scalePlayerModel = true;
+                var go = ScreenParts.Child("Model Selector", player.transform);
+                go.SetActive(false);
+                selector = go.AddComponent<ModelSelectorSystem>();
+                selector.useModelSelectorSystem = true;
+                selector.models = new[] { Model("Chack", prefabs.transform) };
+                selector.controllers = new[] { new RuntimeAnimatorController { name = "Chack" } };
+                selector.avatars = new[] { new Avatar { name = "Chack" } };
+                selector.modelMaterial = new[] { new Material((Shader)null) { name = "Chack" } };
+            });
+            PlayerLoop.Frame();
+            selector.gameObject.SetActive(true);
+            PlayerLoop.Run(3f);
+            Assert.Equal(Vector3.one, selector.currentModel.transform.localScale);
         }
     }
 }
