@@ -226,6 +226,7 @@ public class RiverPart : MonoBehaviour
 public class RiverTextureRefresh : MonoBehaviour
 {
 	Thread thread;
+	SynchronizationContext mainThread;
 	volatile bool running = true;
 
 	public RiverTextureRefresh()
@@ -234,8 +235,9 @@ public class RiverTextureRefresh : MonoBehaviour
 
 	void Start()
 	{
-		// Texture applies run on a separate thread every 500 ms, polling each part's hasChanged
-		// flag.
+		// A separate thread posts the texture applies to the main thread every 500 ms; they poll
+		// each part's hasChanged flag there, as textures and the part lists belong to it.
+		mainThread = SynchronizationContext.Current;
 		thread = new Thread(Refresh);
 		thread.IsBackground = true;
 		thread.Start();
@@ -250,23 +252,26 @@ public class RiverTextureRefresh : MonoBehaviour
 	{
 		while (running)
 		{
-			foreach (RiverPart col in RiverPart.collectors)
+			mainThread.Post(delegate
 			{
-				if (col.hasChanged)
+				foreach (RiverPart col in RiverPart.collectors)
 				{
-					col.hasChanged = false;
-					col.waterTexture.Apply();
+					if (col.hasChanged)
+					{
+						col.hasChanged = false;
+						col.waterTexture.Apply();
+					}
 				}
-			}
 
-			foreach (RiverPart dist in RiverPart.distributors)
-			{
-				if (dist.hasChanged)
+				foreach (RiverPart dist in RiverPart.distributors)
 				{
-					dist.hasChanged = false;
-					dist.waterTexture.Apply();
+					if (dist.hasChanged)
+					{
+						dist.hasChanged = false;
+						dist.waterTexture.Apply();
+					}
 				}
-			}
+			}, null);
 			Thread.Sleep(500);
 		}
 	}

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Reschedules itself every forcesTime[currentForce] seconds. forcesTime must have at least one
-/// entry or Awake throws.
+/// Moves the wind on to its next force after forcesTime[currentForce] seconds, then reschedules
+/// itself. forcesTime must have at least one entry or Awake throws.
 /// </summary>
 public class WindController : MonoBehaviour
 {
@@ -18,8 +18,10 @@ public class WindController : MonoBehaviour
 
 	void ChangeWindForce()
 	{
+		currentForce++;
 		if (currentForce >= wind.forces.Length)
 			currentForce = 0;
+		wind.SendMessage("UpdateForce");
 		Invoke("ChangeWindForce", forcesTime[currentForce]);
 	}
 }

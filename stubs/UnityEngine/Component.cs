@@ -49,6 +49,10 @@ namespace UnityEngine {
         }
     }
 
+    public class UnityException : Exception {
+        public UnityException(string message) : base(message) { }
+    }
+
     public class MissingReferenceException : Exception {
         public MissingReferenceException(string message) : base(message) { }
     }

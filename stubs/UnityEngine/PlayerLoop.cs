@@ -2,9 +2,12 @@
 // FixedUpdate with the physics step, Update, coroutines, Invoke, LateUpdate, end of frame, Destroy).
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
@@ -18,11 +21,23 @@ namespace UnityEngine {
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         static float fixedAccumulator;
 
+        /// The main thread's context, as Unity's: work that other threads post to it runs in the next frame, after Update.
+        class MainThreadContext : SynchronizationContext {
+            internal readonly ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>> posted = new ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>>();
+            public override void Post(SendOrPostCallback d, object state) { posted.Enqueue(new KeyValuePair<SendOrPostCallback, object>(d, state)); }
+        }
+        static readonly MainThreadContext mainContext = new MainThreadContext();
+        /// The thread that runs the frames: the engine's main-thread calls throw on any other.
+        internal static Thread mainThread;
+
+        // As in Unity, an exception that another thread leaves uncaught is logged and ends that thread only.
+        static PlayerLoop() { ExceptionHandling.SetUnhandledExceptionHandler(e => { Debug.LogException(e); return true; }); }
+
         /// Everything goes: objects, coroutines, time, input, scenes and their registry (a test's fresh start).
         public static void Reset() {
             foreach (GameObject go in GameObject.all.ToArray()) if (go.transform.parent == null) go.DestroyNow();
             GameObject.all.Clear();
-            coroutines.Clear(); invocations.Clear(); toDestroy.Clear();
+            coroutines.Clear(); invocations.Clear(); toDestroy.Clear(); mainContext.posted.Clear();
             building = null; fixedAccumulator = 0f;
             Time.Reset();
             Input.Reset();
@@ -99,6 +114,8 @@ namespace UnityEngine {
 
         /// One frame of the game: dt seconds of real time pass.
         public static void Frame(float dt = 1f / 60f) {
+            mainThread = Thread.CurrentThread;
+            SynchronizationContext.SetSynchronizationContext(mainContext);
             SceneManager.LoadPending();
             Time.BeginFrame(dt);
             Starts();
@@ -119,6 +136,8 @@ namespace UnityEngine {
                 if (i.repeat >= 0f) i.due += Mathf.Max(i.repeat, 1e-4f); else invocations.Remove(i);
                 Call(i.owner, i.method);
             }
+            while (mainContext.posted.TryDequeue(out var p))
+                try { p.Key(p.Value); } catch (Exception ex) { Debug.LogException(ex); }
             Resume(c => c.waiting == null || (c.waiting is WaitForSeconds && Time.time >= c.waitUntil)
                 || (c.waiting is WaitForSecondsRealtime w && !w.keepWaiting)
                 || (c.waiting is CustomYieldInstruction y && !(c.waiting is WaitForSecondsRealtime) && !y.keepWaiting)

@@ -95,7 +95,11 @@ namespace UnityEngine {
         }
         public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
         public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
-        public void Apply() { }
+        /// As in Unity, only the main thread may upload a texture.
+        public void Apply() {
+            if (PlayerLoop.mainThread != null && System.Threading.Thread.CurrentThread != PlayerLoop.mainThread)
+                throw new UnityException("Apply can only be called from the main thread.");
+        }
     }
 
     public class RenderTexture : Texture {

@@ -264,4 +264,29 @@ namespace Game.Tests {
             }
         }
     }
+
+    public class WindAndWallTests : GameTest {
+        static Wind.WindForce Force(float speed, float duration) {
+            return new Wind.WindForce { name = "Force " + speed, speed = speed, rate = 10f, forceDuration = duration };
+        }
+        static float Speed(Wind wind) { return wind.GetComponent<ParticleSystem>().main.startSpeed.constant; }
+
+        [Fact]
+        public void WindControllerMovesTheWindOnToEachForceAfterItsTime() {
+            Wind wind = null;
+            PlayerLoop.Deferred(() => {
+                wind = new GameObject("Wind").AddComponent<Wind>();
+                wind.forces = new[] { Force(1f, 0f), Force(2f, 0f) };
+                wind.gameObject.AddComponent<WindController>().forcesTime = new[] { 1f, 2f };
+            });
+            PlayerLoop.Run(0.9f);
+            Assert.Equal(1f, Speed(wind));
+            PlayerLoop.Run(0.2f);
+            Assert.Equal(2f, Speed(wind));
+            PlayerLoop.Run(1.8f);
+            Assert.Equal(2f, Speed(wind));
+            PlayerLoop.Run(0.2f);
+            Assert.Equal(1f, Speed(wind));
+        }
+    }
 }
