@@ -4,6 +4,8 @@ public class WallFractured : MonoBehaviour, IRespawn, IActivable
 {
 	public bool 					activated;
 	Rigidbody[]						rocks;
+	Vector3[]						rockPositions;
+	Quaternion[]					rockRotations;
 	Collider 						col = null;
 	public float 					forceMultiplier = 100;
 	public bool 					isRespawnable = false;
@@ -19,6 +21,13 @@ public class WallFractured : MonoBehaviour, IRespawn, IActivable
 	{
 		col = GetComponent<Collider>();
 		rocks = GetComponentsInChildren<Rigidbody>(true);
+		rockPositions = new Vector3[rocks.Length];
+		rockRotations = new Quaternion[rocks.Length];
+		for (int i = 0; i < rocks.Length; i++)
+		{
+			rockPositions[i] = rocks[i].transform.localPosition;
+			rockRotations[i] = rocks[i].transform.localRotation;
+		}
 		Respawn.AddToRespawnList(this, 0);
 	}
 
@@ -35,6 +44,10 @@ public class WallFractured : MonoBehaviour, IRespawn, IActivable
 		
 		foreach (var rb in rocks)
 		{
+			// Rocks can be destroyed while the wall exists, so null entries are skipped.
+			if (!rb)
+				continue;
+
 			rb.isKinematic = false;
 			rb.AddForce(total);
 		}
@@ -101,8 +114,7 @@ public class WallFractured : MonoBehaviour, IRespawn, IActivable
 			collider.enabled = true;
 			// The sizes come from the total child count, including children that are not rocks.
 			collider.center = Vector3.up * transform.childCount / 4 * rocksSizes.y;
-			// childCount / 2 is integer division, e.g. 5 children give a height of 2.
-			collider.size = new Vector3(rocksSizes.x, transform.childCount / 2, rocksSizes.z * 2);
+			collider.size = new Vector3(rocksSizes.x, transform.childCount * rocksSizes.y / 2, rocksSizes.z * 2);
 		}
 
 	}
@@ -114,8 +126,9 @@ public class WallFractured : MonoBehaviour, IRespawn, IActivable
 
 		if (isRespawnable)
 		{
-			foreach (var rb in rocks)
+			for (int i = 0; i < rocks.Length; i++)
 			{
+				var rb = rocks[i];
 				// Rocks can be destroyed while the wall exists, so null entries are skipped.
 				if (!rb)
 					continue;
@@ -123,6 +136,9 @@ public class WallFractured : MonoBehaviour, IRespawn, IActivable
 				rb.velocity = Vector3.zero;
 				rb.angularVelocity = Vector3.zero;
 				rb.isKinematic = true;
+				// Rocks go back where the wall stood them.
+				rb.transform.localPosition = rockPositions[i];
+				rb.transform.localRotation = rockRotations[i];
 			}
 			
 			activated = false;

@@ -106,7 +106,8 @@ public class Wind : MonoBehaviour, ITriggerIdentifier, IActivable
 
 	/// <summary>
 	/// Advances to the next force, wrapping to 0 after the last one. A force with a forceDuration
-	/// above zero schedules the next switch; a duration of zero or less holds the current force.
+	/// above zero schedules the next switch in place of any pending one; a duration of zero or
+	/// less holds the current force.
 	/// </summary>
 	void UpdateForce()
 	{
@@ -131,6 +132,7 @@ public class Wind : MonoBehaviour, ITriggerIdentifier, IActivable
 			if (soundController)
 				soundController.StopSound();
 		}
+		CancelInvoke("UpdateForce");
 		if (w.forceDuration > 0)
 			Invoke("UpdateForce", w.forceDuration);
 	}

@@ -7,7 +7,12 @@ namespace UnityEngine {
         internal static readonly List<Rigidbody> all = new List<Rigidbody>();
         public Vector3 velocity, angularVelocity;
         public float mass = 1f, drag, angularDrag = 0.05f;
-        public bool useGravity = true, isKinematic;
+        public bool useGravity = true;
+        bool kinematic;
+        public bool isKinematic {
+            get { return kinematic; }
+            set { if (destroyed) throw new MissingReferenceException("The object of type 'Rigidbody' has been destroyed but you are still trying to access it."); kinematic = value; }
+        }
         public RigidbodyConstraints constraints;
         internal Vector3 acceleration, impulse;
 

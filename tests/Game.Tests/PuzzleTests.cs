@@ -7,12 +7,12 @@ namespace Game.Tests {
         ObjectActivatorController activator;
 
         /// The player's object carries Respawn; its update is off (it needs PlayerDot), its list is the game's.
-        static GameObject RespawnHolder() {
+        internal static GameObject RespawnHolder() {
             var holder = new GameObject("Player");
             holder.AddComponent<Respawn>().enabled = false;
             return holder;
         }
-        static void RunRespawnList(GameObject holder) { holder.SendMessage("RespawnList"); }
+        internal static void RunRespawnList(GameObject holder) { holder.SendMessage("RespawnList"); }
 
         void BuildActivatorScene() {
             PlayerLoop.Deferred(() => {
@@ -287,6 +287,57 @@ namespace Game.Tests {
             Assert.Equal(2f, Speed(wind));
             PlayerLoop.Run(0.2f);
             Assert.Equal(1f, Speed(wind));
+        }
+
+        [Fact]
+        public void EnteringAnAreaSwitchesTheForceAndRestartsItsTimer() {
+            Wind wind = null;
+            GameObject walker = null;
+            PlayerLoop.Deferred(() => {
+                wind = new GameObject("Wind").AddComponent<Wind>();
+                wind.forces = new[] { Force(1f, 1f), Force(2f, 1f), Force(3f, 1f) };
+                wind.upArea = Box("Up Area", new Vector3(5f, 0f, 0f), Vector3.one, trigger: true).AddComponent<IdentifyTrigger>();
+                walker = Box("Walker", new Vector3(-5f, 0f, 0f), Vector3.one, layer: 9);
+                walker.AddComponent<Rigidbody>().isKinematic = true;
+            });
+            PlayerLoop.Run(0.5f);
+            walker.transform.position = new Vector3(5f, 0f, 0f);
+            PlayerLoop.Run(0.1f);
+            Assert.Equal(2f, Speed(wind));
+            PlayerLoop.Run(0.8f);
+            Assert.Equal(2f, Speed(wind));
+            PlayerLoop.Run(0.3f);
+            Assert.Equal(3f, Speed(wind));
+        }
+
+        [Fact]
+        public void ABoulderBreaksAWallThatLostARockAndRespawnStandsTheRestBack() {
+            GameObject holder = null, wall = null;
+            var rocks = new Rigidbody[3];
+            PlayerLoop.Deferred(() => {
+                holder = PuzzleTests.RespawnHolder();
+                wall = Box("Wall", new Vector3(0f, 1.5f, 0f), new Vector3(1f, 3f, 1f));
+                for (int i = 0; i < rocks.Length; i++) {
+                    var rock = new GameObject("Rock" + i);
+                    rock.transform.SetParent(wall.transform, false);
+                    rock.transform.localPosition = new Vector3(0f, i - 1f, 0f);
+                    rocks[i] = rock.AddComponent<Rigidbody>();
+                    rocks[i].isKinematic = true;
+                }
+                wall.AddComponent<WallFractured>().isRespawnable = true;
+                Box("Boulder", new Vector3(0f, 5f, 0f), Vector3.one, layer: 13).AddComponent<Rigidbody>();
+            });
+            Object.Destroy(rocks[0].gameObject);
+            PlayerLoop.Run(1.5f);
+            Assert.False(wall.GetComponent<Collider>().enabled);
+            Assert.True(rocks[2].transform.localPosition.y < 0f);
+
+            PuzzleTests.RunRespawnList(holder);
+            Assert.False(wall.GetComponent<WallFractured>().activated);
+            Assert.True(wall.GetComponent<Collider>().enabled);
+            Assert.Equal(new Vector3(0f, 0f, 0f), rocks[1].transform.localPosition);
+            Assert.Equal(new Vector3(0f, 1f, 0f), rocks[2].transform.localPosition);
+            Assert.True(rocks[2].isKinematic);
         }
     }
 }
