@@ -191,13 +191,11 @@ public class RiverPart : MonoBehaviour
 	{
 		if (type == Type.Collector)
 		{
-			// Only collectors take part; the distributor branch runs only if a collector is
-			// already in the list.
 			if (!collectors.Contains(this))
 				collectors.Add(this);
-			else if (!distributors.Contains(this))
-				distributors.Add(this);
 		} 
+		else if (!distributors.Contains(this))
+			distributors.Add(this);
 	}
 
 	public void OnDisable()
@@ -206,9 +204,9 @@ public class RiverPart : MonoBehaviour
 		{
 			if (collectors.Contains(this))
 				collectors.Remove(this);
-			else if (distributors.Contains(this))
-				distributors.Remove(this);
 		} 
+		else if (distributors.Contains(this))
+			distributors.Remove(this);
 	}
 
 	public void OnDestroy()

@@ -57,6 +57,35 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void WaterInTheRiverPartsIsAppliedToTheirTexturesWhileADistributorPoursIntoACollector() {
+            RiverPart distributor = null;
+            PlayerLoop.Deferred(() => {
+                new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
+                var river = new GameObject("River");
+                RiverPart Part(string name, Transform parent, RiverPart.Type type, Vector3 init, Vector3 end) {
+                    GameObject go = Child(name, parent, Vector3.zero);
+                    Child("Init", go.transform, init);
+                    Child("End", go.transform, end);
+                    go.AddComponent<MeshRenderer>();
+                    var part = go.AddComponent<RiverPart>();
+                    part.type = type;
+                    return part;
+                }
+                Part("Collector", river.transform, RiverPart.Type.Collector, new Vector3(-2f, 0f, 0f), new Vector3(2f, 0f, 0f));
+                distributor = Part("Distributor", Child("Channel", river.transform, Vector3.zero).transform, RiverPart.Type.Distributor, new Vector3(0f, 2f, 0f), new Vector3(0f, -1f, 0f));
+                river.AddComponent<RiverTextureRefresh>();
+            });
+            PlayerLoop.Frame();
+            distributor.InjectWater(0.5f);
+            // The refresh thread wakes every 500 ms of real time, while the distributor keeps pouring.
+            for (int i = 0; i < 70 && distributor.hasChanged; i++) {
+                Thread.Sleep(20);
+                PlayerLoop.Frame();
+            }
+            Assert.False(distributor.hasChanged);
+        }
+
+        [Fact]
         public void PlayerRollingOntoSlipperyWaterIsCarriedAlongTheFlow() {
             StartLevel(() => {
                 var river = new GameObject("River").AddComponent<WaterRiver>();
