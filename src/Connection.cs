@@ -89,10 +89,7 @@ public class Connection : MonoBehaviour
             // Detached first so the copy of this transform is made without the parent hierarchy.
             this.transform.parent = null;
             this.thisClone = Instantiate(this.transform) as Transform;
-            // Copied while inactive, so no script of the copy wakes before checkClone strips it.
-            parent.gameObject.SetActive(false);
             this.parentClone = Instantiate(parent, parent.position, parent.rotation) as Transform;
-            parent.gameObject.SetActive(true);
             this.thisClone.parent = this.parentClone;
             // Reattached after cloning so the real object stays under its platform.
             this.transform.parent = parent;

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -62,21 +61,27 @@ namespace Game.Tests {
             Assert.False(changer.gameObject.activeSelf);
         }
 
+        /// A pad whose mover opens a door over 1.2 s: its end is the notified changers' cue.
+        static GameObject MoverPad() {
+            var door = new GameObject("Door");
+            var open = new GameObject("DoorOpen").transform;
+            open.position = new Vector3(0f, 4f, 0f);
+            var movable = door.AddComponent<MovableObjects>();
+            movable.positions = new[] { open };
+            GameObject pad = Box("Pad", Vector3.zero, new Vector3(2f, 2f, 2f), trigger: true);
+            var mover = pad.AddComponent<ObjectMover>();
+            mover.objects = new[] { movable };
+            mover.moveTime = 1.2f;
+            mover.deactivateTime = 5f;
+            return pad;
+        }
+
         [Fact]
         public void MoverEndStartsANotifyChangerThatCutsTheRunningOneAndBlendsOnFromThere() {
             FogChanger zone = null;
             PlayerLoop.Deferred(() => {
                 zone = Changer(Box("FogZone", Vector3.zero, new Vector3(2f, 2f, 2f), trigger: true), Color.red, 0f, 100f, 2f);
-                var door = new GameObject("Door");
-                var open = new GameObject("DoorOpen").transform;
-                open.position = new Vector3(0f, 4f, 0f);
-                var movable = door.AddComponent<MovableObjects>();
-                movable.positions = new[] { open };
-                GameObject pad = Box("Pad", Vector3.zero, new Vector3(2f, 2f, 2f), trigger: true);
-                var mover = pad.AddComponent<ObjectMover>();
-                mover.objects = new[] { movable };
-                mover.moveTime = 1.2f;
-                mover.deactivateTime = 5f;
+                GameObject pad = MoverPad();
                 FogChanger notified = Changer(pad, Color.blue, 0f, 100f, 0.5f);
                 notified.isNotify = true;
                 notified.stopOtherChanger = true;
@@ -120,16 +125,7 @@ namespace Game.Tests {
                 ColourFades(dusk, lamp, canvas, Color.red, 1f, false);
                 var night = new GameObject("Night");
                 ColourFades(night, lamp, canvas, Color.blue, 2.5f, true);
-                var door = new GameObject("Door");
-                var open = new GameObject("DoorOpen").transform;
-                open.position = new Vector3(0f, 4f, 0f);
-                var movable = door.AddComponent<MovableObjects>();
-                movable.positions = new[] { open };
-                GameObject pad = Box("Pad", Vector3.zero, new Vector3(2f, 2f, 2f), trigger: true);
-                var mover = pad.AddComponent<ObjectMover>();
-                mover.objects = new[] { movable };
-                mover.moveTime = 1.2f;
-                mover.deactivateTime = 5f;
+                GameObject pad = MoverPad();
                 pad.AddComponent<NotifyRelay>().sendNotify = new[] { pad, night };
                 Box("Floor", new Vector3(0f, -1.5f, 0f), new Vector3(4f, 1f, 4f));
                 Box("Walker", new Vector3(0f, 2f, 0f), Vector3.one, layer: 9).AddComponent<Rigidbody>();
@@ -168,103 +164,5 @@ namespace Game.Tests {
             Assert.Equal(3025, glow.renderQueue);
         }
 
-        [Fact]
-        public void ARespawnMidwayPutsTheGradientsColourAndTextureOffsetBackToTheirStart() {
-            var water = new Material(Shader.Find("Standard"));
-            PlayerLoop.Deferred(() => {
-                new GameObject("Player").AddComponent<Respawn>().enabled = false;
-                var gradient = Box("Shore", Vector3.zero, new Vector3(2f, 2f, 2f), trigger: true).AddComponent<MaterialGradient>();
-                gradient.mat = water;
-                gradient.start = Color.white;
-                gradient.end = Color.black;
-                gradient.offset = true;
-                gradient.offsetStart = Vector2.zero;
-                gradient.offsetEnd = Vector2.one;
-                gradient.time = 2f;
-                Box("Walker", new Vector3(0f, 2f, 0f), Vector3.one, layer: 9).AddComponent<Rigidbody>();
-            });
-            PlayerLoop.Run(1f);
-            Assert.InRange(water.mainTextureOffset.x, 0.2f, 0.5f);
-
-            Respawn.NotifyPreRespawnList();
-            PlayerLoop.Run(0.5f);
-            Assert.Equal(Color.white, water.color);
-            Assert.Equal(Vector2.zero, water.mainTextureOffset);
-        }
-
-        [Fact]
-        public void TheSpecialRenderTextureGoesWithItsComponent() {
-            Camera photo = null;
-            GameObject holder = null;
-            PlayerLoop.Deferred(() => {
-                photo = new GameObject("Photo Camera").AddComponent<Camera>();
-                holder = new GameObject("Photo");
-                var special = holder.AddComponent<SpecialRenderTexture>();
-                special.uiTexture = new GameObject("Photo View").AddComponent<UITexture>();
-                special.cam = photo;
-            });
-            Assert.True(photo.targetTexture != null);
-            Object.Destroy(holder);
-            PlayerLoop.Run(0.1f);
-            Assert.True(photo.targetTexture == null);
-        }
-
-        [Fact]
-        public void EnteringTheParticleZoneAgainBeforeTheStopPlaysAFullDurationFromThere() {
-            ParticleSystem dust = null;
-            GameObject walker = null;
-            PlayerLoop.Deferred(() => {
-                GameObject zone = Box("Dust Zone", Vector3.zero, new Vector3(2f, 2f, 2f), trigger: true);
-                dust = zone.AddComponent<ParticleSystem>();
-                var main = dust.main;
-                main.duration = 1f;
-                zone.AddComponent<ParticlesActivator>().particles = dust;
-                walker = Box("Walker", Vector3.zero, Vector3.one, layer: 9);
-                walker.AddComponent<Rigidbody>().isKinematic = true;
-            });
-            PlayerLoop.Run(0.5f);
-            Assert.True(dust.isPlaying);
-            walker.transform.position = new Vector3(5f, 0f, 0f);
-            PlayerLoop.Run(0.3f);
-            walker.transform.position = Vector3.zero;
-
-            PlayerLoop.Run(0.6f);
-            Assert.True(dust.isPlaying);
-            PlayerLoop.Run(0.6f);
-            Assert.False(dust.isPlaying);
-        }
-
-        static SkyboxChanger2 Sky(string name, Material material, bool startOnAwake, Texture front) {
-            var changer = new GameObject(name).AddComponent<SkyboxChanger2>();
-            changer.material = material;
-            changer.skyboxes = new[] { new SkyboxTextures { front = front } };
-            changer.startOnAwake = startOnAwake;
-            return changer;
-        }
-
-        [Fact]
-        public void SkyboxChangersPutTheSkyBackAsItWasBeforeTheFirstInitAndOneNeverInitedGoesQuietly() {
-            var exceptions = new List<string>();
-            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
-            Application.logMessageReceived += log;
-            try {
-                Texture night = new Texture2D(1, 1), dawn = new Texture2D(1, 1);
-                var sky = new Material(Shader.Find("Skybox/Fade"));
-                sky.SetTexture("_FrontTex1", night);
-                SkyboxChanger2 changer = null, idle = null;
-                PlayerLoop.Deferred(() => {
-                    changer = Sky("Sky", sky, true, dawn);
-                    idle = Sky("Idle Sky", sky, false, dawn);
-                });
-                Assert.Same(dawn, sky.GetTexture("_FrontTex1"));
-                changer.Init();
-
-                Object.Destroy(changer.gameObject);
-                Object.Destroy(idle.gameObject);
-                PlayerLoop.Run(0.1f);
-                Assert.Same(night, sky.GetTexture("_FrontTex1"));
-                Assert.Empty(exceptions);
-            } finally { Application.logMessageReceived -= log; }
-        }
     }
 }

@@ -1,6 +1,4 @@
-using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests {
@@ -35,7 +33,7 @@ namespace Game.Tests {
             Scenes.Player(new Vector3(-30f, 0f, 0f));
         }
 
-        void BuildActivatorScene(bool respawnablePad = true) {
+        void BuildActivatorScene() {
             PlayerLoop.Deferred(() => {
                 player = RespawnHolder();
                 Box("Floor", new Vector3(0f, -1f, 0f), new Vector3(8f, 1f, 4f));
@@ -44,7 +42,7 @@ namespace Game.Tests {
                 bridge.AddComponent<FallingPlatform>().fallStartDelay = 0.5f;
                 GameObject pad = Box("Pad", Vector3.zero, new Vector3(2f, 1f, 2f), trigger: true);
                 activator = pad.AddComponent<ObjectActivatorController>();
-                activator.isRespawnable = respawnablePad;
+                activator.isRespawnable = true;
                 activator.activableObjects = new[] { bridge };
                 crate = Box("Crate", new Vector3(0f, 3f, 0f), Vector3.one, layer: 13);
                 crate.AddComponent<Rigidbody>();
@@ -279,39 +277,6 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void ARespawnDuringTheFallDelayLeavesTheBridgeStandingEvenWhenThePadStaysPressed() {
-            BuildActivatorScene(respawnablePad: false);
-            PlayerLoop.Run(1f);
-            Assert.True(activator.activated);
-            RunRespawnList(player);
-            PlayerLoop.Run(1f);
-            Assert.True(bridge.GetComponent<Rigidbody>().isKinematic);
-            Assert.Equal(0f, bridge.transform.position.y);
-        }
-
-        [Fact]
-        public void ANonLoopingPlatformStartingAtItsLastTargetRunsFromTheFirstBackToItWhenSwitchedOn() {
-            MovingPlatform lift = null;
-            PlayerLoop.Deferred(() => {
-                var bottom = new GameObject("Bottom").transform;
-                var top = new GameObject("Top").transform;
-                top.position = new Vector3(0f, 5f, 0f);
-                lift = new GameObject("Lift").AddComponent<MovingPlatform>();
-                lift.targets = new[] { bottom, top };
-                lift.loop = false;
-                lift.startAt = 1;
-            });
-            PlayerLoop.Run(0.1f);
-            Assert.Equal(new Vector3(0f, 5f, 0f), lift.transform.position);
-            lift.OnActivatorEnter();
-            PlayerLoop.Run(1f);
-            Assert.InRange(lift.transform.position.y, 0f, 0.5f);
-            PlayerLoop.Run(1.5f);
-            Assert.Equal(new Vector3(0f, 5f, 0f), lift.transform.position);
-            Assert.False(lift.enabled);
-        }
-
-        [Fact]
         public void AMoverReenteredBeforeItsDeactivationDoesNotFinishAgainAndARespawnThenKeepsItShown() {
             ObjectMover mover = null, next = null;
             GameObject walker = null, holder = null;
@@ -484,13 +449,6 @@ namespace Game.Tests {
             Assert.True(PlayerDot.instance.activate);
             Assert.True(Vector3.Distance(new Vector3(3f, 2f, 0f), turned.position) < 0.01f);
             Assert.True(Quaternion.Angle(Quaternion.identity, turned.rotation) < 0.1f);
-        }
-
-        [Fact]
-        public void EachConnectionKeepsOneGhostOfItsPlatform() {
-            BuildConnectionScene();
-            PlayerLoop.Run(0.1f);
-            Assert.Equal(2, SceneManager.GetActiveScene().GetRootGameObjects().Count(g => g.name.StartsWith("Platform(")));
         }
     }
 

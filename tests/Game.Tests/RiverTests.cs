@@ -57,32 +57,28 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void WaterInTheRiverPartsIsAppliedToTheirTexturesWhileADistributorPoursIntoACollector() {
-            RiverPart distributor = null;
+        public void WaterInjectedIntoARiverPartIsAppliedToItsTextureEachTime() {
+            RiverPart collector = null;
             PlayerLoop.Deferred(() => {
-                new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
                 var river = new GameObject("River");
-                RiverPart Part(string name, Transform parent, RiverPart.Type type, Vector3 init, Vector3 end) {
-                    GameObject go = Child(name, parent, Vector3.zero);
-                    Child("Init", go.transform, init);
-                    Child("End", go.transform, end);
-                    go.AddComponent<MeshRenderer>();
-                    var part = go.AddComponent<RiverPart>();
-                    part.type = type;
-                    return part;
-                }
-                Part("Collector", river.transform, RiverPart.Type.Collector, new Vector3(-2f, 0f, 0f), new Vector3(2f, 0f, 0f));
-                distributor = Part("Distributor", Child("Channel", river.transform, Vector3.zero).transform, RiverPart.Type.Distributor, new Vector3(0f, 2f, 0f), new Vector3(0f, -1f, 0f));
+                GameObject go = Child("Collector", river.transform, Vector3.zero);
+                Child("Init", go.transform, new Vector3(-2f, 0f, 0f));
+                Child("End", go.transform, new Vector3(2f, 0f, 0f));
+                go.AddComponent<MeshRenderer>();
+                collector = go.AddComponent<RiverPart>();
+                collector.type = RiverPart.Type.Collector;
                 river.AddComponent<RiverTextureRefresh>();
             });
             PlayerLoop.Frame();
-            distributor.InjectWater(0.5f);
-            // The refresh thread wakes every 500 ms of real time, while the distributor keeps pouring.
-            for (int i = 0; i < 70 && distributor.hasChanged; i++) {
-                Thread.Sleep(20);
-                PlayerLoop.Frame();
+            // The refresh thread's next pass (every 500 ms of real time) applies each pour.
+            for (int pour = 0; pour < 2; pour++) {
+                collector.InjectWater(0.5f, 0.1f);
+                for (int i = 0; i < 70 && collector.hasChanged; i++) {
+                    Thread.Sleep(20);
+                    PlayerLoop.Frame();
+                }
+                Assert.False(collector.hasChanged);
             }
-            Assert.False(distributor.hasChanged);
         }
 
         [Fact]

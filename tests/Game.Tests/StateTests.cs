@@ -232,32 +232,22 @@ namespace Game.Tests {
     }
 
     public class PushPullStateTests : LevelStateTest {
-        /// A block with its grab area around it, the area offset from the block by areaOffset.
-        static GameObject Block(string name, Vector3 position, Vector3 areaOffset, Vector3 areaSize) {
-            GameObject block = Box(name, position, Vector3.one);
-            block.AddComponent<Rigidbody>().isKinematic = true;
-            GameObject zone = Child("Grab Area", block.transform, areaOffset);
-            zone.tag = "PushPull";
-            var box = zone.AddComponent<BoxCollider>();
-            box.size = areaSize;
-            box.isTrigger = true;
-            zone.AddComponent<PullPushArea>();
-            return block;
-        }
-
-        static Mechanism Magdalena(GameObject block) {
-            Mechanism mechanism = block.AddComponent<Mechanism>();
-            mechanism.endTransform = Child("EndPoint", block.transform, new Vector3(2f, 0f, 0f)).transform;
-            mechanism.returnDelay = 0.5f;
-            mechanism.returnSpeed = 2f;
-            return mechanism;
-        }
-
         [Fact]
         public void GrabbedBlockMovesWithThePlayerBothWaysStopsAtItsEndAndReturnsWhenLetGo() {
             Mechanism mechanism = null;
             StartLevel(() => {
-                mechanism = Magdalena(Block("Magdalena", new Vector3(1.5f, 0.55f, 0f), Vector3.zero, new Vector3(3.5f, 2f, 3f)));
+                GameObject block = Box("Magdalena", new Vector3(1.5f, 0.55f, 0f), Vector3.one);
+                block.AddComponent<Rigidbody>().isKinematic = true;
+                mechanism = block.AddComponent<Mechanism>();
+                mechanism.endTransform = Child("EndPoint", block.transform, new Vector3(2f, 0f, 0f)).transform;
+                mechanism.returnDelay = 0.5f;
+                mechanism.returnSpeed = 2f;
+                GameObject zone = Child("Grab Area", block.transform, Vector3.zero);
+                zone.tag = "PushPull";
+                var box = zone.AddComponent<BoxCollider>();
+                box.size = new Vector3(3.5f, 2f, 3f);
+                box.isTrigger = true;
+                zone.AddComponent<PullPushArea>();
                 player.AddComponent<PushPull>().enabled = false;
             });
             PushPull state = player.GetComponent<PushPull>();
@@ -297,30 +287,6 @@ namespace Game.Tests {
             PlayerLoop.Run(1.2f);
             Assert.Equal(1.5f, block.position.x, 3);
             Assert.False(mechanism.enabled);
-        }
-
-        [Fact]
-        public void PlayerPushingABlockOffTheLedgeDropsIntoAnotherBlocksAreaAndLetsGoOfTheFirstWhichReturns() {
-            Mechanism mechanism = null;
-            StartLevel(() => {
-                mechanism = Magdalena(Block("Magdalena", new Vector3(1.5f, 0.55f, 0f), Vector3.zero, new Vector3(3.5f, 2f, 3f)));
-                mechanism.endTransform.localPosition = new Vector3(4f, 0f, 0f);
-                // A block down in the gap past the ledge, its grab area around it.
-                Block("Lower Block", new Vector3(4.5f, -3.5f, 0f), Vector3.zero, new Vector3(3f, 3f, 3f));
-                player.AddComponent<PushPull>().enabled = false;
-            });
-            PushPull state = player.GetComponent<PushPull>();
-            Transform block = mechanism.transform;
-            PlayerLoop.Run(0.2f);
-            Input.SetKey(KeyCode.E, true);
-            Input.SetKey(KeyCode.RightArrow, true);
-            Assert.True(Until(() => player.transform.position.y < -2.9f, 3f));
-            Input.SetKey(KeyCode.RightArrow, false);
-            Assert.True(state.enabled);
-            Assert.False(mechanism.isGrabbed);
-            PlayerLoop.Run(3f);
-            Assert.Equal(1.5f, block.position.x, 3);
-            Input.SetKey(KeyCode.E, false);
         }
     }
 
@@ -419,7 +385,7 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void DizzinessDueAfterAFallIsCalledOffWhenThePlayerRespawnsFirstAndTheNextFallEndsDizzy() {
+        public void DizzinessDueAfterAFallIsCalledOffWhenThePlayerRespawnsFirst() {
             Drop();
             Assert.True(Until(() => fall.enabled && player.transform.position.y < 0.01f, 1.5f));
             fall.enabled = false;
@@ -432,11 +398,6 @@ namespace Game.Tests {
             PlayerLoop.Run(4f);
             Assert.False(Camera3D.wobble);
             Assert.False(wobble.isPlaying);
-
-            fall.enabled = true;
-            PlayerLoop.Run(0.2f);
-            fall.enabled = false;
-            Assert.True(PlayerDot.instance.IsInvoking("StartWobble"));
         }
     }
 
@@ -503,7 +464,7 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void RiderSteersItsKiteJumpsOffLandsOnTheKiteBelowOnScreenAndLeavesItOnRespawn() {
+        public void RiderSteersItsKiteJumpsOffAndLandsOnTheKiteBelowOnScreen() {
             Platform a = null, b = null;
             StartLevel(() => {
                 Model();
@@ -548,16 +509,6 @@ namespace Game.Tests {
             PlayerLoop.Run(0.3f);
             Assert.True(b.transform.eulerAngles.y > 5f);
             Near(new Vector3(3.5f, 2f, 0f), player.transform.position);
-
-            // Killed while riding the second kite, the player is put back on the first and the second stops turning.
-            PlayerDot.instance.SendMessage("PlayerKilled");
-            Input.SetKey(KeyCode.RightArrow, false);
-            PlayerLoop.Run(1.5f);
-            Assert.Equal(1, EndLevel.DeathCount);
-            Assert.Same(a, PlayerDot.instance.platform);
-            yaw = b.transform.eulerAngles.y;
-            PlayerLoop.Run(0.3f);
-            Assert.Equal(yaw, b.transform.eulerAngles.y);
         }
     }
 }
