@@ -42,14 +42,9 @@ public class MovingPlatform : MonoBehaviour, IActivable, IRespawn
 		// disabled, as after reaching its last target.
 		if(currentTarget >= targets.Length)
 		{
-			if(loop)
-			{
-				currentTarget = 0;
-			}else
-			{
-				currentTarget = 0;
+			currentTarget = 0;
+			if(!loop)
 				enabled = false;
-			}
 		}
 
 		Respawn.AddToRespawnList(this,0);

@@ -62,8 +62,7 @@ namespace Game.Tests {
             AudioSource source = null;
             AudioClip crash = AudioClip.Create("crash", 44100, 1, 44100, false);
             PlayerLoop.Deferred(() => {
-                holder = new GameObject("Player");
-                holder.AddComponent<Respawn>().enabled = false;
+                holder = PuzzleTests.RespawnHolder();
                 Box("Target", new Vector3(20f, 0f, 0f), Vector3.one);
                 GameObject go = Box("Meteor", Vector3.zero, Vector3.one);
                 go.AddComponent<Rigidbody>().isKinematic = true;
@@ -87,7 +86,7 @@ namespace Game.Tests {
             Assert.Same(crash, source.clip);
 
             for (int i = 0; i < 2; i++) {
-                holder.SendMessage("RespawnList");
+                PuzzleTests.RunRespawnList(holder);
                 Assert.Equal(Vector3.zero, meteor.transform.position);
                 Assert.False(halo.activeSelf);
                 meteor.OnActivatorEnter();
