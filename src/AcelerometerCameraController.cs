@@ -120,7 +120,7 @@ public class AcelerometerCameraController : MonoBehaviour {
             d = Vector3.Lerp(lastAcc, acc, accLowPassFilter);
             lastAcc = acc;
 
-            normalInput = originCoordinates.parent.TransformDirection(d * 0.083333336f);
+            normalInput = originCoordinates.parent.TransformDirection(d * (normalAngle / 360));
 
             d *= MAX_ANGLE / 360 ;
 
