@@ -23,10 +23,6 @@ public class ActivateGlow : MonoBehaviour
 	public Color		from;
 	public Color		to;
 
-	public ActivateGlow()
-	{
-	}
-
 	void Awake()
 	{
 		render = glowingCenter.GetComponent<Renderer>();

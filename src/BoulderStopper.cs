@@ -6,10 +6,6 @@ public class BoulderStopper : MonoBehaviour, IRespawn
 	public bool 		respawnable = true;
 	Rigidbody 			stoppableObject;
 
-	public BoulderStopper()
-	{
-	}
-
 	void Awake()
 	{
 		if (respawnable)
