@@ -16,7 +16,7 @@ public class AlphaCanvas : MonoBehaviour, IActivable {
 	/// <summary>
 	/// Holds the alpha on a 0 to 255 scale; image alpha is this divided by 255.
 	/// </summary>
-	float currentTime;
+	float currentAlpha;
 	float increaseSign;
 	Image image;
 
@@ -25,11 +25,11 @@ public class AlphaCanvas : MonoBehaviour, IActivable {
 	void Awake () {
 		if (increaseAlpha) {
 			increaseSign = -1f;
-			currentTime = minAlpha;
+			currentAlpha = minAlpha;
 		}
 		else {
 			increaseSign = 1f;
-			currentTime = maxAlpha;
+			currentAlpha = maxAlpha;
 		}
 		image = GetComponent<Image> ();
 	}
@@ -38,19 +38,19 @@ public class AlphaCanvas : MonoBehaviour, IActivable {
 		float time = Time.time;
 		// A full 0 to 255 sweep takes alphaChangeTime seconds, so a range of 0 to 1 takes 1/255 of
 		// that.
-		currentTime += increaseSign * (time - lastTime) * 255f / alphaChangeTime;
+		currentAlpha += increaseSign * (time - lastTime) * 255f / alphaChangeTime;
 		lastTime = time;
-		if (currentTime > maxAlpha) {
-			currentTime = maxAlpha;
+		if (currentAlpha > maxAlpha) {
+			currentAlpha = maxAlpha;
 			enabled = false;
 		}
-		else if (currentTime < minAlpha) {
-			currentTime = minAlpha;
+		else if (currentAlpha < minAlpha) {
+			currentAlpha = minAlpha;
 			enabled = false;
 		}
 
 		Color color = image.color;
-		color.a = currentTime / 255f;
+		color.a = currentAlpha / 255f;
 		image.color = color;
 	}
 
