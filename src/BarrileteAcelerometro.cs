@@ -28,12 +28,11 @@ public class BarrileteAcelerometro : MonoBehaviour {
 		if(controlable && barrilete.player){
 			// The tilt moves along the camera's right axis and scales by frame time, so the
 			// steering speed holds steady across frame rates.
-			Vector3 pos = Camera.main.transform.right * Input.acceleration.x * barrileteControl * Time.deltaTime;
-			position = pos;
+			position = Camera.main.transform.right * Input.acceleration.x * barrileteControl * Time.deltaTime;
 		}else{
 			startPosition.y = position.y;
-			// Only the height is pulled back toward the start point, so the return pulls
-			// horizontally and never fights vertical motion of the parent.
+			// The start point takes the current height, so the return pulls only horizontally
+			// and never fights vertical motion of the parent.
 			position = (startPosition - position).normalized * returnSpeed * Time.deltaTime;
 		}
 	}
