@@ -16,9 +16,9 @@ public class CameraFollow : MonoBehaviour, IRespawn {
 	void LateUpdate () {
 		// The remaining gap between the current and the ideal camera spot shrinks by at most
 		// speed*deltaTime each frame. With speed 10 at 60 fps that is about 0.17 units per frame.
-		Vector3 bak = Vector3.MoveTowards((transform.position +
+		Vector3 remainingGap = Vector3.MoveTowards((transform.position +
 			follower.TransformDirection(offset)) - follower.position, Vector3.zero, Time.deltaTime * speed);
-		follower.position = (transform.position + follower.TransformDirection(offset)) - bak;
+		follower.position = (transform.position + follower.TransformDirection(offset)) - remainingGap;
 	}
 	
 	public void ReInit(){

@@ -134,9 +134,9 @@ public class CameraHighlight : MonoBehaviour, IRespawn, IActivable {
 		// fadeDir is 1 while fading in and -1 while fading out, and time stays within 0 and
 		// fadeDuration.
 		currentTime = Mathf.Clamp(currentTime + Time.deltaTime * fadeDir, 0, fadeDuration);
-		Color filterColor2 = filterMaterial.color;
-        filterColor2.a = Mathf.Lerp(0, filterColor.a, currentTime / fadeDuration);
-		filterMaterial.color = filterColor2;
+		Color materialColor = filterMaterial.color;
+        materialColor.a = Mathf.Lerp(0, filterColor.a, currentTime / fadeDuration);
+		filterMaterial.color = materialColor;
 	}
 
 	/// <summary>
@@ -148,9 +148,9 @@ public class CameraHighlight : MonoBehaviour, IRespawn, IActivable {
 		CancelInvoke();
 		if (particles != null)
 			particles.Stop();
-		Color filterColor2 = filterMaterial.color;
-        filterColor2.a = 0;
-        filterMaterial.color = filterColor2;
+		Color materialColor = filterMaterial.color;
+        materialColor.a = 0;
+        filterMaterial.color = materialColor;
 		FadeOutEnd();
 	}
 
