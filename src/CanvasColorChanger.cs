@@ -13,7 +13,7 @@ public class CanvasColorChanger : MonoBehaviour, INotify {
     public bool onlyOnce = true;
     public bool onEnd = true;
     private static CanvasColorChanger blocked = null;
-    const float fps = 0;
+    const float stepWait = 0;
 
     void OnTriggerEnter(Collider c) {
         if(!enabled || isNotify) {
@@ -36,7 +36,7 @@ public class CanvasColorChanger : MonoBehaviour, INotify {
     private IEnumerator CrossFadeColor() {
 
         while(blocked && blocked.gameObject.activeInHierarchy) {
-            yield return new WaitForSeconds(fps);
+            yield return new WaitForSeconds(stepWait);
         }
 
         blocked = this;
@@ -56,7 +56,7 @@ public class CanvasColorChanger : MonoBehaviour, INotify {
 
             lastTime = currentTime;
 
-            yield return new WaitForSeconds(fps); 
+            yield return new WaitForSeconds(stepWait); 
         }
         canvasImage.color = newColor;
 
