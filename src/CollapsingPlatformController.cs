@@ -45,9 +45,9 @@ public class CollapsingPlatformController : MonoBehaviour, IRespawn
         if (isActive)
         {            
             // fallDirection is in degrees per second, summed to know how far it has turned.
-            Vector3 k = fallDirection*Time.deltaTime;            
-            rotation += k;
-            transform.Rotate(k);
+            Vector3 step = fallDirection*Time.deltaTime;            
+            rotation += step;
+            transform.Rotate(step);
             // Magnitude is never negative, so a negative fallAngle lets go on the first rotating
             // frame.
             if (rotation.magnitude >= fallAngle)

@@ -62,7 +62,7 @@ public class ColorChangerOnRotation : MonoBehaviour, IRotable, ILoadingScreen {
 
 	public void RotateRight() {
 		// The index wraps around, so colors must not be empty.
-		currentColor = (++currentColor);
+		currentColor++;
 		if (currentColor > colors.Length - 1) {
 			currentColor = 0;
 		}
@@ -70,7 +70,7 @@ public class ColorChangerOnRotation : MonoBehaviour, IRotable, ILoadingScreen {
 	}
 
 	public void RotateLeft() {
-		currentColor = (--currentColor);
+		currentColor--;
 		if (currentColor < 0) {
 			currentColor = colors.Length - 1;
 		}
