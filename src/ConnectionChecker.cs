@@ -39,26 +39,26 @@ public class ConnectionChecker : MonoBehaviour
 
     private void CheckConnections()
     {
-        int cont = 0;
-        int cont2 = 0;
+        int connectedCount = 0;
+        int matchedCount = 0;
         for(int i = 0; i < this.connectors.Length; i++)
         {
             var current = this.connectors[i].currentConection;
             if(current && current.connected)
             {
-                cont ++;
+                connectedCount ++;
                 if(current == this.connections[i])
-                    cont2++;
+                    matchedCount++;
             }
         }
 
         // All connected but at least one wrong pairing, or the player left with the set
         // incomplete: every connector is released.
-        if((cont == this.connectors.Length && cont != cont2) || (!check && cont < this.connectors.Length))
+        if((connectedCount == this.connectors.Length && connectedCount != matchedCount) || (!check && connectedCount < this.connectors.Length))
         {
             DisconnectAllConnections();
         }
-        else if(cont == this.connectors.Length && cont == cont2)
+        else if(connectedCount == this.connectors.Length && connectedCount == matchedCount)
         {
             // Every connector matches its expected connection; disabling them locks the puzzle
             // solved.
