@@ -88,13 +88,13 @@ public class Connection : MonoBehaviour
         {
             // Detached first so the copy of this transform is made without the parent hierarchy.
             this.transform.parent = null;
-            this.thisClone = Instantiate(this.transform) as Transform;
-            this.parentClone = Instantiate(parent, parent.position, parent.rotation) as Transform;
+            this.thisClone = Instantiate(this.transform);
+            this.parentClone = Instantiate(parent, parent.position, parent.rotation);
             this.thisClone.parent = this.parentClone;
             // Reattached after cloning so the real object stays under its platform.
             this.transform.parent = parent;
 
-            checkClone(this.parentClone);
+            StripClone(this.parentClone);
             this.thisClone.GetComponent<Renderer>().sharedMaterial = disconnectGlow;
 
             this.showOriginalPosition = false;
@@ -105,10 +105,10 @@ public class Connection : MonoBehaviour
     /// Strips the copy down to meshes: every other component is destroyed and children without a
     /// MeshFilter are removed, leaving a pure visual ghost.
     /// </summary>
-    private void checkClone(Transform parent)
+    private void StripClone(Transform clone)
     {
-        var comp = parent.GetComponents<Component>();
-        var rend = parent.GetComponent<Renderer>();
+        var comp = clone.GetComponents<Component>();
+        var rend = clone.GetComponent<Renderer>();
         if(rend)
             rend.sharedMaterial = alpha;
 
@@ -119,11 +119,11 @@ public class Connection : MonoBehaviour
                 Destroy(c);
         }
 
-        for (int i = 0; i < parent.childCount; i++)
+        for (int i = 0; i < clone.childCount; i++)
         {
-            Transform child = parent.GetChild(i);
+            Transform child = clone.GetChild(i);
             if(child.GetComponent<MeshFilter>())
-                checkClone(child);
+                StripClone(child);
             else
                 Destroy(child.gameObject);
         }
