@@ -199,8 +199,8 @@ public class Connector : MonoBehaviour
         // Rotation closeness compares Euler angles component-wise, so both must be within 0.1
         // before snapping.
         float dist = ((this.currentConection.position - this.towardsPosition).magnitude);
-        float dist2 = (this.currentConection.eulerAngles - this.towardsRotation.eulerAngles).magnitude;
-        if(dist <= 0.1f && dist2 <= 0.1f)
+        float angleDist = (this.currentConection.eulerAngles - this.towardsRotation.eulerAngles).magnitude;
+        if(dist <= 0.1f && angleDist <= 0.1f)
         {
             // Offsets the platform by the gap between its pivot and the connection, so the
             // connection itself lands exactly on the target.
