@@ -320,9 +320,6 @@ public class EndLevel : MonoBehaviour, IRespawn, ILoadingScreen {
 	
 	private void OnLevelGoal () {
 		// Funcion para enviar analytics
-		int levels = SceneManager.sceneCountInBuildSettings;
-		int current = SceneManager.GetActiveScene().buildIndex;
-		
 		Analytics.CustomEvent("Level Goal", new Dictionary<string, object>
 		{
 			{ "Level Name", currentLevelName },
