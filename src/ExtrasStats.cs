@@ -530,15 +530,13 @@ public class ExtrasStats : MonoBehaviour
 		
 		// Pads minutes to their own digit count, so the format becomes {0:D2}:{1:D2} for 10 to 99
 		// minutes.
-		int numbers = 
+		int minuteDigits = 
 			(minutes >= 1000) ? 4 : 
 				(minutes >= 100) ? 3 :
 				(minutes >= 10) ? 2 : 1;
 		
-		string format = string.Format("{{0:D{0}}}:{{1:D2}}", numbers);
+		string format = string.Format("{{0:D{0}}}:{{1:D2}}", minuteDigits);
 		
-		string label1 = string.Format(format, minutes, timeSpan.Seconds);
-		
-		label.text = label1;
+		label.text = string.Format(format, minutes, timeSpan.Seconds);
 	}
 }
