@@ -179,7 +179,7 @@ public class ExtrasStats : MonoBehaviour
 		
 		// float.MaxValue means no saved best time, so an unplayed level keeps the previous numbers
 		// shown.
-		float bestTime = PlayerPrefs.GetFloat (prefix + "T", float.MaxValue);
+		float bestTime = PlayerPrefs.GetFloat (prefix + EndLevel.KEY_TIME, float.MaxValue);
 		float parTime = LevelConfigs.instance.levelsTime [level - 1];
 
 		if (bestTime == float.MaxValue) {
@@ -191,20 +191,20 @@ public class ExtrasStats : MonoBehaviour
 		}
 		
 		// A missing death count defaults to int.MaxValue here, while the totals default it to 0.
-		int deaths = PlayerPrefs.GetInt (prefix + "D", int.MaxValue);
+		int deaths = PlayerPrefs.GetInt (prefix + EndLevel.KEY_DEATH, int.MaxValue);
 		int totalItems = LevelConfigs.instance.levelsItems [level - 1];
 		
 		int pickedItems = 0;
 		for(int i = 0; i < totalItems; i++)
 		{
-			if(PlayerPrefs.HasKey(prefix + "I" + i))
+			if(PlayerPrefs.HasKey(prefix + EndLevel.KEY_ITEM + i))
 				pickedItems++;
 		}
 		
 		int scoreTime = ScoreCalculator.Time(parTime, bestTime);
 		int scoreDeath = ScoreCalculator.Deaths(deaths);
 		int scorePrize = ScoreCalculator.Prizes(pickedItems, totalItems);
-		int scoreBonus = ScoreCalculator.Bonus(PlayerPrefs.GetInt(prefix + "B", 0));
+		int scoreBonus = ScoreCalculator.Bonus(PlayerPrefs.GetInt(prefix + EndLevel.KEY_BONUS, 0));
 		int scoreTotal = scoreTime + scoreDeath + scorePrize + scoreBonus;	
 
 		Vector3 nextPosition = prizesPositions[level].localPosition;
@@ -271,21 +271,21 @@ public class ExtrasStats : MonoBehaviour
 		{
 			string prefix = "Level" + i;
 			float parTime = LevelConfigs.instance.levelsTime [i - 1];
-			float bestTime = PlayerPrefs.GetFloat (prefix + "T", float.MaxValue);
+			float bestTime = PlayerPrefs.GetFloat (prefix + EndLevel.KEY_TIME, float.MaxValue);
 			
 			if (bestTime == float.MaxValue)
 				break;
 
 			totalTime += bestTime;
 			
-			int deaths = PlayerPrefs.GetInt (prefix + "D", 0);
+			int deaths = PlayerPrefs.GetInt (prefix + EndLevel.KEY_DEATH, 0);
 			totalDeaths += deaths;
 			
 			int totalItems = LevelConfigs.instance.levelsItems [i - 1];
 			int pickedItems = 0;
 			for(int j = 0; j < totalItems; j++)
 			{
-				if(PlayerPrefs.HasKey(prefix + "I" + j))
+				if(PlayerPrefs.HasKey(prefix + EndLevel.KEY_ITEM + j))
 					pickedItems++;
 			}
 			totalPickedItems += pickedItems;
@@ -293,7 +293,7 @@ public class ExtrasStats : MonoBehaviour
 			scoreTime += ScoreCalculator.Time(parTime, bestTime);
 			scoreDeath += ScoreCalculator.Deaths(deaths);
 			scorePrize += ScoreCalculator.Prizes(pickedItems, totalItems);
-			scoreBonus += ScoreCalculator.Bonus(PlayerPrefs.GetInt(prefix + "B", 0));
+			scoreBonus += ScoreCalculator.Bonus(PlayerPrefs.GetInt(prefix + EndLevel.KEY_BONUS, 0));
 		}
 		
 		int scoreTotal = scoreTime + scoreDeath + scorePrize + scoreBonus;
