@@ -16,7 +16,7 @@ public class FPSCounter : MonoBehaviour {
 	public UILabel fps;
 	public UITexture[] textures;
 	public int yellow = 45, red = 24;
-	private Queue<UITexture> textStack = new Queue<UITexture>();
+	private Queue<UITexture> textureQueue = new Queue<UITexture>();
 	public UIButton hiddenButton;
 	
 	int touches = 0;
@@ -24,7 +24,7 @@ public class FPSCounter : MonoBehaviour {
 
 	void Awake() {
 		foreach(UITexture tex in textures)
-			textStack.Enqueue(tex);
+			textureQueue.Enqueue(tex);
 		
 		ShowFPS();
 	}
@@ -64,7 +64,7 @@ public class FPSCounter : MonoBehaviour {
 		foreach(UITexture tex in textures) {
 			tex.transform.localPosition += Vector3.right * 10;
 		}
-		UITexture poppedTexture = textStack.Dequeue();
+		UITexture poppedTexture = textureQueue.Dequeue();
 		poppedTexture.transform.localPosition = Vector3.zero;
 		if (currentFps < red) {
 			poppedTexture.color = Color.red;
@@ -77,7 +77,7 @@ public class FPSCounter : MonoBehaviour {
 		}
 		// Scales the bar height as FPS × 5/3. For example, 60 FPS gives a height of 100.
 		poppedTexture.height = (int)(currentFps * 1.6666666666666666666666666666667f);
-		textStack.Enqueue(poppedTexture);
+		textureQueue.Enqueue(poppedTexture);
 	}
 
 	public void ToggleFPS() {
