@@ -65,9 +65,9 @@ public class FindArea : MonoBehaviour
 		if (anim != null)
 		{
 			anim.enabled = true;
-			var generation = anim.GetComponentInChildren<AudioSource>(true);
-			if (generation != null)
-				generation.volume = 0;
+			var audioSource = anim.GetComponentInChildren<AudioSource>(true);
+			if (audioSource != null)
+				audioSource.volume = 0;
 		}
 
 		if (treasure != null)
