@@ -10,7 +10,7 @@ public class FollowArea : MonoBehaviour, IRespawn {
 	public float speed = 10f;
 	
 	private Transform cam;
-	private Vector3 position;
+	private Vector3 gap;
 	private Vector3 lastOffset;
 
 	// Use this for initialization
@@ -27,7 +27,7 @@ public class FollowArea : MonoBehaviour, IRespawn {
 	void OnEnable(){
 		// This stores how far the camera is from its target spot, so that LateUpdate can ease away
 		// the gap instead of jumping.
-		position = (PlayerDot.instance.transform.position +
+		gap = (PlayerDot.instance.transform.position +
 			cam.TransformDirection(offset)) - cam.position;
 	}
 
@@ -35,7 +35,7 @@ public class FollowArea : MonoBehaviour, IRespawn {
         // Update still runs while the script is disabled. With lerp set, the gap is measured again
         // every frame, so the ease restarts each frame.
         if (lerp || (enabled && lastOffset != offset)) {
-            position = (PlayerDot.instance.transform.position +
+            gap = (PlayerDot.instance.transform.position +
                 cam.TransformDirection(offset)) - cam.position;
 
             lastOffset = offset;
@@ -54,9 +54,9 @@ public class FollowArea : MonoBehaviour, IRespawn {
 		
 		// The gap closes by speed*deltaTime each frame, and once it reaches zero the camera sits
 		// exactly at the player's position plus the offset.
-		position = Vector3.MoveTowards(position, Vector3.zero, Time.deltaTime * speed);
+		gap = Vector3.MoveTowards(gap, Vector3.zero, Time.deltaTime * speed);
 		cam.position = (PlayerDot.instance.transform.position +
-			cam.TransformDirection(offset)) - position;
+			cam.TransformDirection(offset)) - gap;
 	}
 	
 	public void ReInit(){
