@@ -32,8 +32,7 @@ public class FollowArea : MonoBehaviour, IRespawn {
 	}
 
     void Update() {
-        // Update still runs while the script is disabled. With lerp set, the gap is measured again
-        // every frame, so the ease restarts each frame.
+        // With lerp set, the gap is measured again every frame, so the ease restarts each frame.
         if (lerp || (enabled && lastOffset != offset)) {
             gap = (PlayerDot.instance.transform.position +
                 cam.TransformDirection(offset)) - cam.position;
