@@ -25,10 +25,10 @@ public class LevelController : MonoBehaviour {
         if (continueLevel) {
             // The flag is cleared so that a reload does not resume again.
             GlobalConfig.continueLevel = false;
-            GlobalConfig.SavedLevelData a = GlobalConfig.SavedLevel(Utiles.GetLevelNum());
+            GlobalConfig.SavedLevelData saved = GlobalConfig.SavedLevel(Utiles.GetLevelNum());
 
-            parts[a.part].Setup();
-            EndLevel.instance.SavedLevelData(a.time, a.deaths, a.items);
+            parts[saved.part].Setup();
+            EndLevel.instance.SavedLevelData(saved.time, saved.deaths, saved.items);
         }
     }
 	
@@ -36,11 +36,11 @@ public class LevelController : MonoBehaviour {
 	/// This captures the current player and camera state as a new setup for the current part.
 	/// </summary>
 	public void AddSetup(){
-		LevelSetup a = gameObject.AddComponent<LevelSetup>();
-		a.partSetup = CURRENT_PART;
-		a.transforms = new Transform[2];
-		a.transforms[0] = PlayerDot.instance.transform;
-		a.transforms[1] = Camera.main.transform.parent;
-		a.CopyAll();
+		LevelSetup setup = gameObject.AddComponent<LevelSetup>();
+		setup.partSetup = CURRENT_PART;
+		setup.transforms = new Transform[2];
+		setup.transforms[0] = PlayerDot.instance.transform;
+		setup.transforms[1] = Camera.main.transform.parent;
+		setup.CopyAll();
 	}
 }
