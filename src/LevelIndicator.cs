@@ -47,9 +47,9 @@ public class LevelIndicator : MonoBehaviour
 
         // Level numbers start at 1, so index is the zero-based slot in the per-level config
         // arrays.
-        int levelWin = levelData.levelNameNumber;
+        int levelNumber = levelData.levelNameNumber;
         string levelName = levelData.levelName;
-        int index = levelWin - 1;
+        int index = levelNumber - 1;
         int itemNumber = LevelConfigs.instance.levelsItems[index];
         string itemString = levelName + "I";
         int itemCount = 0;
@@ -63,10 +63,10 @@ public class LevelIndicator : MonoBehaviour
         }
 
 
-        float time = GlobalConfig.GetFloat(levelName + "T", float.MaxValue);
+        float savedTime = GlobalConfig.GetFloat(levelName + "T", float.MaxValue);
         // Both times are truncated to whole seconds, so 30.9 meets a limit of 30 and a missing
         // time never does.
-        if (time != float.MaxValue && (int)time <= (int)LevelConfigs.instance.levelsTime[index])
+        if (savedTime != float.MaxValue && (int)savedTime <= (int)LevelConfigs.instance.levelsTime[index])
             this.time.enabled = true;
 
         // The death prize needs a saved death count of exactly zero; a missing key reads as
@@ -78,15 +78,15 @@ public class LevelIndicator : MonoBehaviour
             item.enabled = true;
 
         // A stored value of 0 means no bonus; any other value n selects bonusMat[n - 1].
-        int index0 = GlobalConfig.GetInt(levelName + "B", 0);
-        if (index0 != 0)
-            this.time.sharedMaterial = item.sharedMaterial = death.sharedMaterial = bonusMat[index0 - 1];
+        int bonus = GlobalConfig.GetInt(levelName + "B", 0);
+        if (bonus != 0)
+            this.time.sharedMaterial = item.sharedMaterial = death.sharedMaterial = bonusMat[bonus - 1];
 
         // A level with no saved time whose previous level has one is the current level and gets
         // the animated indicator.
-        if (GlobalConfig.GetFloat("Level" + levelWin + "T", float.MaxValue) == float.MaxValue)
+        if (GlobalConfig.GetFloat("Level" + levelNumber + "T", float.MaxValue) == float.MaxValue)
         {
-            if (GlobalConfig.GetFloat("Level" + (levelWin - 1) + "T", float.MaxValue) != float.MaxValue)
+            if (GlobalConfig.GetFloat("Level" + (levelNumber - 1) + "T", float.MaxValue) != float.MaxValue)
             {
                 currentLevelNumber.sharedMaterial = currentLevel.sharedMaterial = indicator;
                 if (levelRoad)
