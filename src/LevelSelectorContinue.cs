@@ -8,7 +8,7 @@ public class LevelSelectorContinue: MonoBehaviour, ILoadingScreen {
         enabled = false;
 
         LoadingScreen.AddLoadingScreenListener(this);
-        came = cam.GetComponent<Camera>();
+        camComponent = cam.GetComponent<Camera>();
     }
 
     public Transform cam;
@@ -74,17 +74,17 @@ public class LevelSelectorContinue: MonoBehaviour, ILoadingScreen {
             return;
         }
 
-        Quaternion o = cam.rotation;
+        Quaternion fromRotation = cam.rotation;
 
         cam.LookAt(levels[currentLevel - 1], Vector3.up);
-        cam.rotation = Quaternion.Lerp(o, cam.rotation, Time.deltaTime);
+        cam.rotation = Quaternion.Lerp(fromRotation, cam.rotation, Time.deltaTime);
 
         cam.position = Vector3.Lerp(cam.position, levels[currentLevel - 1].position, Time.deltaTime);
 
-        came.nearClipPlane = Mathf.Lerp(came.nearClipPlane, 1, Time.deltaTime);
+        camComponent.nearClipPlane = Mathf.Lerp(camComponent.nearClipPlane, 1, Time.deltaTime);
        
     }
-    private Camera came;
+    private Camera camComponent;
 
     public void OnLoadStart() {
         currentLevel = -1;
