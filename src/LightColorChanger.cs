@@ -12,7 +12,7 @@ public class LightColorChanger : MonoBehaviour, INotify {
     public bool onlyOnce = true;
     public bool onEnd = true;
     private static LightColorChanger blocked = null;
-    const float fps = 0;
+    const float stepWait = 0;
 
     void OnTriggerEnter(Collider c) {
         if(!enabled || isNotify) {
@@ -35,7 +35,7 @@ public class LightColorChanger : MonoBehaviour, INotify {
     private IEnumerator CrossFadeColor() {
 
         while(blocked && blocked.gameObject.activeInHierarchy) {
-            yield return new WaitForSeconds(fps);
+            yield return new WaitForSeconds(stepWait);
         }
 
         blocked = this;
@@ -56,7 +56,7 @@ public class LightColorChanger : MonoBehaviour, INotify {
 
             lastTime = currentTime;
 
-            yield return new WaitForSeconds(fps);
+            yield return new WaitForSeconds(stepWait);
         }
 
         light.color = newColor;
