@@ -12,10 +12,10 @@ public class LightShaft : MonoBehaviour {
 		if(treasure){
 			// The beam counts as hitting when the light and the treasure come within pixelDistance
 			// on the screen, not in the world.
-			Vector3 vec = Camera.main.WorldToScreenPoint(lightPoint.position);
-			Vector3 vec2 = Camera.main.WorldToScreenPoint(treasure.position);
+			Vector3 lightScreenPos = Camera.main.WorldToScreenPoint(lightPoint.position);
+			Vector3 treasureScreenPos = Camera.main.WorldToScreenPoint(treasure.position);
 			
-			float distance = (vec2-vec).magnitude;
+			float distance = (treasureScreenPos-lightScreenPos).magnitude;
 			
 			if(distance < pixelDistance){
 				currentIlluminationTime += Time.deltaTime;

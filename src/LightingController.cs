@@ -40,11 +40,11 @@ public class LightingController : MonoBehaviour {
 	
 	void StrikeLighting(){
 		if(randomStartPosition){
-			Vector3 vec = Vector3.right*randomPosition.x*Random.Range(-1f,1f)+
+			Vector3 randomOffset = Vector3.right*randomPosition.x*Random.Range(-1f,1f)+
 						  Vector3.up*randomPosition.y*Random.Range(-1f,1f)+
 						  Vector3.forward*randomPosition.z*Random.Range(-1f,1f);
 			
-			settings.transform.position = target.position+distance+vec;
+			settings.transform.position = target.position+distance+randomOffset;
 		}else{
 			settings.transform.localPosition = Vector3.zero;
 		}
