@@ -91,8 +91,7 @@ public class KiteState : MonoBehaviour, IPlayerState, IRespawn
             lastDir = 1;
             // The body faces along the kite while the model faces sideways along its right axis.
             transform.forward = platform.transform.forward;
-            Vector3 forward = platform.transform.right;
-            characterModel.forward = forward;
+            characterModel.forward = platform.transform.right;
         }
     }
 
@@ -199,18 +198,17 @@ public class KiteState : MonoBehaviour, IPlayerState, IRespawn
 
     void LookForKite()
     {
-        Vector3 vel = rig.velocity;
         // Only searches for a kite while falling, so a rising jump cannot land straight back on
         // the kite it left.
-        if (vel.y < 0)
+        if (rig.velocity.y < 0)
         {      
             // Looks two frames ahead along the velocity and one unit down, then projects that to
             // the screen.
             Vector3 pos = lookTransform.position + (rig.velocity * Time.deltaTime * 2) + Vector3.down;
-            Vector3 pos2 = cam.WorldToScreenPoint(pos);
+            Vector3 screenPos = cam.WorldToScreenPoint(pos);
 
             Vector2 posOnPlane;
-            Platform platMove = Platform.GetPlatformPlane(position2D, pos2, out posOnPlane);
+            Platform platMove = Platform.GetPlatformPlane(position2D, screenPos, out posOnPlane);
             if (platMove != null)
             {
                 onKite = true;
@@ -228,14 +226,14 @@ public class KiteState : MonoBehaviour, IPlayerState, IRespawn
                     lastKite.OnPlayerEnter();
                 }
                 anim.SetBool(PlayerDot.HashPara.onGround, true);
-                Vector3 raw = platform.transform.right;
+                Vector3 kiteRight = platform.transform.right;
                 // Keeps the side the player was facing relative to the kite's right axis, as +1 or
                 // -1.
                 float sign = Mathf.Sign(platform.transform.InverseTransformDirection(transform.forward).x);
                 transform.forward = platform.transform.forward;
                 lastDir = sign;
                 anim.SetFloat(PlayerDot.HashPara.turn, sign);
-                characterModel.forward = raw * sign;
+                characterModel.forward = kiteRight * sign;
             }
 
         }
@@ -290,8 +288,7 @@ public class KiteState : MonoBehaviour, IPlayerState, IRespawn
             anim.SetFloat(PlayerDot.HashPara.turn, 1);
             lastDir = 1;
             transform.forward = platform.transform.forward;
-            Vector3 forward = platform.transform.right;
-            characterModel.forward = forward;
+            characterModel.forward = platform.transform.right;
         }
     }
 }
