@@ -11,7 +11,7 @@ public class KiteController : MonoBehaviour
     [HideInInspector]
     public Platform platform;
 
-    bool player;
+    bool playerOnKite;
 
     void Awake()
     {
@@ -20,7 +20,7 @@ public class KiteController : MonoBehaviour
 
     void Update()
     {
-        if (player)
+        if (playerOnKite)
         {
             transform.Rotate(Vector3.up, playerDir * Time.deltaTime, Space.World);
         }
@@ -28,12 +28,12 @@ public class KiteController : MonoBehaviour
 
     public void OnPlayerEnter()
     {
-        player = true;
+        playerOnKite = true;
     }
 
     public void OnPlayerExit()
     {
-        player = false;
+        playerOnKite = false;
         playerDir = 0;
     }
 }
