@@ -218,9 +218,9 @@ public class MagnetController : MonoBehaviour {
 	}
 
 	public void MovePositions() {
-		var elements = states[selectedState].elementsPositions;
-		for (int i = 0; i < elements.Length; i++) {
-			this.elements[i].localPosition = elements[i];
+		var positions = states[selectedState].elementsPositions;
+		for (int i = 0; i < positions.Length; i++) {
+			elements[i].localPosition = positions[i];
 		}
 	}
 
