@@ -19,7 +19,7 @@ public class MagnetConnector : MonoBehaviour {
 		var screenPoint = Camera.main.WorldToScreenPoint(connector.position);
 		var ray = Camera.main.ScreenPointToRay(screenPoint);
 
-		var hits = Physics.RaycastAll(ray, float.PositiveInfinity, (int)mask);
+		var hits = Physics.RaycastAll(ray, float.PositiveInfinity, mask);
 		foreach(var h in hits) {
 			var m = h.collider.GetComponent<MagnetConnector>();
 			// Comparing ids also matches this same connector when its own collider lies under the
