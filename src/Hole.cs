@@ -47,21 +47,21 @@ public class Hole : MonoBehaviour
         public GameObject go;
         private Rigidbody rig;
         private Vector3 rotation;
-        private RigidbodyConstraints consntrains;
+        private RigidbodyConstraints savedConstraints;
         
         public ObjetcInHole(Rigidbody r)
         {
             this.rig = r;
             this.go = rig.gameObject;
             // Saves constraints and rotation so exit can put the object back as it was.
-            this.consntrains = this.rig.constraints;
+            this.savedConstraints = this.rig.constraints;
             this.rotation = rig.transform.eulerAngles;
             this.rig.constraints = RigidbodyConstraints.None;
         }
 
         public void RestoreObject()
         {
-            this.rig.constraints = this.consntrains;
+            this.rig.constraints = this.savedConstraints;
             this.rig.transform.eulerAngles = this.rotation;
             // Clears spin gained while loose so the restored rotation holds.
             this.rig.angularVelocity = Vector3.zero;
