@@ -22,10 +22,9 @@ public class LimitLine : MonoBehaviour {
 	public void Update()
 	{
 		if(updateLimits) {
-			float target = lastValue;
 			float z = boatSide.position.z;
 			// minValue keeps the smallest z seen, otherwise the largest.
-			target = minValue ? Mathf.Min(lastValue,z) : Mathf.Max(lastValue,z);
+			float target = minValue ? Mathf.Min(lastValue,z) : Mathf.Max(lastValue,z);
 			lastValue = target;
 			Vector3 v1 = init.position;
 			v1.z = target;
