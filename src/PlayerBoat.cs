@@ -82,8 +82,7 @@ public class PlayerBoat : MonoBehaviour, IRespawn, IActivable, ILoadingScreen, I
 		// extra speed.
 		Vector3 pos = cam.TransformPoint(Vector3.MoveTowards(lastPosition, currentPosition + offset, Time.deltaTime * speed));
 		if(!setY){
-			var yPos = transform.position;
-			pos.y = yPos.y;
+			pos.y = transform.position.y;
 		}
 
 		transform.position = pos;
