@@ -34,10 +34,10 @@ public class MeteorController : MonoBehaviour, IActivable, IRespawn {
 	void Awake () {
 		startPosition = transform.position;
 		rig = GetComponent<Rigidbody>();
-		var vector = target.position - transform.position;
-		distance = startDistance = vector.magnitude;
+		var toTarget = target.position - transform.position;
+		distance = startDistance = toTarget.magnitude;
 		if(!homing) {
-			dir = vector.normalized;
+			dir = toTarget.normalized;
 		}
 		// A target 10 units or closer disables it, yet it is still registered for respawn.
 		if(distance <= 10) {
@@ -64,10 +64,10 @@ public class MeteorController : MonoBehaviour, IActivable, IRespawn {
 
 	void Update () {
 		if(homing) {
-			var vector = target.position - transform.position;
+			var toTarget = target.position - transform.position;
 
-			dir = vector.normalized;
-			distance = vector.magnitude;
+			dir = toTarget.normalized;
+			distance = toTarget.magnitude;
 		}
 
 		var movement = speed*Time.deltaTime;
