@@ -193,8 +193,7 @@ public class ObjectMover : MonoBehaviour, IRespawn {
             {
                 if (triggerByCollider)
                 {
-                    Bounds b = col.bounds;
-                    if (b.Intersects(activator.bounds))
+                    if (col.bounds.Intersects(activator.bounds))
                     {
                         return false;
                     }
