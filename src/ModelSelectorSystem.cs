@@ -105,7 +105,7 @@ public class ModelSelectorSystem : MonoBehaviour
 
         // models, controllers, avatars and modelMaterial are all indexed by the same selection and
         // must line up.
-        currentModel = Instantiate(models[finalSelected]) as GameObject;
+        currentModel = Instantiate(models[finalSelected]);
         Transform current = currentModel.transform;
         current.parent = transform.parent;
         current.localPosition = Vector3.zero;

@@ -124,7 +124,7 @@ public class ParticlesBehaviour : StateMachineBehaviour
         {
             // The asset must carry a ParticleSystem on its root, or GetComponent returns null and
             // main fails.
-            move = (Instantiate(lastPlatform.soundSet.MoveParticle) as GameObject).GetComponent<ParticleSystem>();
+            move = Instantiate(lastPlatform.soundSet.MoveParticle).GetComponent<ParticleSystem>();
             ParticleSystem.MainModule main = move.main;
             main.startColor = lastPlatform.soundSet.MoveColor;
             moveList.Add(lastPlatform.soundSet, move);
@@ -156,7 +156,7 @@ public class ParticlesBehaviour : StateMachineBehaviour
     	
 		if(!landList.TryGetValue(platform.soundSet, out land))
     	{
-			land = (Instantiate(platform.soundSet.LandParticle) as GameObject).GetComponent<ParticleSystem>();
+			land = Instantiate(platform.soundSet.LandParticle).GetComponent<ParticleSystem>();
             ParticleSystem.MainModule main = land.main;
             main.startColor = platform.soundSet.LandColor;
 			landList.Add(platform.soundSet, land);
@@ -165,8 +165,7 @@ public class ParticlesBehaviour : StateMachineBehaviour
             land.transform.parent = RuntimeObjectHolder.instance;
     	}
 
-        Vector3 landPos = player.rig.position;
-        land.transform.position = landPos;
+        land.transform.position = player.rig.position;
         em = land.emission;
         em.enabled = true;
         land.Emit(landBurst);
@@ -186,7 +185,7 @@ public class ParticlesBehaviour : StateMachineBehaviour
 
         if (!slideList.TryGetValue(lastPlatform.soundSet, out slide))
         {
-            slide = (Instantiate(lastPlatform.soundSet.SlideParticle) as GameObject).GetComponent<ParticleSystem>();
+            slide = Instantiate(lastPlatform.soundSet.SlideParticle).GetComponent<ParticleSystem>();
             ParticleSystem.MainModule main = slide.main;
             main.startColor = lastPlatform.soundSet.SlideColor;
             slideList.Add(lastPlatform.soundSet, slide);
