@@ -8,13 +8,13 @@ public partial class Platform : MonoBehaviour
     {
         get
         {
-            bool _b = false;
+            bool active = false;
             // Active if any listed part is the current one.
             foreach (var level in levelPart)
             {
-                _b |= level == LevelController.CURRENT_PART;
+                active |= level == LevelController.CURRENT_PART;
             }
-            return _b;
+            return active;
         }
     }
 
