@@ -10,14 +10,14 @@ public class PlatformSwitch : Platform {
 		// Once every switch has been seen on, the scan stops for good; switching one off later
 		// does not deactivate the platform.
 		if (!allSwitchesActivated) {
-			int activated = 0;
+			int switchesOn = 0;
 			foreach (Transform switche in switches) {
 				if (switche.GetComponent<Switch>().activated)
-					activated++;
+					switchesOn++;
 					
 			}
 			// An empty switches array gives 0 == 0, so the platform activates on the first frame.
-			if (activated == switches.Length) {
+			if (switchesOn == switches.Length) {
 				allSwitchesActivated = true;
 				Activate ();
 			}
