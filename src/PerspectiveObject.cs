@@ -54,11 +54,11 @@ public class PerspectiveObject : MonoBehaviour{
 			//Solo cambiamos si es otra plataforma o si la misma plataforma ha cambiado de profundidad.
 			if(newPlatform != null
 				&& !(newPlatform.Equals(lastPlatform) && Mathf.Approximately(lastZ, newPlatform.transform.position.z))) {
-				Vector3 points = PlayerDot.GetPlatformPosition(planeUv, newPlatform);
+				Vector3 newPosition = PlayerDot.GetPlatformPosition(planeUv, newPlatform);
 				if(interpolator != null) {
-					interpolator.RefreshScale(transform.position, points);
+					interpolator.RefreshScale(transform.position, newPosition);
 				}
-				transform.position = points;
+				transform.position = newPosition;
 				// Velocities are cleared so the old fall does not carry into the new platform.
 				rig.velocity = Vector3.zero;
 				rig.angularVelocity = Vector3.zero;

@@ -56,11 +56,11 @@ public class PerspectiveTutorial : MonoBehaviour
 
     void Connect()
     {
-        Vector3 rombDelta = cam.WorldToScreenPoint(rombs[0].position);
+        Vector3 rombScreenPos = cam.WorldToScreenPoint(rombs[0].position);
         // The rhombus screen position is moved to the depth of the target point. The distance is
         // then measured at that depth.
-        rombDelta.z = cam.transform.InverseTransformPoint(points[currentPoint].position).z;
-        Vector3 rombPosition = cam.ScreenToWorldPoint(rombDelta);
+        rombScreenPos.z = cam.transform.InverseTransformPoint(points[currentPoint].position).z;
+        Vector3 rombPosition = cam.ScreenToWorldPoint(rombScreenPos);
         // Vector2.Distance ignores z, so only x and y matter for the match.
         float dist = Vector2.Distance(rombPosition, points[currentPoint].position);
 
