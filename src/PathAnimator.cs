@@ -34,7 +34,7 @@ public class PathAnimator : MonoBehaviour {
 	}
 
 	public void MoveFrames (float times) {
-		// Steps in the current direction regardless of updatePercentage's sign only through times.
+		// The step's sign comes from times alone; updatePercentage's sign is ignored.
 		path.editorPercentage += Mathf.Abs(updatePercentage) * times;
 	}
 
