@@ -507,14 +507,14 @@ public class PlayerDot : MonoBehaviour, IPlayerState
                 }
 
                 if (velocity.y <= 0) {
-                    float dist = (capsule.radius * transform.localScale.x);
+                    float radius = (capsule.radius * transform.localScale.x);
                     float xDist = hit.point.x - rig.position.x;
                     float zDist = hit.point.z - rig.position.z;
                     // This is the height at which the capsule's lower sphere rests on the hit
                     // point. With a radius of 0.5 and a horizontal offset of 0.3, newPos.y = hit.y
                     // − 0.5 + 0.4 = hit.y − 0.1.
-                    float sqrSpace = Mathf.Sqrt(dist * dist - xDist * xDist - zDist * zDist);
-                    newPos.y = hit.point.y - dist + sqrSpace;
+                    float sqrSpace = Mathf.Sqrt(radius * radius - xDist * xDist - zDist * zDist);
+                    newPos.y = hit.point.y - radius + sqrSpace;
                     rig.position = Utiles.MoveTowards(rig.position, newPos, Time.deltaTime * advancedSettings.groundStickyEffect);
                 }
 
@@ -949,7 +949,7 @@ public class PlayerDot : MonoBehaviour, IPlayerState
     /// layer 14 are skipped.
     /// </summary>
     bool HasGround(Vector3 pos) {
-        Ray r = new Ray(pos + Vector3.up * 0.5f, Vector3.down);
+        Ray r = new Ray(pos + Vector3.up * half, Vector3.down);
         RaycastHit[] hits = Physics.RaycastAll(r, 1, groundCheckMask);
         for(int i = 0, l = hits.Length; i < l; i++)
         {
@@ -1050,8 +1050,8 @@ public class PlayerDot : MonoBehaviour, IPlayerState
         if (!casos.perspectiveWalls) {
             return;
         }
-        bool controller = Tapado(Camera.main.WorldToScreenPoint(footLeft.position + velocity * Time.deltaTime)) || Tapado(Camera.main.WorldToScreenPoint(footRight.position + velocity * Time.deltaTime));
-        if (controller)
+        bool feetCovered = Tapado(Camera.main.WorldToScreenPoint(footLeft.position + velocity * Time.deltaTime)) || Tapado(Camera.main.WorldToScreenPoint(footRight.position + velocity * Time.deltaTime));
+        if (feetCovered)
         {
             velocity.x = 0;
             velocity.z = 0;
@@ -1105,20 +1105,20 @@ public class PlayerDot : MonoBehaviour, IPlayerState
     /// </summary>
     public static Platform GetPlatform(Transform t)
     {
-        Platform sonicPlatform = t.GetComponent<Platform>();
-        if (!sonicPlatform)
+        Platform found = t.GetComponent<Platform>();
+        if (!found)
         {
             for (int i = 0; i < t.childCount; i++)
             {
                 Transform child = t.GetChild(i);
-                sonicPlatform = GetPlatform(child);
-                if (sonicPlatform)
+                found = GetPlatform(child);
+                if (found)
                 {
                     break;
                 }
             }
         }
-        return sonicPlatform;
+        return found;
     }
 
     public void Roll(bool r) {
@@ -1137,9 +1137,7 @@ public class PlayerDot : MonoBehaviour, IPlayerState
 
         public int Compare(object a, object b)
         {
-            RaycastHit c = (RaycastHit)a;
-            var distance = c.distance;
-            return distance.CompareTo(((RaycastHit)b).distance);
+            return ((RaycastHit)a).distance.CompareTo(((RaycastHit)b).distance);
         }
     }
 }
