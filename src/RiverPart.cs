@@ -132,7 +132,7 @@ public class RiverPart : MonoBehaviour
 		var ends = end.position;
 		var inits2 = Camera.main.WorldToScreenPoint(inits);
 		var ends2 = Camera.main.WorldToScreenPoint(ends);
-		RiverPart tmp = null;
+		RiverPart target = null;
 
 		Vector2 hit2d = Vector2.zero;
 		Vector2 init2d = Vector2.zero, end2d = Vector2.zero;
@@ -150,28 +150,28 @@ public class RiverPart : MonoBehaviour
 			if (lineIntersect.x == float.MinValue || lineIntersect.y < hit2d.y)
 				continue;
 
-			tmp = col;
+			target = col;
 			hit2d = lineIntersect;
 			init2d = colInit2;
 			end2d = colEnd2;
 		}
 
 		// Leaves the previous target's receivingFrom list when the target changes or disappears.
-		if (tmp != givingTo && givingTo != null)
+		if (target != givingTo && givingTo != null)
 		{
 			givingTo.receivingFrom.Remove(this);
 			givingTo = null;
 		}
 
-		if (tmp == null)
+		if (target == null)
 		{
 			maxPercentage = 1;
 			return;
 		}
 
-		if (tmp != givingTo)
+		if (target != givingTo)
 		{
-			givingTo = tmp;
+			givingTo = target;
 			givingTo.receivingFrom.Add(this);
 		}
 		this.hit2d = hit2d;
@@ -181,9 +181,9 @@ public class RiverPart : MonoBehaviour
 		{
 			// The hit's fraction along the collector in screen x; it decides where the water goes
 			// in.
-			float mp2 = (hit2d.x - init2d.x) / (end2d.x - init2d.x);
+			float collectorPercentage = (hit2d.x - init2d.x) / (end2d.x - init2d.x);
 			// Scaled by frame time, so a constant flow gives about 10 units per second.
-			givingTo.InjectWater(mp2, 10 * Time.deltaTime);			
+			givingTo.InjectWater(collectorPercentage, 10 * Time.deltaTime);			
 		}
 	}
 
