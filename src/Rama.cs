@@ -147,11 +147,11 @@ public class Rama : MonoBehaviour, ITriggerIdentifier
 					
 					// At least minBendSpeed; with the defaults a fall at -20 gives -2, clamped to
 					// -1.
-					float _nextBendValue = Mathf.Min(prevVelocity.y,minBendSpeed)/maxBendVelocity;
+					float newBendValue = Mathf.Min(prevVelocity.y,minBendSpeed)/maxBendVelocity;
 					// A weaker landing never replaces a deeper bend already under way.
-					if(_nextBendValue < nextBendValue)
+					if(newBendValue < nextBendValue)
 					{
-						nextBendValue = _nextBendValue;
+						nextBendValue = newBendValue;
 						state = RamaState.Downward;
 						makePlayerJump = true;
 						currentBendSpeed = bendSpeed*firstBendSpeed;
