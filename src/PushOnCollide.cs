@@ -29,11 +29,11 @@ public class PushOnCollide : MonoBehaviour, IRespawn{
 		activated = true;
 		// Input force times forceMultiplier, e.g. velocity (0,-2,0) plus up gives (0,-1,0) times
 		// 100.
-		Vector3 possibility = f * forceMultiplier;
+		Vector3 pushForce = f * forceMultiplier;
 
 		foreach(Rigidbody rig in pushableObjects) {
 			rig.isKinematic = false;
-			rig.AddForceAtPosition(possibility, transform.position);
+			rig.AddForceAtPosition(pushForce, transform.position);
 			rig.GetComponent<Collider>().isTrigger = false;
 			if(!col.isTrigger && makeTrigger) {
 				col.isTrigger = true;
