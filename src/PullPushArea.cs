@@ -46,11 +46,10 @@ public class PullPushArea : MonoBehaviour{
 
 			//gira
 			if(rotate) {
-				var dirAtVec = transform.right;
 				// Rotation sign is opposite to the motion along this object's right.
-				float rad = -Mathf.Sign(Vector3.Dot(translation, dirAtVec));
+				float sign = -Mathf.Sign(Vector3.Dot(translation, transform.right));
 				// Angle grows with distance moved, rotationSpeed and frame time.
-				transform.parent.Rotate(axis, rad*dist*rotationSpeed*Time.deltaTime, Space.World);
+				transform.parent.Rotate(axis, sign*dist*rotationSpeed*Time.deltaTime, Space.World);
 			}
 
 			transform.parent.Translate(translation, space);				//Se desplaza la magdalena. Cada vez que te mueves la magdalena, me muevo yo.
