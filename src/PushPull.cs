@@ -111,10 +111,10 @@ public class PushPull : MonoBehaviour, IPlayerState {
 
 	void OnTriggerExit (Collider c) {
 		if (c.CompareTag("PushPull")) {
-			PullPushArea newppArea = c.GetComponent<PullPushArea>();
+			PullPushArea exitedArea = c.GetComponent<PullPushArea>();
 			// When the active area is left, the oldest waiting area takes over. If none are
 			// waiting, the state ends.
-			if (newppArea.Equals(ppArea)) {
+			if (exitedArea.Equals(ppArea)) {
 				if (nextArea.Count > 0) {
 					// The left area's mechanism is let go, and the push direction is worked out
 					// again for the new one.
@@ -130,7 +130,7 @@ public class PushPull : MonoBehaviour, IPlayerState {
 					ppArea = null;
 				}
 			} else {
-				nextArea.Remove(newppArea);
+				nextArea.Remove(exitedArea);
 			}
 		}
 	}
