@@ -81,8 +81,7 @@ public class PoolManager
 		for (int i = 0; i < goNames.Length; ++i)
 		{
 			GameObjectPool pool = new GameObjectPool();
-			GameObject prefab = Resources.Load(goNames[i]) as GameObject;
-			pool.prefab = prefab;
+			pool.prefab = Resources.Load(goNames[i]) as GameObject;
 			pools[i] = pool;
 		}
 	}

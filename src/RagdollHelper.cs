@@ -302,8 +302,7 @@ public class RagdollHelper : MonoBehaviour, IRespawn
                         Time.deltaTime * player.advancedSettings.groundStickyEffect);
                     hips.position = newHipPos;
 
-                    Vector3 currentPos = player.transform.position;
-                    newHipPos.y = currentPos.y;
+                    newHipPos.y = player.transform.position.y;
 
                     player.transform.position = newHipPos;
 
@@ -345,8 +344,7 @@ public class RagdollHelper : MonoBehaviour, IRespawn
 
                     RaycastHit[] hits = Physics.RaycastAll(new Ray(newPosition, Vector3.down));
                     
-                    Vector3 position = player.transform.position;
-                    newPosition.y = position.y;
+                    newPosition.y = player.transform.position.y;
 
                     foreach (RaycastHit h in hits)
                     {
