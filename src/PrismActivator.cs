@@ -36,7 +36,7 @@ public class PrismActivator : MonoBehaviour {
 		}
 		// Both prisms must reflect without a break for activateTime seconds; any gap resets the
 		// timer.
-		if(left && right != false){
+		if(left && right){
 			currentTime += Time.deltaTime;
 			if(currentTime >= activateTime){
 				foreach(var item in listContainer){
