@@ -60,16 +60,16 @@ public class SetQueue : MonoBehaviour
 	private void Transparent ()
 	{
 		// Keeps the last three digits, e.g. 2450 becomes 3450.
-		int firstDigits = queue % 1000;
-		queue = 3000 + firstDigits;
+		int lastDigits = queue % 1000;
+		queue = 3000 + lastDigits;
 		ChangeQueue ();
 	}
 
 	[EditorButton ("Opaque = 2XXX")]
 	private void Opaque ()
 	{
-		int firstDigits = queue % 1000;
-		queue = 2000 + firstDigits;
+		int lastDigits = queue % 1000;
+		queue = 2000 + lastDigits;
 		ChangeQueue ();
 	}
 }
