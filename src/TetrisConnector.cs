@@ -112,10 +112,10 @@ public class TetrisConnector : MonoBehaviour, IActivable, IReady {
 	}
 
 	private void MovingPiece() {
-		var camLocalZ = cam.InverseTransformPoint(lastTarget.position).z;
+		var targetZ = cam.InverseTransformPoint(lastTarget.position).z;
 		var partZ = cam.InverseTransformPoint(currentPart.position).z;
 
-		var magnitude = Mathf.Abs(camLocalZ - partZ);
+		var magnitude = Mathf.Abs(targetZ - partZ);
 
 		// Movement sound plays while the part is over 2 units of camera depth away from its
 		// target.
@@ -125,7 +125,7 @@ public class TetrisConnector : MonoBehaviour, IActivable, IReady {
 
 		if(magnitude > minDistance) {
 			// Retargets only when exactly one slot lies under the camera's centre.
-			var hits = Physics.RaycastAll(cam.position, cam.forward, float.PositiveInfinity, (int)targetLayer);
+			var hits = Physics.RaycastAll(cam.position, cam.forward, float.PositiveInfinity, targetLayer);
 			if(hits.Length == 1) {
 				var h = hits[0];
 				currentPartHighlight.position = h.collider.transform.position;
@@ -148,8 +148,8 @@ public class TetrisConnector : MonoBehaviour, IActivable, IReady {
 
 	private void InsertingPiece() {
 		// Parts are pushed 5 units along world x into their slot.
-		var startPos = lastTarget.position + Vector3.right*5.0f;
-		var dir = startPos - currentPart.position;
+		var insertedPos = lastTarget.position + Vector3.right*5.0f;
+		var dir = insertedPos - currentPart.position;
 		float dist = Time.deltaTime * moveSpeed * speedMultiplier;
 		bool insertable = true;
 		foreach(var h in rigs[currentPartIndex].SweepTestAll(dir, dist)) {
@@ -160,9 +160,9 @@ public class TetrisConnector : MonoBehaviour, IActivable, IReady {
 			}
 		}
 		if(insertable) {
-			currentPart.position = Vector3.MoveTowards(currentPart.position, startPos, dist);
+			currentPart.position = Vector3.MoveTowards(currentPart.position, insertedPos, dist);
 			if(dir.sqrMagnitude < 0.0001f) {
-				currentPart.position = startPos;
+				currentPart.position = insertedPos;
 				placedParts[currentPartIndex] = true;
 				TetrisAction = WaitingPiece;
 				if(SoundController) {
