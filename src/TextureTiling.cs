@@ -23,10 +23,8 @@ public class TextureTiling : MonoBehaviour {
 		offset.x += Time.deltaTime * speed.x * tiling.x;
 		offset.y += Time.deltaTime * speed.y * tiling.y;
 		// Keeps offset within (-1, 1) so float precision does not drift over long play.
-		int tempX = (int)offset.x;
-		int tempY = (int)offset.y;
-		offset.x -= tempX;
-		offset.y -= tempY;
+		offset.x -= (int)offset.x;
+		offset.y -= (int)offset.y;
 		material.mainTextureOffset = offset;
 		material.mainTextureScale = tiling;
 	}
