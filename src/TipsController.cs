@@ -41,7 +41,7 @@ public class TipsController : MonoBehaviour
 		}
 		
 		images[random].Play(true);
-		Tips tips = ((GameObject)Instantiate(Resources.Load<GameObject>("Tips Prefab"))).GetComponent<Tips>();
+		Tips tips = Instantiate(Resources.Load<GameObject>("Tips Prefab")).GetComponent<Tips>();
 
 		tips.label = label;
 		tips.tipsWidget = tipsWidget;
