@@ -58,9 +58,9 @@ public class TwoLinesIntersection : MonoBehaviour {
             var dir = Vector3.Cross(ray.direction, Camera.main.transform.up).normalized;
             var plane = new Plane(dir, ray.origin);
 
-            var one = this.one.start.position;
-            var two = this.one.end.position;
-            var dirOne = (two - one).normalized;
+            var oneStart = this.one.start.position;
+            var oneEnd = this.one.end.position;
+            var dirOne = (oneEnd - oneStart).normalized;
 
             // Starts 100 units behind line one's start so the plane is hit even when the crossing
             // lies before start.
