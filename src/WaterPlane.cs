@@ -101,11 +101,11 @@ public class WaterPlane : MonoBehaviour, IRespawn
 			if (river.revert) {
 				transform.rotation = Quaternion.LookRotation (forward, river.transform.up);
 			}
-			float price = river.highestConnection;
+			float highestConnection = river.highestConnection;
 			float lengthRiver = river.length;
 			if (state == States.Loading) {
 				// While loading, the plane stays at the river's highest connection point.
-				position = price;
+				position = highestConnection;
 				if (full) {
 					length = distance;
 				}
