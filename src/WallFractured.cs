@@ -83,15 +83,15 @@ public class WallFractured : MonoBehaviour, IRespawn, IActivable
 		float y = rocksSizes.y * 0.5f;
 		float z = rocksSizes.z * 0.5f;
 
-		int y_s = 0;
+		int rockCount = 0;
 		Rigidbody child;
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			child = transform.GetChild(i).GetComponent<Rigidbody>();
-			// Children without a Rigidbody are skipped, but y_s counts only the rocks.
+			// Children without a Rigidbody are skipped, but rockCount counts only the rocks.
 			if (!child) continue;
 
-			child.name = "Rock" + y_s;
+			child.name = "Rock" + rockCount;
 			child.transform.localPosition = new Vector3(0, y, z);
 			child.transform.localEulerAngles = Vector3.zero;
 			child.transform.localScale = rocksSizes;
@@ -100,8 +100,8 @@ public class WallFractured : MonoBehaviour, IRespawn, IActivable
 			child.isKinematic = true;
 
 			z *= -1;
-			++y_s;
-			if (y_s % 2 == 0)
+			++rockCount;
+			if (rockCount % 2 == 0)
 			{
 				y += rocksSizes.y;
 			}                      
