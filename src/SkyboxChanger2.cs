@@ -10,7 +10,7 @@ public class SkyboxChanger2 : MonoBehaviour,IActivable {
 	private float _targetTime;
 	private float _fade;
 	private Material prev;
-	private int current;
+	private int nextIndex;
 
 	public Material material;
 	public SkyboxTextures[] skyboxes;
@@ -72,7 +72,7 @@ public class SkyboxChanger2 : MonoBehaviour,IActivable {
 		material.SetTexture(leftTex2,current.left);
 		// Next skybox index used by OnActivatorEnter; it is not advanced afterwards, so repeated
 		// activations fade to the same sky.
-		this.current = initial+1;
+		nextIndex = initial+1;
 		// Stays disabled until a transition starts, so Update only runs while fading.
 		enabled = false;
 	}
@@ -124,7 +124,7 @@ public class SkyboxChanger2 : MonoBehaviour,IActivable {
 	public void OnActivatorEnter(){
 		if(!activable)
 			return;
-		TransitionTo(current,defaultTime);
+		TransitionTo(nextIndex,defaultTime);
 	}
 
 	public void OnActivatorRestart(){}
