@@ -17,12 +17,12 @@ public class WireController : MonoBehaviour {
 		int childCount = rope.childCount;
 		// Last child lands one step short of 1; with 4 children x is -1, -0.5, 0, 0.5.
 		float step = 2f/childCount;
-		float increase = -1f;
+		float x = -1f;
 		float y;
 		for(int i = 0; i < childCount; i++){
-			y = curve.Evaluate(increase);
-			rope.GetChild(i).position = transform.TransformPoint(new Vector3(increase,y,0));
-			increase += step;
+			y = curve.Evaluate(x);
+			rope.GetChild(i).position = transform.TransformPoint(new Vector3(x,y,0));
+			x += step;
 		}
 	}
 
@@ -32,15 +32,15 @@ public class WireController : MonoBehaviour {
 			return;
 		Vector3 prevPoint;
 		Vector3 currPoint = pointA.localPosition;
-		float increase = -1f;
-		float ammount = 2f/drawPoints;
+		float x = -1f;
+		float step = 2f/drawPoints;
 		currPoint.y = curve.Evaluate(-1f);
 		Gizmos.color = Color.yellow;
 		// Draws the curve over x from -1 to 1 in drawPoints segments.
-		for(increase = increase + ammount; increase < (1f + ammount); increase += ammount){
+		for(x = x + step; x < (1f + step); x += step){
 			prevPoint = currPoint;
-			currPoint.x = increase;
-			currPoint.y = curve.Evaluate(increase);
+			currPoint.x = x;
+			currPoint.y = curve.Evaluate(x);
 			Gizmos.DrawLine(transform.TransformPoint(prevPoint),transform.TransformPoint(currPoint));
 		}
 		Gizmos.color = Color.cyan;
