@@ -7,8 +7,7 @@ public class ShowHighlightUI : MonoBehaviour {
     void Awake()
     {
         // Alpha is forced visible, since visibility is handled by activating the object.
-        var w = GetComponent<UIWidget>();
-        w.alpha = 1;
+        GetComponent<UIWidget>().alpha = 1;
 
         HideUI();
         instance = this;
