@@ -18,10 +18,9 @@ public class RopeCreator : MonoBehaviour
 		foreach (RigidbodyConstraints cons in this.constrains)
 			constrains = constrains | cons;
 
-		Transform joint = transform;
 		// Walks the first-child chain from this transform; the root only gets the tag, never a
 		// body or collider.
-		ConfigureJoint(joint, constrains);
+		ConfigureJoint(transform, constrains);
 		// Runs after ConfigureJoint, so the first child is expected to own a Rigidbody by now.
 		FreezeRoot();
 	}
