@@ -30,8 +30,8 @@ public class RockSoundController : MonoBehaviour {
     {
         lastPosition = transform.position; // cada vez que recomienza calculo la nueva posición
         source = GetComponent<AudioSource>();
-        // Sets STOPED before the source is read and before a clip exists; it only changes state if
-        // currentState differs.
+        // currentState starts as PLAYING, so setting STOPED here pauses the source before it has a
+        // clip.
         setState(SoundState.STOPED);
         rigid = GetComponent<Rigidbody>();
         lastVelocity = rigid.velocity;
