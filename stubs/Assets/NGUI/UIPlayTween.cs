@@ -30,27 +30,27 @@ public class UIPlayTween : MonoBehaviour, IActivable {
 
         // Play(false) runs the other way from playDirection; Toggle turns each tween towards its other end.
         Direction dir = forward ? playDirection : (Direction)(-(int)playDirection);
-        bool ended = dir != Direction.Reverse;
+        bool endedForward = dir != Direction.Reverse;
         foreach (UITweener tw in Tweens()) {
             bool fw = dir == Direction.Toggle ? tw.tweenFactor < 1f : dir == Direction.Forward;
             tw.Play(fw);
-            ended = fw;
+            endedForward = fw;
         }
 
-        if (gameObject.activeInHierarchy) StartCoroutine(Finish(go, ended));
-        else Finished(go, ended);
+        if (gameObject.activeInHierarchy) StartCoroutine(Finish(go, endedForward));
+        else Finished(go, endedForward);
     }
 
     // Frames pass whatever the time scale, so a paused screen gets its onFinished too.
-    IEnumerator Finish(GameObject go, bool ended) {
+    IEnumerator Finish(GameObject go, bool endedForward) {
         int frame = Time.frameCount;
         while (Time.frameCount == frame) yield return null;
-        Finished(go, ended);
+        Finished(go, endedForward);
     }
 
-    void Finished(GameObject go, bool ended) {
+    void Finished(GameObject go, bool endedForward) {
         EventDelegate.Execute(onFinished);
-        if ((ended && disableWhenFinished == DisableCondition.DisableAfterForward) || (!ended && disableWhenFinished == DisableCondition.DisableAfterReverse))
+        if ((endedForward && disableWhenFinished == DisableCondition.DisableAfterForward) || (!endedForward && disableWhenFinished == DisableCondition.DisableAfterReverse))
             go.SetActive(false);
     }
 
