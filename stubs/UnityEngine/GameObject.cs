@@ -207,8 +207,7 @@ namespace UnityEngine {
                 return n;
             }
             if (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false)) {
-                object n = t.IsValueType ? v : Activator.CreateInstance(t, true);
-                if (t.IsValueType) n = RuntimeCopy(v);
+                object n = t.IsValueType ? RuntimeCopy(v) : Activator.CreateInstance(t, true);
                 CopyFields(v, n, t, map);
                 return n;
             }
