@@ -38,8 +38,7 @@ public static class GlobalConfig {
 	private static bool prefsReady;
 
 	/// <summary>
-	/// Readies ZPlayerPrefs once, before its first use. The game's own password and salt are not
-	/// among its sources, so none is given here.
+	/// Readies ZPlayerPrefs once, before its first use, with an empty password and salt.
 	/// </summary>
 	public static void InitPrefs() {
 		if (prefsReady) {
