@@ -5,10 +5,6 @@ public class CopyShaderValues : MonoBehaviour
 	public Renderer			copyFrom;
 	Renderer				rend;
 
-	public CopyShaderValues()
-	{
-	}
-
 	void Awake()
 	{
 		rend = GetComponent<Renderer>();

@@ -7,10 +7,6 @@ public class DeactivatePlatform : MonoBehaviour
 	public float 			width = 0;
 	public Platform			platform;
 
-	public DeactivatePlatform()
-	{
-	}
-
 	void Awake()
 	{
 		river = GetComponent<WaterRiver>();

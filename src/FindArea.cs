@@ -8,10 +8,6 @@ public class FindArea : MonoBehaviour
 	[HideInInspector]
 	public int				id;
 
-	public FindArea()
-	{
-	}
-
 	void Reset()
 	{
 		// Reset runs when the component is added in the editor, tagging the object ahead of time.

@@ -1131,10 +1131,6 @@ public class PlayerDot : MonoBehaviour, IPlayerState
     /// </summary>
     class RayHitComparer : IComparer
     {
-        public RayHitComparer()
-        {
-        }
-
         public int Compare(object a, object b)
         {
             return ((RaycastHit)a).distance.CompareTo(((RaycastHit)b).distance);

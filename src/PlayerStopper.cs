@@ -5,10 +5,6 @@ public class PlayerStopper : MonoBehaviour
 	public float		velocityMultiplier;
 	private PlayerDot	player;
 
-	public PlayerStopper()
-	{
-	}
-
 	void Start()
 	{
 		player = PlayerDot.instance;

@@ -43,10 +43,6 @@ public class RiverPart : MonoBehaviour
 	public bool					source;
 	public int 					width = 30;
 
-	public RiverPart()
-	{
-	}
-
 	public void Awake()
 	{
 		init = transform.Find("Init");
@@ -226,10 +222,6 @@ public class RiverTextureRefresh : MonoBehaviour
 	Thread thread;
 	SynchronizationContext mainThread;
 	volatile bool running = true;
-
-	public RiverTextureRefresh()
-	{
-	}
 
 	void Start()
 	{

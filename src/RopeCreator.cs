@@ -6,10 +6,6 @@ public class RopeCreator : MonoBehaviour
 	public float				  colliderHeight = 1;
 	public float				  colliderRadius = 0.1f;
 
-	public RopeCreator()
-	{
-	}
-
 	public void ConvertToRope()
 	{
 		// The flags are OR-combined into one mask, so an empty array gives no constraints.

@@ -7,10 +7,6 @@ public class StationaryObject : MonoBehaviour
 
 	public bool rotate, follow;
 
-	public StationaryObject()
-	{
-	}
-
 	void Awake()
 	{
 		// Tracks the main camera's parent, so the camera needs a parent transform.

@@ -7,10 +7,6 @@ public class ActivateObject : MonoBehaviour
 	public GameObject[]	activableObjects;
 	public MonoBehaviour[] activableComponents;
 
-	public ActivateObject()
-	{
-	}
-
 	void Awake()
 	{
 		switchScript = GetComponent<Switch>();
@@ -34,10 +30,6 @@ public class ActivateObject : MonoBehaviour
 
 public class Activator2 : Switch
 {
-	public Activator2()
-	{
-	}
-
 	void DeactivateSwitch()
 	{
 		activated = false;
@@ -66,10 +58,6 @@ public class ObjectActivatorController : MonoBehaviour, IRespawn
 	public bool 						isRespawnable;
 	public GameObject[]					activableObjects;
 	List<IActivable>					activableScripts = new List<IActivable>();
-
-	public ObjectActivatorController()
-	{
-	}
 
 	void Start()
 	{
@@ -140,10 +128,6 @@ public class Switch : MonoBehaviour
 	public bool activated;
 
 	public Color baseColor;
-
-	public Switch()
-	{
-	}
 
 	void Awake()
 	{

@@ -9,10 +9,6 @@ public class Treasure : MonoBehaviour
 	bool				chiquitoChiquito = false;
 	bool 				move = false;
 
-	public Treasure()
-	{
-	}
-
 	/// <summary>
 	/// Starts disabled; ChiquitoChiquito turns Update on.
 	/// </summary>

@@ -13,10 +13,6 @@ public class WallFractured : MonoBehaviour, IRespawn, IActivable
 	public Vector3 					force = Vector3.up;
 	public Platform					platform = null;
 
-	public WallFractured()
-	{
-	}
-
 	void Awake()
 	{
 		col = GetComponent<Collider>();
