@@ -285,7 +285,7 @@ public class ObjectMover : MonoBehaviour, IRespawn {
         // A deactivation still pending from before the respawn would hide the mover again.
         CancelInvoke("DeactivateMover");
         // On respawn, movers that need chained activations start hidden.
-        gameObject.SetActive(activationCount > 0 ? false : true);
+        gameObject.SetActive(activationCount <= 0);
         currentMoveTime = 0.01f;
         currentReturnTime = 0.01f;
     }

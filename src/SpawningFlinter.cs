@@ -38,7 +38,7 @@ public class SpawningFlinter : MonoBehaviour {
 		for(var i = 0; i < animableStates.Length; i++)
 		{
 			// Values 0 to 50 give false, so on is slightly less likely than off.
-			var state = UnityEngine.Random.Range(0,100) <= 50 ? false : true;
+			var state = UnityEngine.Random.Range(0,100) > 50;
 			animableStates[i] = state;
 			passed &= state;
 		}
