@@ -150,40 +150,40 @@ public static class GlobalConfig {
 	}
 
 	public static void SaveFPS(bool display) {
-		PlayerPrefs.SetInt(KEY_FPS, display ? 1 : 0);
+		PlayerPrefsX.SetBool(KEY_FPS, display);
 		PlayerPrefs.Save();
 	}
 
 	public static bool DisplayFPS() {
-		return PlayerPrefs.GetInt(KEY_FPS, 0) == 1;
+		return PlayerPrefsX.GetBool(KEY_FPS);
 	}
 
 	/// <summary>
 	/// Whether to ask about the on-screen buttons; asked until answered.
 	/// </summary>
 	public static void SaveAskHUD(bool ask) {
-		PlayerPrefs.SetInt(KEY_ASK_HUD, ask ? 1 : 0);
+		PlayerPrefsX.SetBool(KEY_ASK_HUD, ask);
 		PlayerPrefs.Save();
 	}
 
 	public static bool AskHUD() {
-		return PlayerPrefs.GetInt(KEY_ASK_HUD, 1) == 1;
+		return PlayerPrefsX.GetBool(KEY_ASK_HUD, true);
 	}
 
 	/// <summary>
 	/// The answer: whether the on-screen buttons show.
 	/// </summary>
 	public static void SaveHUD(bool show) {
-		PlayerPrefs.SetInt(KEY_HUD, show ? 1 : 0);
+		PlayerPrefsX.SetBool(KEY_HUD, show);
 		PlayerPrefs.Save();
 	}
 
 	public static bool HUD() {
-		return PlayerPrefs.GetInt(KEY_HUD, 0) == 1;
+		return PlayerPrefsX.GetBool(KEY_HUD);
 	}
 
 	public static void SaveShownPerspective(bool shown) {
-		PlayerPrefs.SetInt(KEY_SHOWN_PERSPECTIVE, shown ? 1 : 0);
+		PlayerPrefsX.SetBool(KEY_SHOWN_PERSPECTIVE, shown);
 		PlayerPrefs.Save();
 	}
 
@@ -191,7 +191,7 @@ public static class GlobalConfig {
 	/// Whether the perspective tutorial has been seen; false until SaveShownPerspective(true).
 	/// </summary>
 	public static bool ShownPerspective() {
-		return PlayerPrefs.GetInt(KEY_SHOWN_PERSPECTIVE, 0) == 1;
+		return PlayerPrefsX.GetBool(KEY_SHOWN_PERSPECTIVE);
 	}
 
 	/// <summary>
